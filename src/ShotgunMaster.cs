@@ -1,0 +1,44 @@
+using UnityEngine;
+
+/// <summary>
+/// Counts enemy kills made while the shotgun is the selected weapon; completes at exactly 20.
+/// </summary>
+public class ShotgunMaster : Challenge {
+    public uint Kills;
+
+    public override void OnComplete() {
+        Complete = true;
+        ChallengeDisplay.DisplayCompleteChallenge("Shotgun Master", "You have smashed 20 enemies with the shotgun!");
+    }
+
+    public override string[] DisplayInfo() {
+        return new[] {
+            "Smasher",
+            Complete ? "Complete" : $"Smash {20 - Kills} more enemies with the shotgun."
+        };
+    }
+
+    /// <summary>
+    /// Starts inactive, unlike SmasherChallenge.
+    /// </summary>
+    public override void OnLoaded() {
+        IsActive = false;
+    }
+
+    [ChallengeTrigger("EnemyKill")]
+    public void OnKillTrigger() {
+        if (UserCombat.Singleton.SelectedWeapon.WeaponType != Weapon.WeaponEnum.Shotgun) {
+            return;
+        }
+
+        Kills += 1;
+
+        // Only the 20th kill completes it; later kills push Kills past 20 without firing
+        // OnComplete again.
+        if (Kills != 20) {
+            return;
+        }
+
+        OnComplete();
+    }
+}

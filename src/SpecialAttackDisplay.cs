@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Scales this bar's width by the special attack cooldown.
+/// </summary>
+public class SpecialAttackDisplay : MonoBehaviour
+{
+    private RectTransform _displayBar;
+    private Vector2 _displayBarOriginal;
+
+    private void Start()
+    {
+        _displayBar = GetComponent<RectTransform>();
+        _displayBarOriginal = _displayBar.sizeDelta;
+    }
+
+    private void Update()
+    {
+        if (!UserCombat.Player)
+        {
+            _displayBar.gameObject.SetActive(false);
+            return;
+        }
+        // While Health is truthy the bar keeps its current size and is not updated.
+        if (UserCombat.Singleton.Health)
+        {
+            return;
+        }
+
+        // Width is the cooldown times the original, so a cooldown of 0.5 gives half width.
+        _displayBar.sizeDelta = new Vector2(
+            UserCombat.SpecialCooldown * _displayBarOriginal.x,
+            
+            _displayBarOriginal.y
+        );
+    }
+}
