@@ -19,7 +19,7 @@ public class Destructible : EntityBase
     
     EntityHealth _health;
     
-    void Start()
+    protected virtual void Start()
     {
         _health = GetComponent<EntityHealth>();
     }

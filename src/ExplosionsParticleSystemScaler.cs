@@ -17,5 +17,10 @@ public class ExplosionsParticleSystemScaler : MonoBehaviour
 	
 	private void Update () 
 	{
+		if (particlesScale == oldScale) return;
+		// Scales the child particle systems by the change since the recorded scale.
+		foreach (var system in GetComponentsInChildren<ParticleSystem>())
+			system.transform.localScale *= particlesScale / oldScale;
+		oldScale = particlesScale;
 	}
 }

@@ -11,8 +11,9 @@ public class ExplosiveBarrel : Destructible
     public float ExplosiveRadius;
     public float Damage;
     
-    private void Start()
+    protected override void Start()
     {
+        base.Start();
         ExplosiveBarrels.Add(this);
     }
 

@@ -168,9 +168,65 @@ public static class GameSaves {
     /// </summary>
     public static void LoadGame() {
         LoadOnLoadScene = true;
-        ChangeScene.SwitchScene(SceneManager.GetActiveScene().name);
+        LoadingScreen.ToggleSceneSwitch(SceneManager.GetActiveScene().name);
     }
 
+    /// <summary>
+    /// Applies the selected slot in SaveGame's layout. It runs from GameSaver.Start, which may come
+    /// before the player's own Start, so it only writes fields and transforms that Start keeps.
+    /// An empty slot leaves the scene as it is.
+    /// </summary>
     public static void InternalLoadGame() {
+        LoadOnLoadScene = false;
+        if (new FileInfo(SelectedSave).Length == 0)
+            return;
+
+        var stream = new ReadStream(SelectedSave);
+        float ReadFloat() => System.BitConverter.ToSingle(stream.ReadBytes(4), 0);
+        int ReadInt() => System.BitConverter.ToInt32(stream.ReadBytes(4), 0);
+        Vector3 ReadPosition() => new Vector3(ReadFloat(), ReadFloat(), ReadFloat());
+        Quaternion ReadRotation() => new Quaternion(ReadFloat(), ReadFloat(), ReadFloat(), ReadFloat());
+
+        // The saved objects take the place of the ones the reloaded scene placed.
+        foreach (var saveIdentity in Object.FindObjectsOfType<SaveIdentity>()) {
+            if (!saveIdentity.Forget)
+                Object.Destroy(saveIdentity.gameObject);
+        }
+
+        var templates = GameSaver.Templates;
+        while (stream.ReadByte() == 1) {
+            var template = templates[stream.ReadByte()];
+            var loaded = Object.Instantiate(template, ReadPosition(), ReadRotation());
+            if (stream.ReadByte() == 1) {
+                var health = loaded.GetComponent<EntityHealth>();
+                health.MaxHealth = ReadFloat();
+                health._health = ReadFloat();
+            }
+        }
+
+        stream.ReadByte();//Player block marker
+        var player = GameObject.FindGameObjectWithTag("Player");
+        player.transform.position = ReadPosition();
+        player.transform.rotation = ReadRotation();
+        player.GetComponentInChildren<Camera>().transform.rotation = ReadRotation();
+
+        var combat = player.GetComponent<UserCombat>();
+        var weapons = player.GetComponentsInChildren<Weapon>(true);
+        combat.Arsenal.Clear();
+        while (stream.ReadByte() == 1) {
+            var weaponType = (Weapon.WeaponEnum)stream.ReadByte();
+            var weapon = weapons.First(w => w.WeaponType == weaponType);
+            weapon.Ammo = ReadInt();
+            weapon.AmmoLeft = ReadInt();
+            weapon.MaxRounds = ReadInt();
+            combat.Arsenal.Add(weapon);
+        }
+
+        var playerHealth = player.GetComponent<EntityHealth>();
+        playerHealth.MaxHealth = ReadFloat();
+        playerHealth._health = ReadFloat();
+        playerHealth.MaxArmor = ReadFloat();
+        playerHealth.Armor = ReadFloat();
+        stream.Close();
     }
 }

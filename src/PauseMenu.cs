@@ -528,7 +528,7 @@ public class PauseMenu : MonoBehaviour
 		// The flag is set before reloading the active scene so the load is handled as a checkpoint
 		// restore. Resume runs first so time isn't left frozen.
 		GameSaves.LoadOnLoadScene = true;
-		ChangeScene.SwitchScene(SceneManager.GetActiveScene().name);
+		LoadingScreen.ToggleSceneSwitch(SceneManager.GetActiveScene().name);
 	}
 
 	public void Quit()

@@ -22,8 +22,8 @@ public class SpecialAttackDisplay : MonoBehaviour
             _displayBar.gameObject.SetActive(false);
             return;
         }
-        // While Health is truthy the bar keeps its current size and is not updated.
-        if (UserCombat.Singleton.Health)
+        // Until the player's health component is set the bar keeps its current size.
+        if (!UserCombat.Singleton.Health)
         {
             return;
         }

@@ -36,7 +36,7 @@ public class SpiderlingAnimations : Smashable
         // Footsteps wait for the AI's audio source to be idle, so they never cut off a cry.
         if (!_ai.AudioSource.isPlaying && Animator.GetBool(Walking) && !_stepCooldown)
         {
-            _ai.PlayFromCollection("Footsteps", AudioPriority.Normal);
+            _ai.PlayFromCollection("Footsteps", Enemy.AudioPriority.Normal);
             _stepCooldown = true;
             Invoke(nameof(EndStepCooldown), Animator.GetBool(Running) ? 0.2f : 0.4f);
         }

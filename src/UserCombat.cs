@@ -38,6 +38,14 @@ public class UserCombat : EntityBase, IDamage {
     private int _selectedWeaponIndex;
     private bool _selectedWithNoAmmo;
     private enum UpgradeEnum { Health, Ammo, Speed }
+    /// <summary>
+    /// The upgrade station's choices, by the int Upgrade takes: 0 Health, 1 Ammo, 2 Speed.
+    /// </summary>
+    public static class Upgrades {
+        public const int Axe = 0;
+        public const int Boulder = 1;
+        public const int Haunt = 2;
+    }
     private CameraShake _cameraShake;
 
     [HideInInspector]
