@@ -25,6 +25,11 @@ public class ShotgunMaster : Challenge {
         IsActive = false;
     }
 
+    [ChallengeTrigger("ShotgunPickup")]
+    public void OnShotgunPickupTrigger() {
+        IsActive = true;
+    }
+
     [ChallengeTrigger("EnemyKill")]
     public void OnKillTrigger() {
         if (UserCombat.Singleton.SelectedWeapon.WeaponType != Weapon.WeaponEnum.Shotgun) {

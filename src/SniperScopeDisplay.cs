@@ -163,13 +163,23 @@ public class SniperScopeDisplay : MonoBehaviour
 
     private void UpdateEnemyCross()
     {
-        // Only enemies with a registered target entry get a cross; all others are skipped.
-        foreach (var enemy in Enemy.Enemies)
+        // Crosses of enemies taken off the list (dead) go with them.
+        foreach (var stale in _enemyTargets.Where(t => !Enemy.Enemies.Contains(t.Enemy)).ToArray())
+        {
+            Destroy(stale.TargetCross);
+            _enemyTargets.Remove(stale);
+        }
+
+        // An enemy without a target entry gets its cross this frame, placed from the next one; the
+        // static list still holds destroyed enemies of an earlier scene, which are skipped.
+        foreach (var enemy in Enemy.Enemies.Where(e => e))
         {
             var matchingTarget = _enemyTargets.Where(t => t.Enemy == enemy).ToArray();
 
             if (!matchingTarget.Any())
             {
+                var cross = Instantiate(TargetOverLay, TargetParent.position, Quaternion.identity, TargetParent);
+                _enemyTargets.Add(new EnemyTarget { Enemy = enemy, TargetCross = cross, Display = cross.GetComponent<EnemyTargetDisplay>() });
                 continue;
             }
 

@@ -1,0 +1,76 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// A readable plaque: within 1.5 units the interaction key opens its pages on the plaque panel and
+/// turns them; it closes after the last page or on Escape.
+/// </summary>
+public class Plaque : MonoBehaviour
+{
+    /// <summary>
+    /// Static, so the one plaque panel shows while any plaque is being read.
+    /// </summary>
+    public static bool Used;
+
+    [Serializable]
+    public class PlaquePage
+    {
+        public string PageName;
+        [TextArea] public string Content;
+    }
+
+    public PlaquePage[] Pages;
+
+    /// <summary>
+    /// The page being read, or -1 while closed.
+    /// </summary>
+    private int _page = -1;
+
+    private void Update()
+    {
+        if (!UserCombat.Player) return;
+        if (_page >= 0)
+        {
+            // Re-registered every frame while reading, like the binoculars, so the interaction key
+            // and Escape stay bound; the empty text shows no prompt message.
+            HelpText.Add(new Prompt
+            {
+                Author = this,
+                Text = "",
+                AdditionalKeyCodes = new[] {KeyCode.Escape},
+                Callback = () =>
+                {
+                    if (!Input.GetKeyDown(KeyCode.Escape) && ++_page < Pages.Length)
+                    {
+                        PlaqueDisplay.SetContent(Pages[_page]);
+                        return;
+                    }
+
+                    _page = -1;
+                    Used = false;
+                    HelpText.Remove(this);
+                }
+            });
+        }
+        else if (Vector3.Distance(transform.position, UserCombat.Player.transform.position) < 1.5f)
+        {
+            HelpText.Add(new Prompt
+            {
+                Author = this,
+                Text = $"Press {KeyBind.Interaction} to read the plaque.",
+                Callback = () =>
+                {
+                    Used = true;
+                    _page = 0;
+                    PlaqueDisplay.SetContent(Pages[0]);
+                    // Swapped for the reading prompt on the next Update.
+                    HelpText.Remove(this);
+                }
+            });
+        }
+        else
+        {
+            HelpText.Remove(this);
+        }
+    }
+}

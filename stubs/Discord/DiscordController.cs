@@ -1,0 +1,4 @@
+// Stand-in for DiscordController (Discord Rich Presence asset): the presence service's component, plain here.
+public class DiscordController : UnityEngine.MonoBehaviour
+{
+}

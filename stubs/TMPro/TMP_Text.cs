@@ -1,0 +1,17 @@
+// Stand-in for TMPro.TMP_Text (TextMesh Pro): prints "[object name] text" when its text changes (the screen stand-in).
+using System;
+using UnityEngine;
+
+namespace TMPro
+{
+    public abstract class TMP_Text : MonoBehaviour
+    {
+        private string _text = "";
+        public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
+        public string text
+        {
+            get => _text;
+            set { if (value == _text) return; _text = value; Console.WriteLine($"[{gameObject.name}] {value}"); }
+        }
+    }
+}

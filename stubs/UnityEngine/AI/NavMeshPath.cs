@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.AI.NavMeshPath and NavMeshPathStatus (Unity engine): every path is complete here.
+namespace UnityEngine.AI
+{
+    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+
+    public sealed class NavMeshPath
+    {
+        public NavMeshPathStatus status { get; internal set; }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine.UI.Slider (Unity UI): a value that fires onValueChanged when it changes.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Slider : Selectable
+    {
+        [Serializable] public class SliderEvent : UnityEvent<float> { }
+        private float _value;
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public float value
+        {
+            get => _value;
+            set { if (value == _value) return; _value = value; onValueChanged.Invoke(value); }
+        }
+    }
+}
