@@ -89,6 +89,7 @@ public static class CampaignScene
         var capsule = player.AddComponent<CapsuleCollider>();
         capsule.height = 1;
         capsule.radius = 0.4f;
+        capsule.enabled = false; // UserCombat only sizes it; the controller is the body (else every trigger meets the player twice)
         player.AddComponent<FirstPersonController>();
         var combat = player.AddComponent<UserCombat>();
         Audio(combat);
@@ -387,7 +388,7 @@ public static class CampaignScene
         var enemy = Template(name);
         enemy.tag = "Enemy";
         enemy.layer = EnemyLayer;
-        enemy.AddComponent<NavMeshAgent>();
+        enemy.AddComponent<NavMeshAgent>().stoppingDistance = 1; // stops in front of its target, not inside it
         var body = enemy.AddComponent<BoxCollider>();
         body.center = center;
         body.size = size;

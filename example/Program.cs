@@ -24,7 +24,11 @@ while (!Application.HasQuit && (line = Console.ReadLine()) != null)
         foreach (var word in line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
         {
             var eq = word.IndexOf('=');
-            if (eq >= 0) { axes[name + word.Substring(0, eq)] = float.Parse(word.Substring(eq + 1), CultureInfo.InvariantCulture); name = ""; }
+            if (eq >= 0)
+            {
+                axes[name + word.Substring(0, eq)] = float.Parse(word.Substring(eq + 1), CultureInfo.InvariantCulture);
+                name = "";
+            }
             else if (Enum.TryParse(word, true, out KeyCode key) && name == "") held.Add(key);
             else name += word + " ";
         }

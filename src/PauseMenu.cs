@@ -269,7 +269,7 @@ public class PauseMenu : MonoBehaviour
 		for (var i = 0; i < resolutions.Length; i++)
 		{
 			ResolutionDropdown.options[i].text = ResToString(resolutions[i]);
-			ResolutionDropdown.value = i;
+			if (ResolutionDropdown.options[i].text == resSplit[0] + " x " + resSplit[1]) ResolutionDropdown.value = i;
 			ResolutionDropdown.options.Add(new Dropdown.OptionData(ResolutionDropdown.options[i].text));
 		}
 

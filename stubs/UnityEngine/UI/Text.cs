@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Text (Unity UI): prints "[object name] text" when its text changes (the screen stand-in).
+// Stand-in for UnityEngine.UI.Text (Unity UI): prints "[object name] text" when its text changes on screen or comes on screen (the screen stand-in).
 using System;
 
 namespace UnityEngine.UI
@@ -9,7 +9,10 @@ namespace UnityEngine.UI
         public string text
         {
             get => _text;
-            set { if (value == _text) return; _text = value; Console.WriteLine($"[{gameObject.name}] {value}"); }
+            set { if (value == _text) return; _text = value; if (enabled && gameObject.activeInHierarchy) Show(); }
         }
+        // Text that comes on screen is read too.
+        void OnEnable() { if (_text != "") Show(); }
+        void Show() => Console.WriteLine($"[{gameObject.name}] {_text}");
     }
 }
