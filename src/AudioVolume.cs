@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays the object's sounds at the saved effects volume.
+/// Sets the audio sources on the object and under it to the saved effects volume.
 /// </summary>
 public class AudioVolume : MonoBehaviour
 {

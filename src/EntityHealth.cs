@@ -23,8 +23,8 @@ public class EntityHealth : MonoBehaviour
     public float Health => _health;
 
     /// <summary>
-    /// Records the hit on the object's Smashable (it may sit on a child), which breaks apart toward
-    /// the direction, then applies the damage.
+    /// Records the hit on the object's Smashable (it may sit on a child), whose break-apart uses
+    /// them, then applies the damage.
     /// </summary>
     public void Damage(float damage, bool critical, Vector3 direction)
     {
