@@ -17,8 +17,8 @@ using Volume = UnityEngine.Experimental.Rendering.Volume;
 /// <summary>
 /// "Campaign": the player with its weapons, the HUD, the tagged objects the scripts look up, GameSaver with its templates,
 /// the pause menu and loading screen, and a Stromling, a health pickup and a shotgun pickup in front of the player.
-/// The public builders place the other game objects (tests use them after Build). Positions are floor points; the
-/// player stands at (0, 1, 0) facing +z.
+/// The public builders place the other game objects (tests use them after Build); they take floor points and lift what
+/// stands higher. The ground is the plane y = 0; the player's centre starts at (0, 1, 0), facing +z.
 /// </summary>
 public static class CampaignScene
 {
@@ -38,7 +38,7 @@ public static class CampaignScene
         FreeCamera(); // first, so F11 in its Update is read before UserCombat's in the same frame
         var ground = Obj("Ground", null, null, new Vector3(0, -0.5f, 0));
         ground.isStatic = true;
-        ground.AddComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+        ground.AddComponent<BoxCollider>().size = new Vector3(1000, 1, 1000);
         var sun = Obj("Sun", null, "PrimaryLight", new Vector3(0, 10, 0));
         sun.AddComponent<Light>();
         sun.AddComponent<HDAdditionalLightData>();
@@ -63,9 +63,10 @@ public static class CampaignScene
         saver._templates = BuildTemplates();
 
         var canvas = Obj("Canvas").transform;
-        var hud = Hud(canvas);
-        MenuParts.LoadingScreen(canvas); // outside the HUD, which the scene switch hides before its coroutine starts
+        // Before the HUD: its Escape check must see Binoculars.InUse before the help label's Escape callback clears it.
         MenuParts.PauseMenu(Obj("PauseMenu", canvas));
+        MenuParts.LoadingScreen(canvas); // outside the HUD, which the scene switch hides before its coroutine starts
+        var hud = Hud(canvas);
         Player(new Vector3(0, 1, 0), hud);
 
         Place("Stromling", new Vector3(0, 0, 10));
@@ -73,7 +74,10 @@ public static class CampaignScene
         WeaponPickup(Weapon.WeaponEnum.Shotgun, new Vector3(1, 0, 3));
     }
 
-    /// <summary>A live copy of one of GameSaver's templates (e.g. "Stromling", "Mech", "Spider", "HealthPickup").</summary>
+    /// <summary>
+    /// A live copy of one of GameSaver's templates, its root at position: "Stromling", "Mech", "Spider" (roots at their
+    /// feet), "HealthPickup", "ArmorPickup", "LaserAmmoPickup", "ShotgunAmmoPickup", "SniperAmmoPickup", "Grenade", "Lightning".
+    /// </summary>
     public static GameObject Place(string templateName, Vector3 position)
         => Object.Instantiate(Templates[templateName], position, Quaternion.identity);
 
@@ -352,7 +356,7 @@ public static class CampaignScene
         ai.Mask = SightMask;
         ai.FaceTarget = Obj("FaceTarget", m.transform, null, new Vector3(0, 1.5f, 0)).transform;
         ai.SpawnLocation = Obj("Muzzle", m.transform, null, new Vector3(0.5f, 1.8f, 0.9f)).transform; // outside its body
-        ai.Projectile = Projectile("MechBolt", 0, false);
+        ai.Projectile = Projectile("MechBolt", 0, null);
         ai.Flair = _flash;
         ai.RangedDamageProfile = new DamageProfile { Damage = 10, DestroyOnHit = true, MaxRange = 30, EffectOnHit = _hitFx };
         Obj("Mesh", m.transform).AddComponent<SkinnedMeshRenderer>();
@@ -377,7 +381,7 @@ public static class CampaignScene
         ai.Mask = SightMask;
         ai.FacePlayer = Obj("FacePlayer", s.transform, null, new Vector3(0, 0.5f, 0)).transform;
         ai.SpawnLocation = Obj("Spinneret", s.transform, null, new Vector3(0, 0.5f, 0.8f)).transform;
-        ai.Projectile = Projectile("Web", 0, false);
+        ai.Projectile = Projectile("Web", 0, null);
         ai.RangeWeaponDamageProfile = new DamageProfile { Damage = 8, DestroyOnHit = true, MaxRange = 20, EffectOnHit = _hitFx };
         Smashable(s.AddComponent<SpiderlingAnimations>(), s.transform, 4, false);
     }
@@ -424,15 +428,16 @@ public static class CampaignScene
         return kill;
     }
 
-    /// <summary>A flying projectile template: a trigger ball, no gravity; with damage, a DamageOnHit set as in the inspector.</summary>
-    private static GameObject Projectile(string name, float damage, bool damaging)
+    /// <summary>A flying projectile template: a trigger ball, no gravity; with a shooter, a DamageOnHit that spares it.</summary>
+    private static GameObject Projectile(string name, float damage, GameObject shooter)
     {
         var projectile = Engine.NewTemplate(name);
         projectile.layer = IgnoreRaycast;
         projectile.AddComponent<Rigidbody>().useGravity = false;
         Trigger(projectile, 0.2f);
-        if (!damaging) return projectile;
+        if (!shooter) return projectile;
         var hit = projectile.AddComponent<DamageOnHit>();
+        Set(hit, "_offender", shooter);
         Set(hit, "_damage", damage);
         Set(hit, "_destroyOnHit", true);
         Set(hit, "_effectOnHit", _hitFx);
@@ -491,12 +496,14 @@ public static class CampaignScene
         return pad;
     }
 
-    /// <summary>A 2x2 platform going from one point to the other and back in 4 s, carrying the player standing on it.</summary>
+    /// <summary>A 2x2 platform (its top at the points) going from one to the other and back in 4 s, carrying the player on it.</summary>
     public static MovingPlatform MovingPlatform(Vector3 from, Vector3 to)
     {
         var root = Obj("MovingPlatform");
         var platform = Obj("Platform", root.transform, null, from);
-        platform.AddComponent<BoxCollider>().size = new Vector3(2, 0.2f, 2);
+        var deck = platform.AddComponent<BoxCollider>(); // its top at the given points
+        deck.center = new Vector3(0, -0.1f, 0);
+        deck.size = new Vector3(2, 0.2f, 2);
         var rider = platform.AddComponent<BoxCollider>();
         rider.isTrigger = true;
         rider.center = new Vector3(0, 1, 0);
@@ -564,6 +571,7 @@ public static class CampaignScene
             brick.AddComponent<Rigidbody>();
             var build = brick.AddComponent<BuildBrick>();
             build.Area = area;
+            build.PickupRadius = 1.5f; // on the floor, a metre below the player's centre
             return build;
         }).ToArray();
         var connection = Obj("BrickConnection", area.transform, null, new Vector3(0, 0.1f, -1));
@@ -572,12 +580,15 @@ public static class CampaignScene
         return area;
     }
 
-    /// <summary>A cable socket: interact to pull a cable of 6 parts from it toward the socket 3 units to the right.</summary>
+    /// <summary>
+    /// A cable: interact to pull it from its start to the socket 0.9 to the right. (Its parts are laid 0.001 apart, so the
+    /// chain has next to no length and its end can only reach a socket within IKCable's 1-unit snap distance.)
+    /// </summary>
     public static IKCable Cable(Vector3 position)
     {
         var cable = Obj("Cable", null, null, position + Vector3.up).AddComponent<IKCable>();
         Set(cable, "_start", Obj("CableStart", cable.transform).transform);
-        Set(cable, "_end", Obj("CableEnd", null, null, position + new Vector3(3, 1, 0)).transform);
+        Set(cable, "_end", Obj("CableEnd", null, null, position + new Vector3(0.9f, 1, 0)).transform);
         var part = Engine.NewTemplate("CablePart");
         part.AddComponent<MeshCollider>();
         Set(cable, "_part", part);
@@ -649,6 +660,7 @@ public static class CampaignScene
         {
             var point = Obj("StrikePoint" + i, null, null, position);
             var agent = point.AddComponent<NavMeshAgent>();
+            agent.speed = 1; // the strike marks creep toward the player for 3 s; a minion landing within 1 unit hurts
             point.SetActive(false);
             return agent;
         }).ToArray());
@@ -669,7 +681,7 @@ public static class CampaignScene
         boss.FacePlayer = Obj("FacePlayer", obj.transform, null, Vector3.up).transform;
         boss.FireFrom = Obj("FireFrom", obj.transform, null, new Vector3(0, 1.5f, 2)).transform;
         boss.MeleeDistance = 3;
-        boss.Blast = Projectile("Blast", 15, true);
+        boss.Blast = Projectile("Blast", 15, obj);
         boss.HealthOnTransitions1 = 400;
         boss.HealthOnTransitions2 = 200;
         boss.SpawnAdsLocations = new List<Vector3> { position + new Vector3(4, 0, 0), position + new Vector3(-4, 0, 0) };
