@@ -99,6 +99,7 @@ public static class MenuParts
     {
         var loading = Obj("LoadingScreen", parent).AddComponent<LoadingScreen>();
         loading.LoadingScreenDisplay = Page("Loading", loading.gameObject);
+        loading.LoadingScreenDisplay.AddComponent<Text>().text = "Loading...";
         loading.ProgressBar = Obj("ProgressBar", loading.LoadingScreenDisplay.transform).AddComponent<Image>();
         return loading;
     }
@@ -111,10 +112,11 @@ public static class MenuParts
         return label.AddComponent<HelpTextObject>();
     }
 
-    /// <summary>A button that runs action when clicked (its inspector OnClick entry).</summary>
+    /// <summary>A button that runs action when clicked (its inspector OnClick entry), captioned with its name.</summary>
     public static Button Button(string name, GameObject parent, UnityAction action)
     {
         var button = Obj(name, parent.transform).AddComponent<Button>();
+        button.gameObject.AddComponent<Text>().text = name;
         if (action != null) button.onClick.AddListener(action);
         return button;
     }

@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>The player at the keyboard: one typed line is one frame of input.</summary>
+public static class Host
+{
+    /// <summary>Keys held ("W LeftShift Mouse0"), axes ("Mouse X=0.5"), "wait N" or "click NAME".</summary>
+    public static void Feed(string line)
+    {
+        line = line.Trim();
+        var held = new List<KeyCode>();
+        var axes = new Dictionary<string, float>();
+        var frames = 1;
+        if (line.StartsWith("wait ")) frames = int.Parse(line.Substring(5));
+        else if (line.StartsWith("click ")) Click(line.Substring(6).Trim());
+        else
+        {
+            // Words are key names; "Name=value" sets an axis, whose name may have spaces ("Mouse X=0.5").
+            var name = "";
+            foreach (var word in line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            {
+                var eq = word.IndexOf('=');
+                if (eq >= 0)
+                {
+                    axes[name + word.Substring(0, eq)] = float.Parse(word.Substring(eq + 1), CultureInfo.InvariantCulture);
+                    name = "";
+                }
+                else if (Enum.TryParse(word, true, out KeyCode key) && name == "") held.Add(key);
+                else name += word + " ";
+            }
+            if (name != "") Console.WriteLine($"(unknown input: {name.Trim()})");
+        }
+        Input.SetFrame(held, axes);
+        for (var i = 0; i < frames && !Application.HasQuit; i++) Engine.Frame();
+    }
+
+    private static void Click(string name)
+    {
+        var target = GameObject.Find(name);
+        if (!target)
+        {
+            Console.WriteLine($"(nothing named {name} to click)");
+            return;
+        }
+        // As Unity's event system does, an exception in a click handler is logged and the game goes on.
+        try
+        {
+            if (target.GetComponent<Button>() is Button button) button.onClick.Invoke();
+            else target.GetComponent<IPointerClickHandler>()?.OnPointerClick(new PointerEventData());
+        }
+        catch (Exception e)
+        {
+            Console.Error.WriteLine(e);
+        }
+    }
+}
