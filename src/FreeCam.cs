@@ -149,6 +149,8 @@ public class FreeCam : MonoBehaviour
         else if (Input.GetKeyDown(KeyCode.F2) && Input.GetKey(KeyCode.LeftControl))
         {
             Debug.Log("Starting video");
+            _start = _line.GetPosition(0);
+            _end = _line.GetPosition(1);
             _isRecording = true;
         }
         else

@@ -1,0 +1,204 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using static SceneKit;
+using Object = UnityEngine.Object;
+
+public class MediaTests
+{
+    /// <summary>Plays typed lines and returns what the frames logged as errors (exceptions in messages).</summary>
+    private static string Errors(params string[] lines)
+    {
+        var errors = new StringWriter();
+        var old = Console.Error;
+        Console.SetError(errors);
+        try { Play.Keys(lines); }
+        finally { Console.SetError(old); }
+        return errors.ToString();
+    }
+
+    /// <summary>The files whose full path begins with Screenshot's folder path (a private static of that name).</summary>
+    private static string[] Files(string folderField, string extension)
+    {
+        var folder = (string)typeof(Screenshot).GetField(folderField, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        return Directory.GetFiles(Play.Home, "*", SearchOption.AllDirectories)
+            .Where(file => file.StartsWith(folder) && file.EndsWith(extension)).ToArray();
+    }
+
+    /// <summary>Empties the screenshot and frame folders (Play.Home is shared by every test).</summary>
+    private static void ClearShots()
+    {
+        foreach (var file in Files("ScreenshotPath", "").Concat(Files("FramePath", ""))) File.Delete(file);
+    }
+
+    private static string Probe(string video)
+    {
+        var probe = Process.Start(new ProcessStartInfo("ffprobe", "-v error -select_streams v:0 " +
+            $"-show_entries stream=codec_name,width,nb_frames -of csv=p=0 \"{video}\"") { RedirectStandardOutput = true });
+        var result = probe.StandardOutput.ReadToEnd().Trim();
+        probe.WaitForExit();
+        return result;
+    }
+
+    /// <summary>An inactive object, so Awake waits (as for a scene object) until its fields are set and it is activated.</summary>
+    private static GameObject Inactive(string name, Vector3 position = default)
+    {
+        var obj = Obj(name, null, null, position);
+        obj.SetActive(false);
+        return obj;
+    }
+
+    [Fact]
+    public void Job49_FreeCamera_FliesFocusesStepsFramesAndMarksThePath()
+    {
+        Play.Start();
+        Assert.Empty(Errors("wait 2", "F11"));
+        Assert.True(FreeCam.Enabled);
+        Assert.Equal(0, Time.timeScale);
+        Assert.False(UserCombat.Singleton.HUD.activeSelf);
+        var view = FreeCam.Camera.transform;
+        Assert.Equal(1.6f, view.position.y, 3);
+
+        Play.Keys("Home", "W", "W LeftShift", "W", "E", "End");
+        Assert.True(Vector3.Distance(view.position, new Vector3(0, 1.7f, 0.5f)) < 1e-4f);
+        var line = Play.Find<LineRenderer>();
+        Assert.Equal(0, line.GetPosition(0).z, 3);
+        Assert.Equal(0.5f, line.GetPosition(1).z, 3);
+        Play.Keys("Mouse X=5", "wait 1");
+        Assert.Equal(10, view.eulerAngles.y, 3);
+
+        var dof = Play.Find<FreeCam>().PpStack.profile.GetSetting<DepthOfField>();
+        Play.Keys("Mouse ScrollWheel=0.1", "Mouse ScrollWheel=0.1", "wait 1", "Mouse ScrollWheel=-0.1");
+        Assert.Equal(10.25f, dof.focusDistance.value);
+
+        var time = Time.time;
+        Play.Keys("Tab", "wait 5");
+        Assert.Equal(Time.Step, Time.time - time, 5);
+        Assert.Equal(0, Time.timeScale);
+
+        // Leaving: FreeCam (built first) reads F11 before UserCombat, which it turns back on, runs again.
+        Play.Keys("F11");
+        Assert.False(FreeCam.Enabled);
+        Assert.True(UserCombat.Singleton.enabled && UserCombat.Singleton.HUD.activeSelf && UserCombat.Singleton.Camera.enabled);
+        Assert.Equal(1, Time.timeScale);
+        Play.Keys(Enumerable.Repeat("W", 30).ToArray());
+        Assert.True(UserCombat.Player.transform.position.z > 1);
+    }
+
+    [Fact]
+    public void Job50_Screenshot_F2InPlayBinocularsAndFreeCameraWritesPngs()
+    {
+        ClearShots();
+        Play.Start();
+        CampaignScene.Binoculars(new Vector3(0, 0, 1));
+        Play.Keys("wait 2", "F2");
+        Assert.Single(Files("ScreenshotPath", ".png"));
+        Play.Keys("E", "wait 1", "F2", "Escape", "wait 1");
+        Assert.Equal(2, Files("ScreenshotPath", ".png").Length);
+        Assert.Empty(Errors("F11", "F2", "wait 1", "F11"));
+        var shots = Files("ScreenshotPath", ".png");
+        Assert.Equal(3, shots.Length);
+        foreach (var shot in shots)
+        {
+            var png = File.ReadAllBytes(shot);
+            Assert.Equal(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, png.Take(8));
+            Assert.Equal("IHDR", System.Text.Encoding.ASCII.GetString(png, 12, 4));
+            Assert.Equal(new byte[] { 0, 0, 15, 0, 0, 0, 8, 112 }, png.Skip(16).Take(8)); // 3840 x 2160
+            Assert.Equal("IEND", System.Text.Encoding.ASCII.GetString(png, png.Length - 8, 4));
+        }
+    }
+
+    [Fact]
+    public void Job50_VideoRecording_CtrlF2InFreeCameraFollowsThePathAndEncodesH264()
+    {
+        ClearShots();
+        Play.Start();
+        var free = Play.Find<FreeCam>();
+        free.Width = 320;
+        free.Height = 180;
+        Play.Keys("wait 2", "F11", "Home", "W", "W", "W", "End", "LeftControl F2", "wait 30");
+        Assert.Contains("Starting video", Play.Output);
+        Assert.Equal(0.3f * 29 / 60, FreeCam.Camera.transform.position.z, 3); // 30 frames taken along the path
+        Assert.Equal(30, Files("FramePath", ".png").Length);
+        Assert.Empty(Errors("wait 30"));
+        var video = Assert.Single(Files("ScreenshotPath", ".mp4"));
+        Assert.Contains("Video saved to " + video, Play.Output);
+        Assert.Equal("h264,320,60", Probe(video));
+        Assert.Empty(Files("FramePath", ".png"));
+    }
+
+    [Fact]
+    public void Job51_DepthOfFieldAutoFocus_StepsToTheHitAndCapsAtRange()
+    {
+        Play.Start();
+        var volume = Obj("Dof").AddComponent<PostProcessVolume>();
+        var dof = volume.profile.AddSettings<DepthOfField>();
+        var camera = Inactive("DofCamera", new Vector3(50, 1, 0));
+        var focus = camera.AddComponent<DofAutoFocus>();
+        Set(focus, "_profile", volume);
+        Set(focus, "_lerpSpeedMultiplier", 0.5f);
+        Set(focus, "_maxDistance", 20f);
+        Set(focus, "_mask", (LayerMask)1);
+        camera.SetActive(true);
+        var wall = Obj("Wall", null, null, new Vector3(50, 1, 8));
+        wall.AddComponent<BoxCollider>();
+
+        Play.Keys("wait 5");
+        Assert.Equal(2.5f, dof.focusDistance.value, 3);
+        Play.Keys("wait 20");
+        Assert.Equal(7.5f, dof.focusDistance.value, 3); // the wall's face, not overshot
+        Object.Destroy(wall);
+        Play.Keys("wait 40"); // nothing hit: the ray's zero point lies 50 away, past the 20 range
+        Assert.Equal(20, dof.focusDistance.value, 3);
+    }
+
+    [Fact]
+    public void Job52_Hud_WeaponIconObjectiveBarAndCameraSwitch()
+    {
+        Play.Start();
+        var icon = GameObject.Find("WeaponIcon").GetComponent<Image>();
+        var background = GameObject.Find("ObjectiveBackground");
+        Play.Keys("wait 2");
+        var combat = UserCombat.Singleton;
+        Assert.Same(combat.Rifle.Icon, icon.sprite);
+        Play.Keys("Alpha2", "wait 65");
+        Assert.Same(combat.Shotgun.Icon, icon.sprite);
+
+        var bar = GameObject.Find("ObjectiveBar").GetComponent<Image>();
+        Assert.False(background.activeSelf);
+        var boss = CampaignScene.MechBoss(new Vector3(0, 0, 80));
+        Play.Keys("wait 1");
+        Assert.Equal(1, bar.fillAmount);
+        boss.GetComponent<EntityHealth>().Damage(125);
+        Play.Keys("wait 1");
+        Assert.Equal(0.75f, bar.fillAmount, 3);
+        Assert.True(background.activeSelf);
+        Object.Destroy(boss.gameObject);
+        Play.Keys("wait 2");
+        Assert.Equal(0, bar.fillAmount);
+        Assert.False(background.activeSelf);
+
+        var first = Obj("CameraA");
+        var second = Obj("CameraB");
+        second.SetActive(false);
+        var cameras = Inactive("SwitchCamera");
+        var switcher = cameras.AddComponent<CameraSwitch>();
+        switcher.objects = new[] { first, second };
+        switcher.text = Obj("CameraName").AddComponent<Text>();
+        cameras.AddComponent<Button>().onClick.AddListener(switcher.NextCamera);
+        cameras.SetActive(true);
+        Assert.Contains("[CameraName] CameraA", Play.Output);
+        Play.Keys("click SwitchCamera");
+        Assert.True(second.activeSelf && !first.activeSelf);
+        Assert.Equal("CameraB", switcher.text.text);
+        Play.Keys("click SwitchCamera");
+        Assert.True(first.activeSelf && !second.activeSelf);
+    }
+}
