@@ -43,7 +43,7 @@ public static class Screenshot {
     /// <summary>
     /// Pipes the frames to ffmpeg in the given order and writes an H.264 MP4 beside the screenshots;
     /// quality is the CRF (lower is better). The frames are deleted afterwards, or kept if ffmpeg
-    /// fails.
+    /// fails (its unfinished video is removed).
     /// </summary>
     public static void MakeVideo(string[] images, int frameRate, int quality) {
         Directory.CreateDirectory(ScreenshotPath);
@@ -64,6 +64,7 @@ public static class Screenshot {
         ffmpeg.StandardInput.Close();
         ffmpeg.WaitForExit();
         if (ffmpeg.ExitCode != 0) {
+            File.Delete(output);
             Debug.Log($"ffmpeg failed ({ffmpeg.ExitCode}); frames kept in {FramePath}");
             return;
         }

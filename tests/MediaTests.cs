@@ -19,17 +19,23 @@ public class MediaTests
         var errors = new StringWriter();
         var old = Console.Error;
         Console.SetError(errors);
-        try { Play.Keys(lines); }
-        finally { Console.SetError(old); }
+        try
+        {
+            Play.Keys(lines);
+        }
+        finally
+        {
+            Console.SetError(old);
+        }
         return errors.ToString();
     }
 
     /// <summary>The files whose full path begins with Screenshot's folder path (a private static of that name).</summary>
     private static string[] Files(string folderField, string extension)
     {
+        var files = Directory.GetFiles(Play.Home, "*", SearchOption.AllDirectories); // Play first: it points HOME there
         var folder = (string)typeof(Screenshot).GetField(folderField, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        return Directory.GetFiles(Play.Home, "*", SearchOption.AllDirectories)
-            .Where(file => file.StartsWith(folder) && file.EndsWith(extension)).ToArray();
+        return files.Where(file => file.StartsWith(folder) && file.EndsWith(extension)).ToArray();
     }
 
     /// <summary>Empties the screenshot and frame folders (Play.Home is shared by every test).</summary>
@@ -93,6 +99,32 @@ public class MediaTests
     }
 
     [Fact]
+    public void FreeCamera_HeldTabRunsPlay_FocusStopsAtItsLimits_EscapeShowsGraphicsAndHoldsTheCamera()
+    {
+        Play.Start();
+        Play.Keys("wait 2", "F11");
+        var time = Time.time;
+        Play.Keys(Enumerable.Repeat("Tab", 200).ToArray());
+        Assert.Equal(21 * Time.Step, Time.time - time, 4); // one step, then every frame from the 180th on
+        Assert.Equal(1, Time.timeScale);
+
+        var dof = Play.Find<FreeCam>().PpStack.profile.GetSetting<DepthOfField>();
+        Play.Keys(Enumerable.Repeat("Mouse ScrollWheel=-1", 50).ToArray());
+        Assert.Equal(0.75f, dof.focusDistance.value);
+        Play.Keys(Enumerable.Repeat("Mouse ScrollWheel=1", 200).ToArray());
+        Assert.Equal(39.5f, dof.focusDistance.value);
+
+        var view = FreeCam.Camera.transform;
+        var z = view.position.z;
+        Play.Keys("Escape", "W", "W");
+        Assert.True(GameObject.Find("GraphicsPage"));
+        Assert.Equal(z, view.position.z);
+        Play.Keys("Escape", "W");
+        Assert.Null(GameObject.Find("GraphicsPage"));
+        Assert.Equal(z + 0.1f, view.position.z, 4);
+    }
+
+    [Fact]
     public void Job50_Screenshot_F2InPlayBinocularsAndFreeCameraWritesPngs()
     {
         ClearShots();
@@ -132,6 +164,22 @@ public class MediaTests
         Assert.Contains("Video saved to " + video, Play.Output);
         Assert.Equal("h264,320,60", Probe(video));
         Assert.Empty(Files("FramePath", ".png"));
+    }
+
+    [Fact]
+    public void VideoRecording_F2DeleteStops_FailedEncodingKeepsTheFrames()
+    {
+        ClearShots();
+        Play.Start();
+        var free = Play.Find<FreeCam>();
+        free.Width = 320;
+        free.Height = 180;
+        free.LengthInFrames = 0; // no set length: only F2 with Delete ends it
+        free.Quality = -5; // a CRF ffmpeg refuses
+        Assert.Empty(Errors("wait 2", "F11", "LeftControl F2", "wait 5", "F2 Delete", "wait 5"));
+        Assert.Contains("ffmpeg failed (1)", Play.Output);
+        Assert.Equal(6, Files("FramePath", ".png").Length);
+        Assert.Empty(Files("ScreenshotPath", ".mp4"));
     }
 
     [Fact]
@@ -200,5 +248,121 @@ public class MediaTests
         Assert.Equal("CameraB", switcher.text.text);
         Play.Keys("click SwitchCamera");
         Assert.True(first.activeSelf && !second.activeSelf);
+    }
+
+    [Fact]
+    public void Job53_ExplosionEffects_LightCurveRendererQueueScaleAndFps()
+    {
+        Play.Start();
+        var flash = Obj("ExplosionLight");
+        var light = flash.AddComponent<Light>();
+        flash.AddComponent<ExplosionsLightCurves>().GraphIntensityMultiplier = 2;
+        var smoke = Obj("Smoke");
+        var renderer = smoke.AddComponent<Renderer>();
+        renderer.material = new Material();
+        smoke.AddComponent<ExplosionsDeactivateRendererByTime>();
+        var queue = smoke.AddComponent<ExplosionsShaderQueue>();
+        var decal = Obj("Decal").AddComponent<Projector>();
+        decal.material = new Material();
+        decal.gameObject.AddComponent<ExplosionsShaderQueue>();
+        var scaler = Obj("Explosion").AddComponent<ExplosionsParticleSystemScaler>();
+        var sparks = Obj("Sparks", scaler.transform).AddComponent<ParticleSystem>();
+        var fps = Obj("Fps").AddComponent<ExplosionsFPS>();
+
+        Assert.Empty(Errors("wait 1"));
+        Assert.Equal(1, (float)Get(fps, "fps"));
+        Assert.Equal(2001, renderer.material.renderQueue);
+        Assert.Equal(2000, decal.material.renderQueue); // a projector's queue waits 0.1 s
+        scaler.particlesScale = 2;
+        Play.Keys("wait 29");
+        Assert.Equal(1, light.intensity, 3); // half way up the curve, doubled
+        Assert.Equal(2001, decal.material.renderQueue);
+        Assert.Equal(2, sparks.transform.localScale.x, 3);
+        scaler.particlesScale = 3;
+        Play.Keys("wait 29");
+        Assert.True(renderer.enabled);
+        Play.Keys("wait 1");
+        Assert.False(renderer.enabled); // off one second after enable
+        Assert.Equal(3, sparks.transform.localScale.x, 3);
+        Play.Keys("wait 30");
+        Assert.InRange((float)Get(fps, "fps"), 60, 61); // frames counted over a second of float steps
+        Assert.Equal(2, light.intensity, 3);
+        queue.enabled = false;
+        Assert.Equal(-1, renderer.material.renderQueue);
+
+        smoke.SetActive(false);
+        smoke.SetActive(true);
+        flash.SetActive(false);
+        flash.SetActive(true);
+        Play.Keys("wait 1");
+        Assert.True(renderer.enabled);
+        Assert.True(light.intensity < 0.01f);
+    }
+
+    [Fact]
+    public void Job54_Loaders_MenuUiLevelResetUrlAndScene()
+    {
+        Play.Start();
+        var loader = Inactive("MenuLoader");
+        loader.AddComponent<MenuSceneLoader>().menuUI = Engine.NewTemplate("MenuUI");
+        loader.SetActive(true);
+        Assert.NotNull(GameObject.Find("MenuUI(Clone)"));
+
+        Obj("Reset").AddComponent<LevelReset>();
+        Assert.Empty(Errors(Enumerable.Repeat("W", 30).ToArray()));
+        Assert.True(UserCombat.Player.transform.position.z > 1);
+        Play.Keys("click Reset", "wait 2");
+        Assert.Null(GameObject.Find("Reset"));
+        Assert.Equal(0, UserCombat.Player.transform.position.z, 3);
+        Assert.Equal("Campaign", SceneManager.GetActiveScene().name);
+
+        var links = Obj("Links").AddComponent<SceneAndURLLoader>();
+        Obj("Website").AddComponent<Button>().onClick.AddListener(() => links.LoadURL("https://example.com/game"));
+        Obj("ToMenu").AddComponent<Button>().onClick.AddListener(() => links.SceneLoad("Main Menu"));
+        Play.Keys("click Website");
+        Assert.Contains("OpenURL https://example.com/game", Play.Output);
+        Play.Keys("click ToMenu", "wait 2");
+        Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);
+        Assert.NotNull(Play.Find<MainMenu>());
+    }
+
+    [Fact]
+    public void Job55_Networking_StaysOffAndTheHostFiresAsOffline()
+    {
+        float Shot()
+        {
+            Assert.Empty(Errors("wait 2", "Mouse0", "wait 30"));
+            var rifle = UserCombat.Singleton.Rifle;
+            Assert.Equal(rifle.MaxRounds - 1, rifle.Ammo);
+            var stromling = Play.Find<StromlingAI>().GetComponent<EntityHealth>();
+            Assert.True(stromling._health < stromling.MaxHealth);
+            return stromling._health;
+        }
+
+        Play.Start();
+        var offline = Shot();
+        Assert.False(MultiplayerManager.Networking);
+        Play.Start();
+        MultiplayerManager.Networking = true; // in this test only: the game never switches it on
+        try
+        {
+            Assert.Equal(offline, Shot());
+            Assert.Same(Play.Find<UserNetworking>(), UserCombat.Networking);
+        }
+        finally
+        {
+            MultiplayerManager.Networking = false;
+        }
+    }
+
+    [Fact]
+    public void Job56_DiscordPresence_PresetsFindTheirController()
+    {
+        Play.Start();
+        var discord = Obj("Discord");
+        discord.AddComponent<DiscordController>();
+        var presets = discord.AddComponent<DiscordRichPresets>();
+        Assert.Empty(Errors("wait 10"));
+        Assert.True(presets.enabled && presets.GetComponent<DiscordController>());
     }
 }
