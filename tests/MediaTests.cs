@@ -89,7 +89,7 @@ public class MediaTests
         Assert.Equal(Time.Step, Time.time - time, 5);
         Assert.Equal(0, Time.timeScale);
 
-        // Leaving: FreeCam (built first) reads F11 before UserCombat, which it turns back on, runs again.
+        // Leaving: FreeCam (built first) turns UserCombat back on, whose own F11 must not re-enter this frame.
         Play.Keys("F11");
         Assert.False(FreeCam.Enabled);
         Assert.True(UserCombat.Singleton.enabled && UserCombat.Singleton.HUD.activeSelf && UserCombat.Singleton.Camera.enabled);
@@ -157,7 +157,7 @@ public class MediaTests
         free.Height = 180;
         Play.Keys("wait 2", "F11", "Home", "W", "W", "W", "End", "LeftControl F2", "wait 30");
         Assert.Contains("Starting video", Play.Output);
-        Assert.Equal(0.3f * 29 / 60, FreeCam.Camera.transform.position.z, 3); // 30 frames taken along the path
+        Assert.Equal(0.3f * 29 / 60, FreeCam.Camera.transform.position.z, 3); // frame 30 of 60 is taken 29/60 along the path
         Assert.Equal(30, Files("FramePath", ".png").Length);
         Assert.Empty(Errors("wait 30"));
         var video = Assert.Single(Files("ScreenshotPath", ".mp4"));
