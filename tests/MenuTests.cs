@@ -48,6 +48,9 @@ public class MenuTests
 
     private static string Setting(string name) => GameSettings.GetSetting(name);
 
+    /// <summary>A saved number, read as the game reads it.</summary>
+    private static float Number(string name) => float.Parse(GameSettings.GetSetting(name));
+
     private static T Ui<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
 
     private static PostProcessProfile Post => Ui<PostProcessVolume>("MainPP").profile;
@@ -149,7 +152,7 @@ public class MenuTests
 
         // Saved values come back with the next launch.
         Play.Keys("click Medium", "click Grain Off");
-        QualitySettings.shadows = ShadowQuality.All;
+        QualitySettings.shadows = ShadowQuality.All; // the stand-in outlives Play.Start; a new process starts here
         Start();
         Assert.False(Post.GetSetting<Grain>().enabled.value);
         Assert.True(Post.GetSetting<MotionBlur>().enabled.value);
@@ -165,19 +168,19 @@ public class MenuTests
         Ui<Slider>("MasterVolume").value = 0.25f;
         Ui<Slider>("DialogVolume").value = 0.5f;
         Assert.Equal(0.25f, AudioListener.volume);
-        Assert.Equal("0.25", Setting("MasterSound"));
-        Assert.Equal("0.5", Setting("DialogSound"));
+        Assert.Equal(0.25f, Number("MasterSound"));
+        Assert.Equal(0.5f, Number("DialogSound"));
 
         Play.Keys("click SoundBack", "click GameplayMenu");
         Ui<Slider>("FOV").value = 0.5f;
         Assert.Equal(50, UserCombat.Player.GetComponentInChildren<Camera>().fieldOfView);
-        Assert.Equal("0.5", Setting("FOV"));
+        Assert.Equal(0.5f, Number("FOV"));
 
         Play.Keys("click GameplayBack", "click GraphicsMenu", "click Windowed");
         Ui<Slider>("Brightness").value = 0.75f;
         Ui<Dropdown>("Resolution").value = 0;
         Assert.Equal(0.75f, Post.GetSetting<ColorGrading>().postExposure.value);
-        Assert.Equal("0.75", Setting("Brightness"));
+        Assert.Equal(0.75f, Number("Brightness"));
         Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
         Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
         Assert.Equal("1280x720", Setting("Resolution"));
@@ -193,6 +196,7 @@ public class MenuTests
         Play.Keys("wait 1");
         Assert.Equal((1280, 720, true), (Screen.width, Screen.height, Screen.fullScreen));
         Assert.Equal(0.25f, Play.Find<PauseMenu>().MasterValueSlider.value);
+        Assert.Equal(50, UserCombat.Player.GetComponentInChildren<Camera>().fieldOfView);
         Assert.Equal(0, Play.Find<PauseMenu>().ResolutionDropdown.value);
         Screen.SetResolution(1920, 1080, true);
     }
@@ -243,8 +247,8 @@ public class MenuTests
 
         GameSettings.SetSetting("Brightness", 0.5f);
         GameSettings.SetSetting("Extra", 3);
-        Assert.Equal("0.5", Setting("Brightness"));
-        Assert.Equal("0.5", GameSettings.CachedSettings["Brightness"]);
+        Assert.Equal(0.5f, Number("Brightness"));
+        Assert.Equal(0.5f, float.Parse(GameSettings.CachedSettings["Brightness"]));
         Assert.Equal("3", Setting("Extra"));
         Assert.Contains("MeleeAttackKeyBind=F", File.ReadAllLines(SettingsFile));
     }
@@ -255,7 +259,7 @@ public class MenuTests
         Fresh();
         GameSettings.SetSetting("Brightness", 0.5f);
         Start();
-        Assert.Equal("0.5", Setting("Brightness"));
+        Assert.Equal(0.5f, Number("Brightness"));
 
         File.WriteAllLines(SettingsFile, File.ReadAllLines(SettingsFile).Where(line => !line.StartsWith("FOV=")));
         Start();
@@ -273,30 +277,32 @@ public class MenuTests
     public void Job8_SaveAndLoad_F8RestoresObjectsPoseArsenalAndHealth()
     {
         Fresh();
-        var stromling = Play.Find<StromlingAI>().GetComponent<EntityHealth>();
-        Play.Keys("Mouse0", "wait 30", "Mouse X=3 Mouse Y=1", "F7", "wait 1");
-        Assert.Contains("Save complete", Play.Output);
         var player = UserCombat.Singleton;
-        var (pose, turn, look) = (player.transform.position, player.transform.forward, player.Camera.transform.forward);
-        var (ammo, health) = (player.Rifle.Ammo, stromling.Health);
-        Assert.True(health < 100);
-
-        // Walk, shoot, be hurt and lose a weapon; then load.
-        Play.Keys(Hold("W Mouse X=2 Mouse Y=-1", 20));
-        Play.Keys("Mouse0", "wait 30", "Mouse0", "wait 1");
+        var stromling = Play.Find<StromlingAI>().GetComponent<EntityHealth>();
+        Play.Keys("Mouse0", "wait 30");
+        Play.Keys(Hold("W Mouse X=3 Mouse Y=1", 10));
         player.GetComponent<EntityHealth>().Damage(40);
         player.Arsenal.Remove(player.Sniper);
-        Assert.NotEqual(ammo, player.Rifle.Ammo);
+        Play.Keys("F7", "wait 1");
+        Assert.Contains("Save complete", Play.Output);
+        var (pose, turn, look) = (player.transform.position, player.transform.forward, player.Camera.transform.forward);
+        var (ammo, health) = (player.Rifle.Ammo, stromling.Health);
+        Assert.True(ammo < 60 && health < 100);
+
+        // Walk, shoot, be hurt and take the sniper back; then load.
+        Play.Keys(Hold("S Mouse X=-2 Mouse Y=-1", 20));
+        Play.Keys("Mouse0", "wait 30", "Mouse0", "wait 1");
+        player.GetComponent<EntityHealth>().Damage(10);
+        player.Arsenal.Add(player.Sniper);
         Play.Keys("F8", "wait 10");
 
         player = UserCombat.Singleton;
         Assert.True(Vector3.Distance(pose, player.transform.position) < 0.01f);
         Assert.True(Vector3.Distance(turn, player.transform.forward) < 0.01f && Vector3.Distance(look, player.Camera.transform.forward) < 0.01f);
         Assert.Equal(ammo, player.Rifle.Ammo);
-        Assert.Equal(new[] { Weapon.WeaponEnum.Laser, Weapon.WeaponEnum.Shotgun, Weapon.WeaponEnum.Sniper },
-            player.Arsenal.Select(weapon => weapon.WeaponType));
+        Assert.Equal(new[] { Weapon.WeaponEnum.Laser, Weapon.WeaponEnum.Shotgun }, player.Arsenal.Select(weapon => weapon.WeaponType));
         var body = player.GetComponent<EntityHealth>();
-        Assert.Equal((100f, 25f), (body.Health, body.Armor));
+        Assert.Equal((85f, 0f), (body.Health, body.Armor));
         Assert.Equal(health, Assert.Single(Object.FindObjectsOfType<StromlingAI>()).GetComponent<EntityHealth>().Health);
         Assert.Single(Object.FindObjectsOfType<HealthPickup>());
     }
@@ -305,6 +311,7 @@ public class MenuTests
     public void Job8_LoadCheckPoint_FromPauseMenuRestoresAndResumes()
     {
         Fresh();
+        Play.Keys(Hold("W", 20));
         Play.Keys("F7", "wait 1");
         var pose = UserCombat.Singleton.transform.position;
         Play.Keys(Hold("W", 20));
