@@ -1,8 +1,6 @@
-using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Experimental.Rendering;
 using UnityEngine.Experimental.Rendering.HDPipeline;
@@ -19,27 +17,12 @@ public class MenuTests
 
     private static string SaveFile(int slot) => (string)typeof(GameSaves).GetField("SavePath", Hidden).GetValue(null) + "game" + slot;
 
-    /// <summary>PauseMenu's static table of option buttons as a new process has it, kept before any test starts.</summary>
-    private static Hashtable _buttonTable;
-
-    [ModuleInitializer]
-    internal static void KeepButtonTable() => _buttonTable = new Hashtable(ButtonTable);
-
-    private static IDictionary ButtonTable => (IDictionary)typeof(PauseMenu).GetField("RegisteredButtonPresses", Hidden).GetValue(null);
-
-    /// <summary>Play.Start, then the option-button table filled again (Play.Start empties static dictionaries).</summary>
-    private static void Start(string scene = "Campaign")
-    {
-        Play.Start(scene);
-        foreach (DictionaryEntry entry in _buttonTable) ButtonTable[entry.Key] = entry.Value;
-    }
-
     /// <summary>Starts a scene as a first launch would find it: no settings file, empty save slots; one frame played.</summary>
     private static void Fresh(string scene = "Campaign")
     {
         File.Delete(SettingsFile);
         for (var i = 1; i <= 4; i++) File.Delete(SaveFile(i));
-        Start(scene);
+        Play.Start(scene);
         Play.Keys("wait 1");
     }
 
@@ -153,7 +136,7 @@ public class MenuTests
         // Saved values come back with the next launch.
         Play.Keys("click Medium", "click Grain Off");
         QualitySettings.shadows = ShadowQuality.All; // the stand-in outlives Play.Start; a new process starts here
-        Start();
+        Play.Start();
         Assert.False(Post.GetSetting<Grain>().enabled.value);
         Assert.True(Post.GetSetting<MotionBlur>().enabled.value);
         Assert.Equal(ShadowQuality.HardOnly, QualitySettings.shadows);
@@ -192,7 +175,7 @@ public class MenuTests
 
         // The next launch shows the saved values and sets the saved resolution.
         Screen.SetResolution(1920, 1080, false);
-        Start();
+        Play.Start();
         Play.Keys("wait 1");
         Assert.Equal((1280, 720, true), (Screen.width, Screen.height, Screen.fullScreen));
         Assert.Equal(0.25f, Play.Find<PauseMenu>().MasterValueSlider.value);
@@ -213,7 +196,7 @@ public class MenuTests
         Assert.Equal("V", Setting("MeleeAttackKeyBind"));
         Assert.Contains("[Melee key] V", Play.Output);
 
-        Start();
+        Play.Start();
         Assert.Equal(KeyCode.V, KeyBind.Melee);
         Play.Keys("wait 1");
         Pause("OpenSettings", "ControlMenu", "ResetDefault");
@@ -258,17 +241,17 @@ public class MenuTests
     {
         Fresh();
         GameSettings.SetSetting("Brightness", 0.5f);
-        Start();
+        Play.Start();
         Assert.Equal(0.5f, Number("Brightness"));
 
         File.WriteAllLines(SettingsFile, File.ReadAllLines(SettingsFile).Where(line => !line.StartsWith("FOV=")));
-        Start();
+        Play.Start();
         Assert.Equal("1", Setting("FOV"));
         Assert.Equal("1", Setting("Brightness"));
 
         GameSettings.SetSetting("Brightness", 0.5f);
         File.AppendAllLines(SettingsFile, new[] { "garbage" });
-        Start();
+        Play.Start();
         Assert.Equal("1", Setting("Brightness"));
         Assert.DoesNotContain("garbage", File.ReadAllLines(SettingsFile));
     }
@@ -329,7 +312,7 @@ public class MenuTests
         Play.Keys("Mouse0", "wait 30");
         Play.Keys(Hold("W", 20));
         Play.Keys("F7", "wait 1");
-        Start("Main Menu");
+        Play.Start("Main Menu");
         Play.Keys("wait 1", "Space", "wait 1", "click Slot3", "wait 10");
         Play.Keys(Hold("W", 20));
         Play.Keys("F8", "wait 10");

@@ -30,9 +30,17 @@ public static class Play
                 RuntimeHelpers.RunClassConstructor(type.TypeHandle);
                 return type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
             })
-            .Where(field => !field.IsLiteral).Select(field => (field, field.GetValue(null))).ToArray();
+            .Where(field => !field.IsLiteral).Select(field => (field, Contents(field.GetValue(null)))).ToArray();
         Scenes.Register();
     }
+
+    /// <summary>A static's value, or a static collection's items, as they are now.</summary>
+    private static object Contents(object value) => value switch
+    {
+        IList list and not Array => list.Cast<object>().ToArray(),
+        IDictionary dictionary => dictionary.Keys.Cast<object>().Select(key => new DictionaryEntry(key, dictionary[key])).ToArray(),
+        _ => value
+    };
 
     /// <summary>What the run printed (log and UI text) since the scene started.</summary>
     public static string Output => _output.ToString();
@@ -43,8 +51,16 @@ public static class Play
         foreach (var (field, value) in Statics)
         {
             var current = field.GetValue(null);
-            if (current is IList list && current is not Array) list.Clear();
-            else if (current is IDictionary dictionary) dictionary.Clear();
+            if (current is IList list && current is not Array)
+            {
+                list.Clear();
+                foreach (var item in (object[])value) list.Add(item);
+            }
+            else if (current is IDictionary dictionary)
+            {
+                dictionary.Clear();
+                foreach (DictionaryEntry entry in (DictionaryEntry[])value) dictionary.Add(entry.Key, entry.Value);
+            }
             else if (!field.IsInitOnly) field.SetValue(null, value);
         }
         Engine.Reset();
