@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using BansheeGz.BGSpline.Components;
+using BansheeGz.BGSpline.Curve;
 using DigitalRuby.LightningBolt;
 using RootMotion.FinalIK;
 using TMPro;
@@ -483,8 +485,8 @@ public static class CampaignScene
     /// <summary>An upgrade station: interact, then 1/2/3 picks health, ammo or speed.</summary>
     public static Upgrade UpgradeStation(Vector3 position) => Obj("UpgradeStation", null, null, position).AddComponent<Upgrade>();
 
-    /// <summary>A jump pad trigger that launches the player with falling jumps.</summary>
-    public static JumpPad JumpPad(Vector3 position)
+    /// <summary>A jump pad trigger that launches the player with falling jumps, or given ride points carries the player along a curve through them.</summary>
+    public static JumpPad JumpPad(Vector3 position, params Vector3[] ride)
     {
         var obj = Obj("JumpPad", null, null, position);
         Trigger(obj, 0.75f);
@@ -493,7 +495,21 @@ public static class CampaignScene
         pad.Force = 6;
         pad.Rate = 0.1f;
         pad.PeakHeight = 5;
+        if (ride.Length == 0) return pad;
+        pad.Rate = 0.01f;
+        pad.Curve = Curve(GameObject.FindGameObjectWithTag("Player").transform, ride);
+        pad.Curve.gameObject.SetActive(false); // shown while riding: its cursor moves the player
         return pad;
+    }
+
+    /// <summary>A BG curve through the points whose cursor moves mover.</summary>
+    private static BGCurve Curve(Transform mover, Vector3[] points)
+    {
+        var curve = Obj("Curve").AddComponent<BGCurve>();
+        foreach (var point in points) curve.AddPoint(point);
+        curve.gameObject.AddComponent<BGCcMath>();
+        curve.gameObject.AddComponent<BGCcCursorObjectTranslate>().ObjectToManipulate = mover;
+        return curve;
     }
 
     /// <summary>A 2x2 platform (its top at the points) going from one to the other and back in 4 s, carrying the player on it.</summary>
@@ -536,14 +552,20 @@ public static class CampaignScene
         return plaque;
     }
 
-    /// <summary>Zoom binoculars: their own camera, placed at the eyepiece when used, and the saver's depth-of-field volume.</summary>
-    public static Binoculars Binoculars(Vector3 position)
+    /// <summary>
+    /// Zoom binoculars: their own camera, placed at the eyepiece when used, and the saver's depth-of-field volume; given
+    /// glide points, the camera glides along a curve through them instead.
+    /// </summary>
+    public static Binoculars Binoculars(Vector3 position, params Vector3[] glide)
     {
         var binoculars = Obj("Binoculars", null, null, position).AddComponent<Binoculars>();
         binoculars.Camera = Obj("BinocularsCamera", binoculars.transform, null, new Vector3(0, 1.6f, 0)).AddComponent<Camera>();
         binoculars.Camera.enabled = false;
         binoculars.CameraPos = Obj("Eyepiece", binoculars.transform, null, new Vector3(0, 1.6f, 0.3f)).transform;
         binoculars.BinocularsDof = _binocularsDof;
+        if (glide.Length == 0) return binoculars;
+        binoculars.UseCurve = true;
+        binoculars.Curve = Curve(binoculars.Camera.transform, glide);
         return binoculars;
     }
 

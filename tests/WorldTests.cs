@@ -70,4 +70,66 @@ public class WorldTests
         for (var i = 0; i < 80; i++) Play.Keys("W");
         Assert.Null(GameObject.Find("DialogPanel"));
     }
+
+    [Fact]
+    public void Job37_Binoculars_ZoomWithFocusScrollAndLimitedLook()
+    {
+        Play.Start();
+        var binoculars = CampaignScene.Binoculars(new Vector3(0, 0, 1));
+        var dof = binoculars.BinocularsDof.profile.GetSetting<UnityEngine.Rendering.PostProcessing.DepthOfField>();
+        Play.Keys("wait 2");
+        Assert.Equal("Press E to look into the Binoculars", Text("Help text"));
+        Play.Keys("E", "wait 1");
+        Assert.True(binoculars.Camera.enabled);
+        Assert.False(UserCombat.Singleton.Camera.enabled);
+        Assert.Equal(0, Time.timeScale);
+        for (var i = 0; i < 15; i++) Play.Keys("Mouse ScrollWheel=1", "Mouse X=20");
+        Assert.Equal(20, dof.focusDistance.value);
+        Assert.Equal(30, binoculars.Camera.transform.eulerAngles.y, 2);
+        Play.Keys("Escape", "wait 1");
+        Assert.False(PauseMenu.Enabled);
+        Assert.True(UserCombat.Singleton.Camera.enabled);
+        Assert.False(binoculars.Camera.enabled);
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void Job37_Binoculars_CurveGlideEndsTheView()
+    {
+        Play.Start();
+        var binoculars = CampaignScene.Binoculars(new Vector3(0, 0, 1), new Vector3(0, 2, 1), new Vector3(0, 2, 1.5f));
+        Play.Keys("wait 2", "E", "wait 20");
+        Assert.True(Binoculars.InUse);
+        Assert.Equal(1.2f, binoculars.Camera.transform.position.z, 1);
+        Play.Keys("wait 40");
+        Assert.False(Binoculars.InUse);
+        Assert.True(UserCombat.Singleton.Camera.enabled);
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void Job38_JumpPad_RepeatedPushLaunchesThePlayer()
+    {
+        Play.Start();
+        CampaignScene.JumpPad(new Vector3(0, 0, 1.5f));
+        var top = 0f;
+        for (var i = 0; i < 60; i++)
+        {
+            Play.Keys("W");
+            top = Mathf.Max(top, PlayerAt.y);
+        }
+        Assert.True(top > 3.5f, $"peak {top}");
+    }
+
+    [Fact]
+    public void Job38_JumpPad_RideAlongCurve()
+    {
+        Play.Start();
+        CampaignScene.JumpPad(new Vector3(0, 0, 1.5f), new Vector3(0, 1, 1.5f), new Vector3(0, 5, 6), new Vector3(0, 1, 10));
+        for (var i = 0; i < 30; i++) Play.Keys("W");
+        Assert.True(PlayerAt.y > 1.2f);
+        Play.Keys("wait 300");
+        Assert.Equal(10, PlayerAt.z, 0);
+        Assert.Equal(1, PlayerAt.y, 1);
+    }
 }
