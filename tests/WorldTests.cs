@@ -132,4 +132,48 @@ public class WorldTests
         Assert.Equal(10, PlayerAt.z, 0);
         Assert.Equal(1, PlayerAt.y, 1);
     }
+
+    [Fact]
+    public void Job39_MovingPlatform_CarriesThePlayer()
+    {
+        Play.Start();
+        var platform = CampaignScene.MovingPlatform(new Vector3(0, 0, 0), new Vector3(4, 0, 0));
+        Play.Keys("wait 120");
+        Assert.Equal(2, platform.Platform.position.x, 1);
+        Assert.Equal(2, PlayerAt.x, 1);
+    }
+
+    [Fact]
+    public void Job40_Teleporter_SendsThePlayerAndWaitsBeforeTheNext()
+    {
+        Play.Start();
+        CampaignScene.Teleporter(new Vector3(0, 0, 1.5f), new Vector3(10, 0, 10));
+        CampaignScene.Teleporter(new Vector3(10, 0, 10), new Vector3(0, 0, -5));
+        for (var i = 0; i < 20; i++) Play.Keys("W");
+        Assert.Contains("Swoooth", Play.Output);
+        Assert.Equal(10, PlayerAt.x, 1);
+        Play.Keys("wait 30");
+        Assert.Equal(10, PlayerAt.x, 1);
+    }
+
+    [Fact]
+    public void Job41_ButtonPress_ArmReachesWhileTheButtonMoves()
+    {
+        Play.Start();
+        var panel = CampaignScene.PushButton(new Vector3(0, 0, 0.9f)).transform;
+        var button = panel.Find("Button");
+        Play.Keys("wait 2");
+        Assert.Equal("Press E to press the button.", Text("Help text"));
+        Play.Keys("E", "wait 15");
+        var arm = UserCombat.Singleton.CharacterAnimation.IK;
+        var shoulder = arm.transform.position;
+        Assert.Same(panel, arm.solver.target);
+        Assert.True(Vector3.Dot((arm.solver.bones[2].transform.position - shoulder).normalized, (panel.position - shoulder).normalized) > 0.999f);
+        Assert.True(button.position.z > 0.91f);
+        Assert.False(UserCombat.Singleton.enabled);
+        Play.Keys("wait 20");
+        Assert.True(UserCombat.Singleton.enabled);
+        Assert.NotSame(panel, arm.solver.target);
+        Assert.Equal(0.9f, button.position.z, 3);
+    }
 }
