@@ -597,7 +597,7 @@ public static class CampaignScene
             return build;
         }).ToArray();
         var connection = Obj("BrickConnection", area.transform, null, new Vector3(0, 0.1f, -1));
-        Trigger(connection, 0.3f);
+        Trigger(connection, 0.5f); // reaches a brick carried while looking down at it
         connection.AddComponent<BrickConnection>();
         return area;
     }

@@ -8,6 +8,12 @@ public class WorldTests
 
     private static Vector3 PlayerAt => UserCombat.Player.transform.position;
 
+    /// <summary>Holds the keys (a typed line) for that many frames.</summary>
+    private static void Hold(string keys, int frames)
+    {
+        for (var i = 0; i < frames; i++) Play.Keys(keys);
+    }
+
     [Fact]
     public void Job33_HelpPrompts_NearestShownAndInteractionKeyRunsIt()
     {
@@ -61,13 +67,13 @@ public class WorldTests
         CampaignScene.DialogTrigger(new Vector3(0, 0, 2), "Welcome, builder.", 0.5f);
         Play.Keys("wait 60");
         Assert.Null(GameObject.Find("DialogPanel"));
-        for (var i = 0; i < 40; i++) Play.Keys("W");
+        Hold("W", 40);
         Assert.True(GameObject.Find("DialogPanel"));
         Assert.Equal("Welcome, builder.", Text("DialogText"));
         Play.Keys("wait 40");
         Assert.Null(GameObject.Find("DialogPanel"));
-        for (var i = 0; i < 80; i++) Play.Keys("S");
-        for (var i = 0; i < 80; i++) Play.Keys("W");
+        Hold("S", 80);
+        Hold("W", 80);
         Assert.Null(GameObject.Find("DialogPanel"));
     }
 
@@ -126,7 +132,7 @@ public class WorldTests
     {
         Play.Start();
         CampaignScene.JumpPad(new Vector3(0, 0, 1.5f), new Vector3(0, 1, 1.5f), new Vector3(0, 5, 6), new Vector3(0, 1, 10));
-        for (var i = 0; i < 30; i++) Play.Keys("W");
+        Hold("W", 30);
         Assert.True(PlayerAt.y > 1.2f);
         Play.Keys("wait 300");
         Assert.Equal(10, PlayerAt.z, 0);
@@ -149,7 +155,7 @@ public class WorldTests
         Play.Start();
         CampaignScene.Teleporter(new Vector3(0, 0, 1.5f), new Vector3(10, 0, 10));
         CampaignScene.Teleporter(new Vector3(10, 0, 10), new Vector3(0, 0, -5));
-        for (var i = 0; i < 20; i++) Play.Keys("W");
+        Hold("W", 20);
         Assert.Contains("Swoooth", Play.Output);
         Assert.Equal(10, PlayerAt.x, 1);
         Play.Keys("wait 30");
@@ -175,5 +181,42 @@ public class WorldTests
         Assert.True(UserCombat.Singleton.enabled);
         Assert.NotSame(panel, arm.solver.target);
         Assert.Equal(0.9f, button.position.z, 3);
+    }
+
+    [Fact]
+    public void Job42_Cable_PulledFromItsStartToItsSocket()
+    {
+        Play.Start();
+        CampaignScene.Cable(new Vector3(1, 0, 0));
+        Play.Keys("wait 2");
+        Assert.StartsWith("Press E to", Text("Help text"));
+        Play.Keys("E", "wait 1");
+        var end = GameObject.Find("Part: 5").GetComponent<RootMotion.FinalIK.CCDIK>();
+        Assert.Equal(6, end.solver.bones.Length);
+        Assert.Same(GameObject.Find("CableEnd").transform, end.solver.target);
+        Assert.True(HelpText.Enabled);
+        Assert.Equal("", Text("Help text"));
+    }
+
+    [Fact]
+    public void Job43_BrickBuilding_CarryABrickOntoAConnection()
+    {
+        Play.Start();
+        var area = CampaignScene.BuildArea(new Vector3(0, 0, 2));
+        var brick = area.Bricks[0];
+        Play.Keys("wait 2");
+        Assert.Equal("Press E to enter build area.", Text("Help text"));
+        Play.Keys("E");
+        Assert.True(area.Building);
+        Hold("W", 60);
+        Play.Keys("E");
+        Assert.True(brick.IsPickedUp);
+        Assert.True(UserCombat.Singleton.HideWeapon);
+        Hold("S", 40);
+        Hold("Mouse Y=-2", 20);
+        Play.Keys("E", "wait 30");
+        Assert.Equal("BrickConnection", brick.transform.parent?.name);
+        Assert.Equal(new Vector3(0, 0.1f, 1), brick.transform.position);
+        Assert.False(UserCombat.Singleton.HideWeapon);
     }
 }
