@@ -602,6 +602,20 @@ public static class CampaignScene
         return area;
     }
 
+    /// <summary>Grab and throw on the player's camera (reach 3, held 1.5 ahead, thrown with force 500) and a 0.5 crate to grab on the floor point.</summary>
+    public static ObjectPickup ObjectPickup(Vector3 crate)
+    {
+        var box = Obj("Crate", null, null, crate + Vector3.up * 0.25f);
+        box.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+        box.AddComponent<Rigidbody>();
+        var pickup = GameObject.FindGameObjectWithTag("MainCamera").AddComponent<ObjectPickup>();
+        Set(pickup, "_maxPickupDistance", 3f);
+        Set(pickup, "_mask", GroundMask);
+        Set(pickup, "_throwSpeed", 500f);
+        Set(pickup, "_holdDistance", 1.5f);
+        return pickup;
+    }
+
     /// <summary>
     /// A cable: interact to pull it from its start to the socket 0.9 to the right. (Its parts are laid 0.001 apart, so the
     /// chain has next to no length and its end can only reach a socket within IKCable's 1-unit snap distance.)

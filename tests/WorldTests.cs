@@ -219,4 +219,20 @@ public class WorldTests
         Assert.Equal(new Vector3(0, 0.1f, 1), brick.transform.position);
         Assert.False(UserCombat.Singleton.HideWeapon);
     }
+
+    [Fact]
+    public void Job44_GrabAndThrow()
+    {
+        Play.Start();
+        CampaignScene.ObjectPickup(new Vector3(0, 0, 2));
+        var crate = GameObject.Find("Crate").transform;
+        Hold("Mouse Y=-2", 8);
+        Play.Keys("E");
+        Hold("Mouse Y=2", 8);
+        Assert.Equal(1.6f, crate.position.y, 2);
+        Assert.Equal(1.5f, crate.position.z, 2);
+        Play.Keys("E", "wait 60");
+        Assert.True(crate.position.z > 6);
+        Assert.Equal(0.25f, crate.position.y, 2);
+    }
 }
