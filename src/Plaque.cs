@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A readable plaque: within 1.5 units the interaction key opens its pages on the plaque panel and
-/// turns them; it closes after the last page or on Escape.
+/// turns them; it closes after the last page. Escape is left to the pause menu, which only the
+/// binoculars hold back.
 /// </summary>
 public class Plaque : MonoBehaviour
 {
@@ -32,15 +33,14 @@ public class Plaque : MonoBehaviour
         if (_page >= 0)
         {
             // Re-registered every frame while reading, like the binoculars, so the interaction key
-            // and Escape stay bound; the empty text shows no prompt message.
+            // stays bound; the empty text shows no prompt message.
             HelpText.Add(new Prompt
             {
                 Author = this,
                 Text = "",
-                AdditionalKeyCodes = new[] {KeyCode.Escape},
                 Callback = () =>
                 {
-                    if (!Input.GetKeyDown(KeyCode.Escape) && ++_page < Pages.Length)
+                    if (++_page < Pages.Length)
                     {
                         PlaqueDisplay.SetContent(Pages[_page]);
                         return;

@@ -235,4 +235,23 @@ public class WorldTests
         Assert.True(crate.position.z > 6);
         Assert.Equal(0.25f, crate.position.y, 2);
     }
+
+    [Fact]
+    public void Job45_Plaque_PagesOnThePanelAndEscapeOnlyPauses()
+    {
+        Play.Start();
+        CampaignScene.Plaque(new Vector3(0, 0, 1), ("Origins", "Built long ago."), ("Makers", "By the first builders."));
+        Play.Keys("wait 2");
+        Assert.Equal("Press E to read the plaque.", Text("Help text"));
+        Play.Keys("E", "wait 1");
+        Assert.Equal("Origins", Text("PlaqueHeader"));
+        Assert.Equal("Built long ago.", Text("PlaqueText"));
+        Play.Keys("Escape", "wait 1");
+        Assert.True(PauseMenu.Enabled);
+        Play.Keys("click Resume", "wait 1", "E", "wait 1");
+        Assert.Equal("Makers", Text("PlaqueHeader"));
+        Play.Keys("E", "wait 1");
+        Assert.Null(GameObject.Find("PlaquePanel"));
+        Assert.Equal("Press E to read the plaque.", Text("Help text"));
+    }
 }
