@@ -254,4 +254,15 @@ public class WorldTests
         Assert.Null(GameObject.Find("PlaquePanel"));
         Assert.Equal("Press E to read the plaque.", Text("Help text"));
     }
+
+    [Fact]
+    public void Job46_ImaginationOrb_WaitsForThePlayerThenMovesOn()
+    {
+        Play.Start();
+        var orb = CampaignScene.ImaginationOrb(new Vector3(0, 0, 4));
+        Play.Keys("wait 180");
+        Assert.True((bool)SceneKit.Get(orb, "_done"));
+        Hold("W", 40);
+        Assert.False((bool)SceneKit.Get(orb, "_done"));
+    }
 }
