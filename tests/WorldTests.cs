@@ -1,3 +1,4 @@
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -264,5 +265,34 @@ public class WorldTests
         Assert.True((bool)SceneKit.Get(orb, "_done"));
         Hold("W", 40);
         Assert.False((bool)SceneKit.Get(orb, "_done"));
+    }
+
+    /// <summary>Dice that always roll the Stromlings' one-in-five-million infighting chance.</summary>
+    private sealed class InfightingDice : System.Random
+    {
+        public override int Next(int min, int max) => max == 5000000 ? 1 : base.Next(min, max);
+    }
+
+    [Fact]
+    public void Job47_ObjectiveBeacon_StopsStromlingInfighting()
+    {
+        Play.Start();
+        var stromling = CampaignScene.Place("Stromling", new Vector3(2, 0, 10)).GetComponent<StromlingAI>();
+        var beacon = CampaignScene.Beacon(new Vector3(0, 0, 20));
+        var enraged = typeof(Enemy).GetProperty("Enraged");
+        var dice = typeof(UnityEngine.Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static);
+        dice.SetValue(null, new InfightingDice());
+        try
+        {
+            Play.Keys("wait 5");
+            Assert.False((bool)enraged.GetValue(stromling));
+            beacon.enabled = false;
+            Play.Keys("wait 1");
+            Assert.True((bool)enraged.GetValue(stromling));
+        }
+        finally
+        {
+            UnityEngine.Random.InitState(12345);
+        }
     }
 }
