@@ -13,7 +13,7 @@ public class ShotgunMaster : Challenge {
 
     public override string[] DisplayInfo() {
         return new[] {
-            "Smasher",
+            "Shotgun Master",
             Complete ? "Complete" : $"Smash {20 - Kills} more enemies with the shotgun."
         };
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -294,5 +295,43 @@ public class WorldTests
         {
             UnityEngine.Random.InitState(12345);
         }
+    }
+
+    [Fact]
+    public void Job48_Challenges_KillsCountAndTheShotgunPickupAddsShotgunMaster()
+    {
+        Play.Start();
+        Hold("W", 75);
+        Assert.Equal("Smasher\nSmash 20 more enemies.", Text("Challenges"));
+        Play.Keys("E", "wait 1", "Alpha2", "wait 70", "Mouse0", "wait 60", "Mouse0", "wait 60", "Mouse0", "wait 60");
+        Assert.Null(Play.Find<StromlingAI>());
+        Assert.Contains("Shotgun Master\nSmash 19 more enemies with the shotgun.", Text("Challenges"));
+        Assert.Contains("Smasher\nSmash 19 more enemies.", Text("Challenges"));
+    }
+
+    [Fact]
+    public void Job48_Challenges_CompleteAtExactlyTwentyKillsShowsThePanelOnce()
+    {
+        Play.Start();
+        Play.Keys("wait 1");
+        var smasher = Challenges.All.OfType<SmasherChallenge>().Single();
+        var master = Challenges.All.OfType<ShotgunMaster>().Single();
+        Challenges.InvokeTrigger("ShotgunPickup");
+        smasher.Kills = master.Kills = 18;
+        Challenges.InvokeTrigger("EnemyKill");
+        Play.Keys("wait 1");
+        Assert.Equal(18u, master.Kills);
+        Assert.Null(GameObject.Find("HugeHelpPanel"));
+        Play.Keys("Alpha2", "wait 70");
+        Challenges.InvokeTrigger("EnemyKill");
+        Play.Keys("wait 1");
+        Assert.Equal("Smashed", Text("HugeHelpTitle"));
+        Assert.Equal(0, Time.timeScale);
+        Assert.Contains("Smasher\nComplete", Text("Challenges"));
+        Play.Keys("E", "wait 1");
+        Challenges.InvokeTrigger("EnemyKill");
+        Play.Keys("wait 1");
+        Assert.Equal("Shotgun Master", Text("HugeHelpTitle"));
+        Assert.Equal(20u, smasher.Kills);
     }
 }
