@@ -16,6 +16,12 @@ public class WorldTests
         for (var i = 0; i < frames; i++) Play.Keys(keys);
     }
 
+    /// <summary>Dice that always roll the Stromlings' one-in-five-million infighting chance.</summary>
+    private sealed class InfightingDice : System.Random
+    {
+        public override int Next(int min, int max) => max == 5000000 ? 1 : base.Next(min, max);
+    }
+
     [Fact]
     public void Job33_HelpPrompts_NearestShownAndInteractionKeyRunsIt()
     {
@@ -266,12 +272,6 @@ public class WorldTests
         Assert.True((bool)SceneKit.Get(orb, "_done"));
         Hold("W", 40);
         Assert.False((bool)SceneKit.Get(orb, "_done"));
-    }
-
-    /// <summary>Dice that always roll the Stromlings' one-in-five-million infighting chance.</summary>
-    private sealed class InfightingDice : System.Random
-    {
-        public override int Next(int min, int max) => max == 5000000 ? 1 : base.Next(min, max);
     }
 
     [Fact]
