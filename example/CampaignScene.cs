@@ -485,7 +485,10 @@ public static class CampaignScene
     /// <summary>An upgrade station: interact, then 1/2/3 picks health, ammo or speed.</summary>
     public static Upgrade UpgradeStation(Vector3 position) => Obj("UpgradeStation", null, null, position).AddComponent<Upgrade>();
 
-    /// <summary>A jump pad trigger that launches the player with falling jumps, or given ride points carries the player along a curve through them.</summary>
+    /// <summary>
+    /// A jump pad trigger that launches the player with falling jumps; given ride points, it carries the player along a
+    /// curve through them instead.
+    /// </summary>
     public static JumpPad JumpPad(Vector3 position, params Vector3[] ride)
     {
         var obj = Obj("JumpPad", null, null, position);
@@ -602,7 +605,10 @@ public static class CampaignScene
         return area;
     }
 
-    /// <summary>Grab and throw on the player's camera (reach 3, held 1.5 ahead, thrown with force 500) and a 0.5 crate to grab on the floor point.</summary>
+    /// <summary>
+    /// Grab and throw on the player's camera (reach 3, held 1.5 ahead, thrown with force 500) and a 0.5 crate to grab on
+    /// the floor point.
+    /// </summary>
     public static ObjectPickup ObjectPickup(Vector3 crate)
     {
         var box = Obj("Crate", null, null, crate + Vector3.up * 0.25f);
