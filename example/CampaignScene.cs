@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using BansheeGz.BGSpline.Components;
+using BansheeGz.BGSpline.Curve;
 using DigitalRuby.LightningBolt;
 using RootMotion.FinalIK;
 using TMPro;
@@ -483,8 +485,11 @@ public static class CampaignScene
     /// <summary>An upgrade station: interact, then 1/2/3 picks health, ammo or speed.</summary>
     public static Upgrade UpgradeStation(Vector3 position) => Obj("UpgradeStation", null, null, position).AddComponent<Upgrade>();
 
-    /// <summary>A jump pad trigger that launches the player with falling jumps.</summary>
-    public static JumpPad JumpPad(Vector3 position)
+    /// <summary>
+    /// A jump pad trigger that launches the player with falling jumps; given ride points, it carries the player along a
+    /// curve through them instead.
+    /// </summary>
+    public static JumpPad JumpPad(Vector3 position, params Vector3[] ride)
     {
         var obj = Obj("JumpPad", null, null, position);
         Trigger(obj, 0.75f);
@@ -493,7 +498,21 @@ public static class CampaignScene
         pad.Force = 6;
         pad.Rate = 0.1f;
         pad.PeakHeight = 5;
+        if (ride.Length == 0) return pad;
+        pad.Rate = 0.01f;
+        pad.Curve = Curve(GameObject.FindGameObjectWithTag("Player").transform, ride);
+        pad.Curve.gameObject.SetActive(false); // shown while riding: its cursor moves the player
         return pad;
+    }
+
+    /// <summary>A BG curve through the points whose cursor moves mover.</summary>
+    private static BGCurve Curve(Transform mover, Vector3[] points)
+    {
+        var curve = Obj("Curve").AddComponent<BGCurve>();
+        foreach (var point in points) curve.AddPoint(point);
+        curve.gameObject.AddComponent<BGCcMath>();
+        curve.gameObject.AddComponent<BGCcCursorObjectTranslate>().ObjectToManipulate = mover;
+        return curve;
     }
 
     /// <summary>A 2x2 platform (its top at the points) going from one to the other and back in 4 s, carrying the player on it.</summary>
@@ -536,14 +555,20 @@ public static class CampaignScene
         return plaque;
     }
 
-    /// <summary>Zoom binoculars: their own camera, placed at the eyepiece when used, and the saver's depth-of-field volume.</summary>
-    public static Binoculars Binoculars(Vector3 position)
+    /// <summary>
+    /// Zoom binoculars: their own camera, placed at the eyepiece when used, and the saver's depth-of-field volume; given
+    /// glide points, the camera glides along a curve through them instead.
+    /// </summary>
+    public static Binoculars Binoculars(Vector3 position, params Vector3[] glide)
     {
         var binoculars = Obj("Binoculars", null, null, position).AddComponent<Binoculars>();
         binoculars.Camera = Obj("BinocularsCamera", binoculars.transform, null, new Vector3(0, 1.6f, 0)).AddComponent<Camera>();
         binoculars.Camera.enabled = false;
         binoculars.CameraPos = Obj("Eyepiece", binoculars.transform, null, new Vector3(0, 1.6f, 0.3f)).transform;
         binoculars.BinocularsDof = _binocularsDof;
+        if (glide.Length == 0) return binoculars;
+        binoculars.UseCurve = true;
+        binoculars.Curve = Curve(binoculars.Camera.transform, glide);
         return binoculars;
     }
 
@@ -575,9 +600,26 @@ public static class CampaignScene
             return build;
         }).ToArray();
         var connection = Obj("BrickConnection", area.transform, null, new Vector3(0, 0.1f, -1));
-        Trigger(connection, 0.3f);
+        Trigger(connection, 0.5f); // reaches a brick carried while looking down at it
         connection.AddComponent<BrickConnection>();
         return area;
+    }
+
+    /// <summary>
+    /// Grab and throw on the player's camera (reach 3, held 1.5 ahead, thrown with force 500) and a 0.5 crate to grab on
+    /// the floor point.
+    /// </summary>
+    public static ObjectPickup ObjectPickup(Vector3 crate)
+    {
+        var box = Obj("Crate", null, null, crate + Vector3.up * 0.25f);
+        box.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+        box.AddComponent<Rigidbody>();
+        var pickup = GameObject.FindGameObjectWithTag("MainCamera").AddComponent<ObjectPickup>();
+        Set(pickup, "_maxPickupDistance", 3f);
+        Set(pickup, "_mask", GroundMask);
+        Set(pickup, "_throwSpeed", 500f);
+        Set(pickup, "_holdDistance", 1.5f);
+        return pickup;
     }
 
     /// <summary>

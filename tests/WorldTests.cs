@@ -1,0 +1,337 @@
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class WorldTests
+{
+    private static string Text(string name) => GameObject.Find(name).GetComponent<TextMeshProUGUI>().text;
+
+    private static Vector3 PlayerAt => UserCombat.Player.transform.position;
+
+    /// <summary>Holds the keys (a typed line) for that many frames.</summary>
+    private static void Hold(string keys, int frames)
+    {
+        for (var i = 0; i < frames; i++) Play.Keys(keys);
+    }
+
+    /// <summary>Dice that always roll the Stromlings' one-in-five-million infighting chance.</summary>
+    private sealed class InfightingDice : System.Random
+    {
+        public override int Next(int min, int max) => max == 5000000 ? 1 : base.Next(min, max);
+    }
+
+    [Fact]
+    public void Job33_HelpPrompts_NearestShownAndInteractionKeyRunsIt()
+    {
+        Play.Start();
+        CampaignScene.Plaque(new Vector3(0.9f, 0, 0), ("Page", "Text"));
+        var pickup = CampaignScene.WeaponPickup(Weapon.WeaponEnum.Sniper, new Vector3(-0.5f, 0, 0));
+        Play.Keys("wait 2");
+        Assert.Equal("Press E to pick up.", Text("Help text"));
+        Play.Keys("E", "wait 2");
+        Assert.False(pickup);
+        Assert.Equal("Press E to read the plaque.", Text("Help text"));
+    }
+
+    [Fact]
+    public void Job34_HugeHelpPanel_FreezesTheGameUntilClosed()
+    {
+        Play.Start();
+        Play.Keys("wait 1");
+        var author = UserCombat.Singleton;
+        HugeHelpText.Add(new Prompt { Author = author, Title = "Welcome", Text = "Read me", Callback = () => HugeHelpText.Remove(author) });
+        var start = PlayerAt;
+        Play.Keys("W", "W", "W");
+        Assert.True(GameObject.Find("HugeHelpPanel"));
+        Assert.Equal("Welcome", Text("HugeHelpTitle"));
+        Assert.Equal(0, Time.timeScale);
+        Assert.False(UserCombat.Singleton.enabled);
+        Assert.Equal(start, PlayerAt);
+        Play.Keys("E", "W", "W");
+        Assert.Null(GameObject.Find("HugeHelpPanel"));
+        Assert.Equal(1, Time.timeScale);
+        Assert.True(UserCombat.Singleton.enabled);
+        Assert.True(PlayerAt.z > start.z);
+    }
+
+    [Fact]
+    public void Job35_GuideLine_PrintedLetterByLetter()
+    {
+        Play.Start();
+        Play.Keys("wait 1");
+        GuideText.Prompt("Go");
+        Play.Keys("wait 1");
+        Assert.Equal("G", Text("GuideText"));
+        Play.Keys("wait 20");
+        Assert.Equal("Go", Text("GuideText"));
+    }
+
+    [Fact]
+    public void Job36_DialogTrigger_ShowsItsDialogOnce()
+    {
+        Play.Start();
+        CampaignScene.DialogTrigger(new Vector3(0, 0, 2), "Welcome, builder.", 0.5f);
+        Play.Keys("wait 60");
+        Assert.Null(GameObject.Find("DialogPanel"));
+        Hold("W", 40);
+        Assert.True(GameObject.Find("DialogPanel"));
+        Assert.Equal("Welcome, builder.", Text("DialogText"));
+        Play.Keys("wait 40");
+        Assert.Null(GameObject.Find("DialogPanel"));
+        Hold("S", 80);
+        Hold("W", 80);
+        Assert.Null(GameObject.Find("DialogPanel"));
+    }
+
+    [Fact]
+    public void Job37_Binoculars_ZoomWithFocusScrollAndLimitedLook()
+    {
+        Play.Start();
+        var binoculars = CampaignScene.Binoculars(new Vector3(0, 0, 1));
+        var dof = binoculars.BinocularsDof.profile.GetSetting<UnityEngine.Rendering.PostProcessing.DepthOfField>();
+        Play.Keys("wait 2");
+        Assert.Equal("Press E to look into the Binoculars", Text("Help text"));
+        Play.Keys("E", "wait 1");
+        Assert.True(binoculars.Camera.enabled);
+        Assert.False(UserCombat.Singleton.Camera.enabled);
+        Assert.Equal(0, Time.timeScale);
+        for (var i = 0; i < 15; i++) Play.Keys("Mouse ScrollWheel=1", "Mouse X=20");
+        Assert.Equal(20, dof.focusDistance.value);
+        Assert.Equal(30, binoculars.Camera.transform.eulerAngles.y, 2);
+        Play.Keys("Escape", "wait 1");
+        Assert.False(PauseMenu.Enabled);
+        Assert.True(UserCombat.Singleton.Camera.enabled);
+        Assert.False(binoculars.Camera.enabled);
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void Job37_Binoculars_CurveGlideEndsTheView()
+    {
+        Play.Start();
+        var binoculars = CampaignScene.Binoculars(new Vector3(0, 0, 1), new Vector3(0, 2, 1), new Vector3(0, 2, 1.5f));
+        Play.Keys("wait 2", "E", "wait 20");
+        Assert.True(Binoculars.InUse);
+        Assert.Equal(1.2f, binoculars.Camera.transform.position.z, 1);
+        Play.Keys("wait 40");
+        Assert.False(Binoculars.InUse);
+        Assert.True(UserCombat.Singleton.Camera.enabled);
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void Job38_JumpPad_RepeatedPushLaunchesThePlayer()
+    {
+        Play.Start();
+        CampaignScene.JumpPad(new Vector3(0, 0, 1.5f));
+        var top = 0f;
+        for (var i = 0; i < 60; i++)
+        {
+            Play.Keys("W");
+            top = Mathf.Max(top, PlayerAt.y);
+        }
+        Assert.True(top > 3.5f, $"peak {top}");
+    }
+
+    [Fact]
+    public void Job38_JumpPad_RideAlongCurve()
+    {
+        Play.Start();
+        CampaignScene.JumpPad(new Vector3(0, 0, 1.5f), new Vector3(0, 1, 1.5f), new Vector3(0, 5, 6), new Vector3(0, 1, 10));
+        Hold("W", 30);
+        Assert.True(PlayerAt.y > 1.2f);
+        Play.Keys("wait 300");
+        Assert.Equal(10, PlayerAt.z, 0);
+        Assert.Equal(1, PlayerAt.y, 1);
+    }
+
+    [Fact]
+    public void Job39_MovingPlatform_CarriesThePlayer()
+    {
+        Play.Start();
+        var platform = CampaignScene.MovingPlatform(new Vector3(0, 0, 0), new Vector3(4, 0, 0));
+        Play.Keys("wait 120");
+        Assert.Equal(2, platform.Platform.position.x, 1);
+        Assert.Equal(2, PlayerAt.x, 1);
+    }
+
+    [Fact]
+    public void Job40_Teleporter_SendsThePlayerAndWaitsBeforeTheNext()
+    {
+        Play.Start();
+        CampaignScene.Teleporter(new Vector3(0, 0, 1.5f), new Vector3(10, 0, 10));
+        CampaignScene.Teleporter(new Vector3(10, 0, 10), new Vector3(0, 0, -5));
+        Hold("W", 20);
+        Assert.Contains("Swoooth", Play.Output);
+        Assert.Equal(10, PlayerAt.x, 1);
+        Play.Keys("wait 30");
+        Assert.Equal(10, PlayerAt.x, 1);
+    }
+
+    [Fact]
+    public void Job41_ButtonPress_ArmReachesWhileTheButtonMoves()
+    {
+        Play.Start();
+        var panel = CampaignScene.PushButton(new Vector3(0, 0, 0.9f)).transform;
+        var button = panel.Find("Button");
+        Play.Keys("wait 2");
+        Assert.Equal("Press E to press the button.", Text("Help text"));
+        Play.Keys("E", "wait 15");
+        var arm = UserCombat.Singleton.CharacterAnimation.IK;
+        var shoulder = arm.transform.position;
+        Assert.Same(panel, arm.solver.target);
+        Assert.True(Vector3.Dot((arm.solver.bones[2].transform.position - shoulder).normalized, (panel.position - shoulder).normalized) > 0.999f);
+        Assert.True(button.position.z > 0.91f);
+        Assert.False(UserCombat.Singleton.enabled);
+        Play.Keys("wait 20");
+        Assert.True(UserCombat.Singleton.enabled);
+        Assert.NotSame(panel, arm.solver.target);
+        Assert.Equal(0.9f, button.position.z, 3);
+    }
+
+    [Fact]
+    public void Job42_Cable_PulledFromItsStartToItsSocket()
+    {
+        Play.Start();
+        CampaignScene.Cable(new Vector3(1, 0, 0));
+        Play.Keys("wait 2");
+        Assert.StartsWith("Press E to", Text("Help text"));
+        Play.Keys("E", "wait 1");
+        var end = GameObject.Find("Part: 5").GetComponent<RootMotion.FinalIK.CCDIK>();
+        Assert.Equal(6, end.solver.bones.Length);
+        Assert.Same(GameObject.Find("CableEnd").transform, end.solver.target);
+        Assert.True(HelpText.Enabled);
+        Assert.Equal("", Text("Help text"));
+    }
+
+    [Fact]
+    public void Job43_BrickBuilding_CarryABrickOntoAConnection()
+    {
+        Play.Start();
+        var area = CampaignScene.BuildArea(new Vector3(0, 0, 2));
+        var brick = area.Bricks[0];
+        Play.Keys("wait 2");
+        Assert.Equal("Press E to enter build area.", Text("Help text"));
+        Play.Keys("E");
+        Assert.True(area.Building);
+        Hold("W", 60);
+        Play.Keys("E");
+        Assert.True(brick.IsPickedUp);
+        Assert.True(UserCombat.Singleton.HideWeapon);
+        Hold("S", 40);
+        Hold("Mouse Y=-2", 20);
+        Play.Keys("E", "wait 30");
+        Assert.Equal("BrickConnection", brick.transform.parent?.name);
+        Assert.Equal(new Vector3(0, 0.1f, 1), brick.transform.position);
+        Assert.False(UserCombat.Singleton.HideWeapon);
+    }
+
+    [Fact]
+    public void Job44_GrabAndThrow()
+    {
+        Play.Start();
+        CampaignScene.ObjectPickup(new Vector3(0, 0, 2));
+        var crate = GameObject.Find("Crate").transform;
+        Hold("Mouse Y=-2", 8);
+        Play.Keys("E");
+        Hold("Mouse Y=2", 8);
+        Assert.Equal(1.6f, crate.position.y, 2);
+        Assert.Equal(1.5f, crate.position.z, 2);
+        Play.Keys("E", "wait 60");
+        Assert.True(crate.position.z > 6);
+        Assert.Equal(0.25f, crate.position.y, 2);
+    }
+
+    [Fact]
+    public void Job45_Plaque_PagesOnThePanelAndEscapeOnlyPauses()
+    {
+        Play.Start();
+        CampaignScene.Plaque(new Vector3(0, 0, 1), ("Origins", "Built long ago."), ("Makers", "By the first builders."));
+        Play.Keys("wait 2");
+        Assert.Equal("Press E to read the plaque.", Text("Help text"));
+        Play.Keys("E", "wait 1");
+        Assert.Equal("Origins", Text("PlaqueHeader"));
+        Assert.Equal("Built long ago.", Text("PlaqueText"));
+        Play.Keys("Escape", "wait 1");
+        Assert.True(PauseMenu.Enabled);
+        Play.Keys("click Resume", "wait 1", "E", "wait 1");
+        Assert.Equal("Makers", Text("PlaqueHeader"));
+        Play.Keys("E", "wait 1");
+        Assert.Null(GameObject.Find("PlaquePanel"));
+        Assert.Equal("Press E to read the plaque.", Text("Help text"));
+    }
+
+    [Fact]
+    public void Job46_ImaginationOrb_WaitsForThePlayerThenMovesOn()
+    {
+        Play.Start();
+        var orb = CampaignScene.ImaginationOrb(new Vector3(0, 0, 4));
+        Play.Keys("wait 180");
+        Assert.True((bool)SceneKit.Get(orb, "_done"));
+        Hold("W", 40);
+        Assert.False((bool)SceneKit.Get(orb, "_done"));
+    }
+
+    [Fact]
+    public void Job47_ObjectiveBeacon_StopsStromlingInfighting()
+    {
+        Play.Start();
+        var stromling = CampaignScene.Place("Stromling", new Vector3(2, 0, 10)).GetComponent<StromlingAI>();
+        var beacon = CampaignScene.Beacon(new Vector3(0, 0, 20));
+        var enraged = typeof(Enemy).GetProperty("Enraged");
+        var dice = typeof(UnityEngine.Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static);
+        dice.SetValue(null, new InfightingDice());
+        try
+        {
+            Play.Keys("wait 5");
+            Assert.False((bool)enraged.GetValue(stromling));
+            beacon.enabled = false;
+            Play.Keys("wait 1");
+            Assert.True((bool)enraged.GetValue(stromling));
+        }
+        finally
+        {
+            UnityEngine.Random.InitState(12345);
+        }
+    }
+
+    [Fact]
+    public void Job48_Challenges_KillsCountAndTheShotgunPickupAddsShotgunMaster()
+    {
+        Play.Start();
+        Hold("W", 75);
+        Assert.Equal("Smasher\nSmash 20 more enemies.", Text("Challenges"));
+        Play.Keys("E", "wait 1", "Alpha2", "wait 70", "Mouse0", "wait 60", "Mouse0", "wait 60", "Mouse0", "wait 60");
+        Assert.Null(Play.Find<StromlingAI>());
+        Assert.Contains("Shotgun Master\nSmash 19 more enemies with the shotgun.", Text("Challenges"));
+        Assert.Contains("Smasher\nSmash 19 more enemies.", Text("Challenges"));
+    }
+
+    [Fact]
+    public void Job48_Challenges_CompleteAtExactlyTwentyKillsShowsThePanelOnce()
+    {
+        Play.Start();
+        Play.Keys("wait 1");
+        var smasher = Challenges.All.OfType<SmasherChallenge>().Single();
+        var master = Challenges.All.OfType<ShotgunMaster>().Single();
+        Challenges.InvokeTrigger("ShotgunPickup");
+        smasher.Kills = master.Kills = 18;
+        Challenges.InvokeTrigger("EnemyKill");
+        Play.Keys("wait 1");
+        Assert.Equal(18u, master.Kills);
+        Assert.Null(GameObject.Find("HugeHelpPanel"));
+        Play.Keys("Alpha2", "wait 70");
+        Challenges.InvokeTrigger("EnemyKill");
+        Play.Keys("wait 1");
+        Assert.Equal("Smashed", Text("HugeHelpTitle"));
+        Assert.Equal(0, Time.timeScale);
+        Assert.Contains("Smasher\nComplete", Text("Challenges"));
+        Play.Keys("E", "wait 1");
+        Challenges.InvokeTrigger("EnemyKill");
+        Play.Keys("wait 1");
+        Assert.Equal("Shotgun Master", Text("HugeHelpTitle"));
+        Assert.Equal(20u, smasher.Kills);
+    }
+}
