@@ -64,6 +64,7 @@ public static class Play
             else if (!field.IsInitOnly) field.SetValue(null, value);
         }
         Engine.Reset();
+        UnityEngine.Random.InitState(12345);
         _output = new StringWriter();
         Console.SetOut(_output);
         Engine.Run(scene);
