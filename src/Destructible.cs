@@ -33,6 +33,7 @@ public class Destructible : EntityBase
             
             if (!DetachObjects)
             {
+                Destroy(this);
                 return;
             }
             
