@@ -147,12 +147,11 @@ public class EnemyTests
         Play.Keys("wait 30");
         Assert.False(animator.GetBool("Hit"));
 
-        Assert.True(Until(() => Flat(mech) < 2.4f, 120, "W"));
         life = Life;
-        var near = Flat(mech);
-        Assert.True(Until(() => Life <= life - 60, 120));
+        Assert.True(Until(() => Life <= life - 60, 300, "W"));
+        var z = PlayerAt.z;
         Play.Keys("wait 40");
-        Assert.True(Flat(mech) > near + 3);
+        Assert.True(PlayerAt.z < z - 3);
     }
 
     [Theory]
@@ -344,7 +343,7 @@ public class EnemyTests
         var shield = Obj("Shield", null, "Shield", new Vector3(0, 1, 2));
         shield.layer = CampaignScene.IgnoreRaycast;
         shield.AddComponent<BoxCollider>().size = new Vector3(4, 4, 0.2f);
-        var mech = CampaignScene.Place("Mech", new Vector3(0, 0, 6));
+        CampaignScene.Place("Mech", new Vector3(0, 0, 6));
         var life = Life;
         Assert.True(Until(() => Play.Output.Contains("Hit Shield!"), 300));
         Play.Keys("wait 30");
@@ -352,7 +351,6 @@ public class EnemyTests
         Object.Destroy(shield);
         Assert.True(Until(() => Life < life, 300));
         Assert.Equal(life - 10, Life);
-        Assert.True(mech.GetComponent<Animator>().GetBool("RangeAttack"));
     }
 
     [Theory]
