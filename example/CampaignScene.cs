@@ -41,6 +41,7 @@ public static class CampaignScene
         var ground = Obj("Ground", null, null, new Vector3(0, -0.5f, 0));
         ground.isStatic = true;
         ground.AddComponent<BoxCollider>().size = new Vector3(1000, 1, 1000);
+        NavMesh.Area = new Bounds(Vector3.zero, new Vector3(1000, 0, 1000)); // the ground is the baked walkable area
         var sun = Obj("Sun", null, "PrimaryLight", new Vector3(0, 10, 0));
         sun.AddComponent<Light>();
         sun.AddComponent<HDAdditionalLightData>();

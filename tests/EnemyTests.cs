@@ -211,6 +211,21 @@ public class EnemyTests
     }
 
     [Fact]
+    public void Spiderling_FleesWhenHurtAndThePlayerIsOutOfItsReach()
+    {
+        Begin();
+        var spider = CampaignScene.Place("Spider", new Vector3(0, 0, 12));
+        Assert.True(Until(() => spider.GetComponent<NavMeshAgent>().speed > 2, 300)); // charging, so enraged
+        spider.GetComponent<EntityHealth>().Damage(10);
+        // The player stands where the spiderling's walkable area doesn't reach.
+        NavMesh.Area = new Bounds(spider.transform.position, new Vector3(4, 0, 4));
+        var distance = Flat(spider);
+        Play.Keys("wait 30");
+        Assert.Contains("Run away! Run away!", Play.Output);
+        Assert.True(Flat(spider) > distance);
+    }
+
+    [Fact]
     public void Job25_SpiderBoss_AttacksThenAddsThenRocks()
     {
         Begin();

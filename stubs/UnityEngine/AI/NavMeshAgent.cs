@@ -14,7 +14,7 @@ namespace UnityEngine.AI
         public bool isStopped { get; set; }
         public Vector3 velocity { get; set; }
         public bool hasPath { get; private set; }
-        public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
+        public NavMeshPathStatus pathStatus => NavMesh.PathTo(destination);
         public bool isOnNavMesh => true;
         public bool isOnOffMeshLink => false;
         public Vector3 destination { get => hasPath ? _dest : transform.position; set => SetDestination(value); }
@@ -31,7 +31,7 @@ namespace UnityEngine.AI
 
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
         {
-            path.status = NavMeshPathStatus.PathComplete;
+            path.status = NavMesh.PathTo(targetPosition);
             return true;
         }
 

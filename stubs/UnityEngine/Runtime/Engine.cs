@@ -145,6 +145,7 @@ namespace UnityEngine
             invokes.Clear();
             coroutines.Clear();
             Animator.pending.Clear();
+            NavMesh.Area = null;
             pendingScene = null;
             loading = null;
         }
