@@ -1,0 +1,83 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
+using Xunit;
+
+public class PlayerTests
+{
+    private static UserCombat Player => UserCombat.Singleton;
+
+    /// <summary>The campaign a frame on: the player at (0, 1, 0) facing +z with the rifle, a Stromling coming from z = 10.</summary>
+    private static void Begin()
+    {
+        Play.Start();
+        Play.Keys("wait 2");
+    }
+
+    private static void Hold(string keys, int frames) => Play.Keys(Enumerable.Repeat(keys, frames).ToArray());
+
+    private static EntityHealth Place(string template, float x, float z)
+        => CampaignScene.Place(template, new Vector3(x, 0, z)).GetComponent<EntityHealth>();
+
+    private static EntityHealth SceneStromling => GameObject.Find("Stromling(Clone)").GetComponent<EntityHealth>();
+
+    private static float Width(string name) => GameObject.Find(name).GetComponent<RectTransform>().sizeDelta.x;
+
+    [Fact]
+    public void Job9_Move_WalkRunCrouchJumpAndLook()
+    {
+        Begin();
+        var body = UserCombat.Player.transform;
+        var camera = Player.Camera.transform;
+        Hold("S", 60);
+        Assert.Equal(-2, body.position.z, 1);
+        Hold("S LeftShift", 60);
+        Assert.Equal(-6, body.position.z, 1);
+        Hold("S LeftControl", 60);
+        Assert.Equal(-7, body.position.z, 1);
+        Assert.True(Player.Controller.IsC);
+        Play.Keys("Space", "wait 10");
+        Assert.True(body.position.y > 1.3f);
+        Play.Keys("wait 60");
+        Assert.Equal(1, body.position.y, 1);
+        Play.Keys("Mouse X=45", "Mouse Y=10");
+        Assert.Equal(90, body.eulerAngles.y, 1);
+        Assert.Equal(340, camera.localEulerAngles.x, 1);
+    }
+
+    [Fact]
+    public void Job10_PrimaryFire_HitsWithSpreadAmmoAndEffects()
+    {
+        Begin();
+        var stromling = SceneStromling;
+        Hold("Mouse0", 20);
+        Assert.Equal(60, stromling.Health);
+        Assert.Equal(58, Player.Rifle.Ammo);
+        Assert.Equal(1, Player.Rifle.CurrentSpread);
+        Assert.True(Player.Rifle.Animator.GetBool("Firing"));
+        Assert.NotNull(GameObject.Find("HitEffect(Clone)"));
+        Assert.NotNull(GameObject.Find("Bolt(Clone)"));
+        Play.Keys("Mouse0");
+        Assert.Equal(68, Width("CrossHair"));
+        Play.Keys("wait 3");
+        Assert.Equal(0, Player.Rifle.CurrentSpread);
+        Assert.False(Player.Rifle.Animator.GetBool("Firing"));
+    }
+
+    [Fact]
+    public void DamageRules_RangeDropOffAndHeadShots()
+    {
+        Begin();
+        var profile = Player.Rifle.PrimaryDamageProfile;
+        profile.DamageDropOff = true;
+        profile.FalloffRate = 0.5f;
+        var far = Place("Mech", 0, -60.5f); // behind the player: its front 59.9 away, within range; its root past it
+        Play.Keys("Mouse X=90", "Mouse0", "wait 5");
+        Assert.InRange(far.Health, 180.01f, 180.2f); // 20 lerped toward 10 by how far past the range its root lies
+        var near = Place("Mech", 0, -6);
+        Play.Keys("wait 20", "Mouse0", "wait 5");
+        Assert.Equal(180, near.Health);
+        Play.Keys("wait 20", "Mouse Y=5", "Mouse0", "wait 5"); // 10 degrees up: over its body, into its head
+        Assert.Equal(160, near.Health);
+    }
+}
