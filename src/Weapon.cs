@@ -568,8 +568,8 @@ public class Weapon : MonoBehaviour
     public int SecondaryChangeUpMax = 10;
     /// <summary>
     /// Each call that does not release adds one charge step and uses one round. It releases on a
-    /// charge of exactly 10, one round left, or Mouse0 not held. The threshold is the literal 10;
-    /// SecondaryChangeUpMax only scales damage.
+    /// charge of exactly 10, one round left, or the secondary key not held. The threshold is the
+    /// literal 10; SecondaryChangeUpMax only scales damage.
     /// </summary>
     public virtual void FireSecondary()
     {
@@ -580,7 +580,7 @@ public class Weapon : MonoBehaviour
             _audio.clip = secondaryAudioClip;
             _audio.Play();
         }
-        if (SecondaryChangeUp == 10 || Ammo == 1 || !Input.GetKey(KeyCode.Mouse0))
+        if (SecondaryChangeUp == 10 || Ammo == 1 || !Input.GetKey(KeyBind.SecondaryFire))
         {
             _audio.Stop();
             EmissiveSlider();

@@ -80,4 +80,23 @@ public class PlayerTests
         Play.Keys("wait 20", "Mouse Y=5", "Mouse0", "wait 5"); // 10 degrees up: over its body, into its head
         Assert.Equal(160, near.Health);
     }
+
+    [Fact]
+    public void Job11_SecondaryFire_ChargesWhileHeldAndFiresOnRelease()
+    {
+        Begin();
+        var sniper = Player.Sniper;
+        var stromling = SceneStromling;
+        Play.Keys("Alpha3", "wait 61");
+        Hold("Mouse1", 25);
+        Assert.Equal(4, sniper.SecondaryChangeUp);
+        Assert.Equal(6, sniper.Ammo);
+        Assert.Equal(new float[] { 40, 40, 0, 0, 0 }, Enumerable.Range(1, 5).Select(i => Width("ScopeBar" + i)));
+        Assert.Equal(200, Width("SecondaryBar")); // the sniper's charge shows on the scope, not this bar
+        Assert.Equal(100, stromling.Health);
+        Play.Keys("wait 1");
+        Assert.Equal(100 - (80 * 4 / 10f + 5), stromling.Health);
+        Assert.Equal(0, sniper.SecondaryChangeUp);
+        Assert.Equal(5, sniper.Ammo);
+    }
 }
