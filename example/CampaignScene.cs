@@ -132,11 +132,13 @@ public static class CampaignScene
         return combat;
     }
 
-    /// <summary>A weapon under the camera: its arms (Animator, left and right CCDIK arm chains), muzzle, IK focus and profile.</summary>
+    /// <summary>A weapon in its arms under the camera (Animator, left and right CCDIK arm chains), muzzle, IK focus and profile.</summary>
     private static T Gun<T>(Transform view, Weapon.WeaponEnum type, bool held, float damage, float speed, float range, int rounds,
         AmmoTypes ammo) where T : Weapon
     {
-        var obj = Obj(type + "Gun", view, null, new Vector3(0.25f, -0.25f, 0.5f));
+        // The arms hold the weapon, so only the held weapon runs (its Update asks the arm IK for its grip).
+        var arms = Obj(type + "Arms", view, null, new Vector3(0.25f, -0.25f, 0.5f));
+        var obj = Obj(type + "Gun", arms.transform);
         obj.AddComponent<AudioSource>();
         var gun = obj.AddComponent<T>();
         gun.WeaponType = type;
@@ -165,7 +167,7 @@ public static class CampaignScene
         gun.LayerMask = ShotMask;
         gun.IKFocus = Obj("IKFocus", obj.transform, null, new Vector3(-0.15f, 0, 0.3f)).transform;
         gun.Hand = Obj("Grip", obj.transform).transform;
-        var arms = gun.Arms = Obj(type + "Arms", obj.transform);
+        gun.Arms = arms;
         arms.AddComponent<Animator>();
         gun.IK = Arm(arms.transform, "Left", -0.2f);
         gun.IKRight = Arm(arms.transform, "Right", 0.2f);

@@ -21,6 +21,8 @@ public class PlayerTests
 
     private static EntityHealth SceneStromling => GameObject.Find("Stromling(Clone)").GetComponent<EntityHealth>();
 
+    private static int Count(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
+
     private static float Width(string name) => GameObject.Find(name).GetComponent<RectTransform>().sizeDelta.x;
 
     [Fact]
@@ -98,5 +100,96 @@ public class PlayerTests
         Assert.Equal(100 - (80 * 4 / 10f + 5), stromling.Health);
         Assert.Equal(0, sniper.SecondaryChangeUp);
         Assert.Equal(5, sniper.Ammo);
+    }
+
+    [Fact]
+    public void Job12_SniperScope_OverlayReadOutAndTargetCrosses()
+    {
+        Begin();
+        Play.Keys("Alpha3", "wait 61");
+        Assert.False(GameObject.Find("ScopeHead"));
+        Hold("Mouse1", 14);
+        Assert.True(GameObject.Find("ScopeHead"));
+        Assert.True(GameSaver.Scope.gameObject.activeSelf);
+        Assert.False(GameObject.FindGameObjectWithTag("CrossHair"));
+        var stromling = SceneStromling.transform.position.z - 0.4f;
+        Assert.Equal($"{stromling} M", GameObject.Find("ScopeDistance").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.StartsWith("Stromling \n Origin", GameObject.Find("ScopeEnemyInfo").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.True(GameObject.Find("StromlingPicture"));
+        var cross = GameObject.Find("TargetCrosses").transform.GetChild(0).GetComponent<EnemyTargetDisplay>();
+        Assert.True(cross.gameObject.activeSelf);
+        Assert.True(cross.FocusTime > 0);
+        Play.Keys("wait 2");
+        Assert.False(GameObject.Find("ScopeHead"));
+        Assert.False(cross.gameObject.activeSelf);
+        Assert.True(GameObject.FindGameObjectWithTag("CrossHair"));
+    }
+
+    [Fact]
+    public void Job13_Shotgun_EightPelletsForOneRoundSpreadByMovement()
+    {
+        Begin();
+        var shotgun = Player.Shotgun;
+        Play.Keys("Alpha2", "wait 61", "Mouse0", "wait 3");
+        Assert.Equal(8, Count("Bolt(Clone)"));
+        Assert.Equal(1, Count("Shell(Clone)"));
+        Assert.Equal(11, shotgun.Ammo);
+        Assert.True(SceneStromling.Health < 100);
+        Assert.Equal(64 + 4 * 4, Width("CrossHair"));
+        Hold("D", 3);
+        Assert.Equal(64 + 6 * 4, Width("CrossHair"));
+        Hold("D LeftShift", 3);
+        Assert.Equal(64 + 8 * 4, Width("CrossHair"));
+    }
+
+    [Fact]
+    public void Job14_MechGun_EightPelletsThenBackAndDropped()
+    {
+        Begin();
+        CampaignScene.WeaponPickup(Weapon.WeaponEnum.MechGun, new Vector3(0, 0, 1));
+        Play.Keys("wait 2");
+        Assert.Contains("Press E to pick up.", Play.Output);
+        Play.Keys("E", "wait 61");
+        Assert.Same(Player.MechRifle, Player.SelectedWeapon);
+        Play.Keys("Mouse0", "wait 3");
+        Assert.Equal(8, Count("Bolt(Clone)"));
+        Assert.True(SceneStromling.Health < 100);
+        Play.Keys("wait 60");
+        Assert.Same(Player.Sniper, Player.SelectedWeapon);
+        Assert.DoesNotContain(Player.MechRifle, Player.Arsenal);
+    }
+
+    [Fact]
+    public void Job15_WeaponPunch_HitsInReachAndStunsAStromling()
+    {
+        Begin();
+        var stromling = Place("Stromling", 0, 1.2f);
+        var far = SceneStromling;
+        Play.Keys("F", "wait 15");
+        Assert.Equal(75, stromling.Health);
+        Assert.True(stromling.GetComponentInChildren<StromlingAnimations>().IsStunned);
+        Assert.Equal(100, far.Health);
+        Play.Keys("F", "wait 30");
+        Assert.Equal(75, stromling.Health); // a second apart at the soonest
+    }
+
+    [Fact]
+    public void Job16_SwitchWeapons_ByKeyAndAwayFromAnEmptyOne()
+    {
+        Begin();
+        Play.Keys("Alpha2", "wait 30");
+        Assert.Same(Player.Rifle, Player.SelectedWeapon);
+        Play.Keys("wait 31");
+        Assert.Same(Player.Shotgun, Player.SelectedWeapon);
+        Assert.True(Player.Shotgun.Arms.activeInHierarchy);
+        Assert.False(Player.Rifle.Arms.activeInHierarchy);
+        Play.Keys("wait 1");
+        Assert.Same(Player.Shotgun.IKFocus, Player.SelectedWeapon.IK.solver.target);
+        Play.Keys("Alpha3", "wait 61");
+        Assert.Same(Player.Sniper, Player.SelectedWeapon);
+        Play.Keys("Alpha1", "wait 61");
+        Player.Rifle.AmmoLeft = 1;
+        Play.Keys("Mouse0", "wait 65");
+        Assert.Same(Player.Shotgun, Player.SelectedWeapon);
     }
 }
