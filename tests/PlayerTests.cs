@@ -21,6 +21,11 @@ public class PlayerTests
 
     private static EntityHealth SceneStromling => GameObject.Find("Stromling(Clone)").GetComponent<EntityHealth>();
 
+    private static void Until(System.Func<bool> done, int frames = 300)
+    {
+        for (var i = 0; i < frames && !done(); i++) Play.Keys("wait 1");
+    }
+
     private static int Count(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
 
     private static float Width(string name) => GameObject.Find(name).GetComponent<RectTransform>().sizeDelta.x;
@@ -191,5 +196,54 @@ public class PlayerTests
         Player.Rifle.AmmoLeft = 1;
         Play.Keys("Mouse0", "wait 65");
         Assert.Same(Player.Shotgun, Player.SelectedWeapon);
+    }
+
+    [Fact]
+    public void Job17_Grenade_ThrownWhenTheBarIsFullExplodesWithFalloff()
+    {
+        Begin();
+        var near = Place("Stromling", 1.5f, 5.5f); // the grenade lands about (0.2, 0, 5)
+        var far = Place("Stromling", -3.5f, 5.5f);
+        var beyond = Place("Stromling", 9, 5.5f);
+        Play.Keys("G", "wait 10", "G");
+        Assert.Equal(1, Count("Grenade(Clone)"));
+        Assert.True(Width("SpecialBar") < 10);
+        Play.Keys("wait 30");
+        Assert.Equal(0, Count("Grenade(Clone)"));
+        Assert.True(near.Health < far.Health && far.Health < 100); // the nearer, the harder hit
+        Assert.True(near.Health > 20); // under the full 80 at its distance
+        Assert.Equal(100, beyond.Health);
+        Play.Keys("wait 270");
+        Assert.Equal(200, Width("SpecialBar"));
+        Play.Keys("G");
+        Assert.Equal(1, Count("Grenade(Clone)"));
+    }
+
+    [Fact]
+    public void Job18_TakingDamage_ArmourThenHealthShakeOverlayBarAndDeath()
+    {
+        Begin();
+        var health = Player.Health;
+        health.Armor = 5;
+        var camera = Player.Camera.transform;
+        var rest = camera.localPosition;
+        Place("Stromling", 0, 1.5f); // hits for 10 when it reaches the player
+        Until(() => health.Health < 100);
+        Assert.Equal(0, health.Armor);
+        Assert.Equal(95, health.Health);
+        Assert.NotEqual(rest, camera.localPosition);
+        Play.Keys("wait 15");
+        Assert.Equal(rest, camera.localPosition);
+        Assert.Equal(190, Width("HealthBar"));
+        var overlay = GameObject.Find("DamageVolume").GetComponent<PostProcessVolume>();
+        Assert.InRange(overlay.weight, 0.1f, 0.2f); // up to four times the missing 5 %, easing back
+        Play.Keys("wait 60");
+        Assert.Equal(0.05f, overlay.weight, 3);
+        health._health = 5;
+        Until(() => !UserCombat.Player);
+        Assert.Contains("Death!", Play.Output);
+        Assert.Null(camera.parent);
+        Assert.True(camera.GetComponent<Rigidbody>() && camera.CompareTag("Player"));
+        Assert.False(GameObject.Find("LaserArms")); // the weapon in hand goes
     }
 }
