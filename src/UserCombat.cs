@@ -441,10 +441,6 @@ public class UserCombat : EntityBase, IDamage {
         SwitchingWeapon = false;
 
         if (SelectedWeapon) {
-            if (SelectedWeapon.Ammo <= 0) {
-                _selectedWithNoAmmo = true;
-            }
-
             print("Old:" + SelectedWeapon.gameObject.name);
             SelectedWeapon.Arms.SetActive(false);
             ArmIK.Remove(SelectedWeapon);
@@ -458,6 +454,7 @@ public class UserCombat : EntityBase, IDamage {
 
         // In networked play, this setter also writes the index to the networking component.
         SelectedWeaponIndex = _newWeapon;
+        _selectedWithNoAmmo = SelectedWeapon.Ammo <= 0;
 
         print("New:" + SelectedWeapon.gameObject.name);
 

@@ -21,9 +21,10 @@ public class PlayerTests
 
     private static EntityHealth SceneStromling => GameObject.Find("Stromling(Clone)").GetComponent<EntityHealth>();
 
-    private static void Until(System.Func<bool> done, int frames = 300)
+    /// <summary>Plays frames holding the keys until done (at most five seconds).</summary>
+    private static void Until(System.Func<bool> done, string keys = "wait 1")
     {
-        for (var i = 0; i < frames && !done(); i++) Play.Keys("wait 1");
+        for (var i = 0; i < 300 && !done(); i++) Play.Keys(keys);
     }
 
     private static int Count(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
@@ -245,5 +246,132 @@ public class PlayerTests
         Assert.Null(camera.parent);
         Assert.True(camera.GetComponent<Rigidbody>() && camera.CompareTag("Player"));
         Assert.False(GameObject.Find("LaserArms")); // the weapon in hand goes
+    }
+
+    [Fact]
+    public void Job19_Pickups_HealAndAddOrTopUpWeapons()
+    {
+        Begin();
+        Player.Health._health = 50;
+        Player.Arsenal.Remove(Player.Shotgun);
+        Hold("W", 75); // past the health pickup at (-1.5, 3), to the shotgun pickup at (1, 3)
+        Assert.Equal(50, Player.Health.Health);
+        Assert.Contains("Press E to pick up.", Play.Output);
+        Play.Keys("E", "wait 61");
+        Assert.Same(Player.Shotgun, Player.SelectedWeapon);
+        Assert.False(GameObject.Find("ShotgunPickup"));
+        Player.Shotgun.AmmoLeft = 3;
+        CampaignScene.WeaponPickup(Weapon.WeaponEnum.Shotgun, new Vector3(0, 0, 3));
+        Play.Keys("wait 2", "E", "wait 2");
+        Assert.Equal(12, Player.Shotgun.Ammo);
+        Assert.Equal(3, Player.Arsenal.Count);
+        Hold("A", 45);
+        Assert.Equal(75, Player.Health.Health);
+        Assert.False(GameObject.Find("HealthPickup(Clone)"));
+    }
+
+    [Fact]
+    public void Job20_UpgradeStation_PromptThenChooseHealthAmmoOrSpeed()
+    {
+        Begin();
+        CampaignScene.UpgradeStation(new Vector3(0, 0, 1));
+        Play.Keys("wait 2");
+        Assert.Contains("[Help text] Press E to", Play.Output);
+        Assert.False(GameObject.Find("UpgradeChoices"));
+        Play.Keys("E", "wait 1");
+        Assert.True(GameObject.Find("UpgradeChoices"));
+        Assert.False(Player.enabled || Player.Controller.enabled);
+        Play.Keys("Alpha1", "wait 1");
+        Assert.Equal(150, Player.Health.Health);
+        Assert.Equal(150, Player.Health.MaxHealth);
+        Assert.True(Player.enabled && Player.Controller.enabled);
+        Assert.False(GameObject.Find("UpgradeStation"));
+        Assert.False(GameObject.Find("UpgradeChoices"));
+        CampaignScene.UpgradeStation(new Vector3(0, 0, 1));
+        Play.Keys("wait 2", "E", "wait 1", "Alpha2", "wait 1");
+        Assert.Equal(90, Player.Rifle.MaxRounds);
+        Assert.Equal(90, Player.Rifle.Ammo);
+        Assert.Equal(18, Player.Shotgun.Ammo);
+        CampaignScene.UpgradeStation(new Vector3(0, 0, 1));
+        Play.Keys("wait 2", "E", "wait 1", "Alpha3", "wait 1");
+        Assert.False(GameObject.Find("UpgradeStation"));
+        Assert.True(Player.enabled && Player.Controller.enabled);
+    }
+
+    [Fact]
+    public void UpgradeStation_EscapeLeavesItThroughThePauseMenu()
+    {
+        Begin();
+        CampaignScene.UpgradeStation(new Vector3(0, 0, 1));
+        Play.Keys("wait 2", "E", "wait 1", "Escape", "wait 1");
+        Assert.False(GameObject.Find("UpgradeChoices"));
+        Assert.True(PauseMenu.Enabled);
+        Play.Keys("click Resume", "wait 1", "Alpha1", "S", "S");
+        Assert.Equal(100, Player.Health.MaxHealth);
+        Assert.True(UserCombat.Player.transform.position.z < 0);
+        Assert.True(GameObject.Find("UpgradeStation"));
+    }
+
+    [Fact]
+    public void Job21_ShieldBlocking_CutsMeleeToAQuarter()
+    {
+        Begin();
+        var health = Player.Health;
+        Place("Stromling", 0, 1.5f);
+        Until(() => health.Armor < 25);
+        Assert.Equal(15, health.Armor);
+        Until(() => health.Armor < 15, "Mouse1");
+        Assert.Equal(12.5f, health.Armor);
+        Assert.Equal(100, health.Health);
+    }
+
+    [Fact]
+    public void ArmourBeforeHealth_HealsPastItAndImmunity()
+    {
+        Begin();
+        var health = Player.Health; // 25 armour
+        health.Damage(10);
+        Assert.Equal((15f, 100f), (health.Armor, health.Health));
+        health.Damage(20);
+        Assert.Equal((0f, 95f), (health.Armor, health.Health));
+        health.Damage(-10); // a heal leaves armour and may pass the maximum; the bar stays full
+        Play.Keys("wait 1");
+        Assert.Equal((0f, 105f), (health.Armor, health.Health));
+        Assert.Equal(200, Width("HealthBar"));
+        health.Immune = true;
+        health.Damage(200);
+        Assert.Equal(105, health.Health);
+        Assert.True(UserCombat.Player);
+    }
+
+    [Fact]
+    public void AutoSwitch_SkipsEmptyWeaponsEachTimeButKeepsOneChosenByHand()
+    {
+        Begin();
+        Player.Rifle.AmmoLeft = Player.Shotgun.AmmoLeft = 0;
+        Play.Keys("wait 62");
+        Assert.Same(Player.Sniper, Player.SelectedWeapon);
+        Play.Keys("Alpha1", "wait 62", "wait 62");
+        Assert.Same(Player.Rifle, Player.SelectedWeapon);
+        Play.Keys("Mouse0");
+        Assert.Same(Player.Rifle.OutOfAmmo, Player.Rifle.GetComponent<AudioSource>().clip);
+        Play.Keys("Alpha3", "wait 62");
+        Player.Sniper.AmmoLeft = 0;
+        Player.Shotgun.AmmoLeft = 5;
+        Play.Keys("wait 62");
+        Assert.Same(Player.Shotgun, Player.SelectedWeapon);
+    }
+
+    [Fact]
+    public void AutoSwitch_FallsBackToAWeaponWithoutAmmoElseStays()
+    {
+        Begin();
+        foreach (var weapon in Player.Arsenal) weapon.AmmoLeft = 0;
+        Play.Keys("wait 62");
+        Assert.Same(Player.Rifle, Player.SelectedWeapon);
+        Assert.False(UserCombat.SwitchingWeapon);
+        Player.Sniper.UseAmmo = false;
+        Play.Keys("wait 62");
+        Assert.Same(Player.Sniper, Player.SelectedWeapon);
     }
 }
