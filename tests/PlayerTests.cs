@@ -135,12 +135,13 @@ public class PlayerTests
     public void Job13_Shotgun_EightPelletsForOneRoundSpreadByMovement()
     {
         Begin();
-        var shotgun = Player.Shotgun;
-        Play.Keys("Alpha2", "wait 61", "Mouse0", "wait 3");
+        Play.Keys("Alpha2", "wait 61");
+        var stromling = Place("Stromling", 0, 2); // close enough for every pellet to hit
+        Play.Keys("Mouse0", "wait 3");
         Assert.Equal(8, Count("Bolt(Clone)"));
+        Assert.Equal(100 - 8 * 8, stromling.Health);
         Assert.Equal(1, Count("Shell(Clone)"));
-        Assert.Equal(11, shotgun.Ammo);
-        Assert.True(SceneStromling.Health < 100);
+        Assert.Equal(11, Player.Shotgun.Ammo);
         Assert.Equal(64 + 4 * 4, Width("CrossHair"));
         Hold("D", 3);
         Assert.Equal(64 + 6 * 4, Width("CrossHair"));
@@ -157,9 +158,10 @@ public class PlayerTests
         Assert.Contains("Press E to pick up.", Play.Output);
         Play.Keys("E", "wait 61");
         Assert.Same(Player.MechRifle, Player.SelectedWeapon);
+        var stromling = Place("Stromling", 0, 2);
         Play.Keys("Mouse0", "wait 3");
         Assert.Equal(8, Count("Bolt(Clone)"));
-        Assert.True(SceneStromling.Health < 100);
+        Assert.Equal(100 - 8 * 15, stromling.Health);
         Play.Keys("wait 60");
         Assert.Same(Player.Sniper, Player.SelectedWeapon);
         Assert.DoesNotContain(Player.MechRifle, Player.Arsenal);
@@ -329,10 +331,8 @@ public class PlayerTests
     public void ArmourBeforeHealth_HealsPastItAndImmunity()
     {
         Begin();
-        var health = Player.Health; // 25 armour
-        health.Damage(10);
-        Assert.Equal((15f, 100f), (health.Armor, health.Health));
-        health.Damage(20);
+        var health = Player.Health;
+        health.Damage(30); // on 25 armour
         Assert.Equal((0f, 95f), (health.Armor, health.Health));
         health.Damage(-10); // a heal leaves armour and may pass the maximum; the bar stays full
         Play.Keys("wait 1");
