@@ -80,13 +80,13 @@ public class PlayerTests
         profile.DamageDropOff = true;
         profile.FalloffRate = 0.5f;
         var far = Place("Mech", 0, -60.5f); // behind the player: its front 59.9 away, within range; its root past it
-        Play.Keys("Mouse X=90", "Mouse0", "wait 5");
+        Play.Keys("Mouse X=90", "Mouse0", "wait 20");
         Assert.InRange(far.Health, 180.01f, 180.2f); // 20 lerped toward 10 by how far past the range its root lies
         var near = Place("Mech", 0, -6);
-        Play.Keys("wait 20", "Mouse0", "wait 5");
-        Assert.Equal(180, near.Health);
-        Play.Keys("wait 20", "Mouse Y=5", "Mouse0", "wait 5"); // 10 degrees up: over its body, into its head
+        Play.Keys("Mouse Y=5 Mouse0", "wait 3"); // 10 degrees up: over its body, into its head
         Assert.Equal(160, near.Health);
+        Play.Keys("Mouse Y=-5", "wait 20", "Mouse0", "wait 3"); // its body, within range: full damage
+        Assert.Equal(140, near.Health);
     }
 
     [Fact]
