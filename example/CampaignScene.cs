@@ -9,12 +9,10 @@ using RootMotion.FinalIK;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Experimental.Rendering.HDPipeline;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
 using static SceneKit;
 using Object = UnityEngine.Object;
-using Volume = UnityEngine.Experimental.Rendering.Volume;
 
 /// <summary>
 /// "Campaign": the player with its weapons, the HUD, the tagged objects the scripts look up, GameSaver with its templates,
@@ -42,19 +40,7 @@ public static class CampaignScene
         ground.isStatic = true;
         ground.AddComponent<BoxCollider>().size = new Vector3(1000, 1, 1000);
         NavMesh.Area = new Bounds(Vector3.zero, new Vector3(1000, 0, 1000)); // the ground is the baked walkable area
-        var sun = Obj("Sun", null, "PrimaryLight", new Vector3(0, 10, 0));
-        sun.AddComponent<Light>();
-        sun.AddComponent<HDAdditionalLightData>();
-        var post = Obj("MainPP", null, "MainPP").AddComponent<PostProcessVolume>().profile;
-        post.AddSettings<ColorGrading>();
-        post.AddSettings<AmbientOcclusion>();
-        post.AddSettings<Grain>();
-        post.AddSettings<MotionBlur>();
-        var volume = Obj("Volume", null, "Settings").AddComponent<Volume>().profile;
-        volume.Add<ContactShadows>();
-        volume.Add<ScreenSpaceReflection>();
-        volume.Add<VolumetricFog>();
-        volume.Add<VisualEnvironment>();
+        MenuParts.GraphicsTargets();
         Obj("SceneManager", null, "SceneManager");
         _waves = Obj("GameController", null, "GameController").AddComponent<WaveManager>();
         _waves.SpawnPoints = new[] { _waves.transform };

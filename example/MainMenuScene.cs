@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Experimental.Rendering;
-using UnityEngine.Experimental.Rendering.HDPipeline;
 using UnityEngine.Rendering.PostProcessing;
 using static SceneKit;
 
@@ -43,20 +41,6 @@ public static class MainMenuScene
         view.AddComponent<AudioListener>();
         view.AddComponent<PostProcessLayer>();
         Obj("SceneManager", null, "SceneManager");
-
-        // What the graphics options switch: post-processing, HDRP volume and the sun.
-        var post = Obj("MainPP", null, "MainPP").AddComponent<PostProcessVolume>().profile;
-        post.AddSettings<ColorGrading>();
-        post.AddSettings<AmbientOcclusion>();
-        post.AddSettings<Grain>();
-        post.AddSettings<MotionBlur>();
-        var volume = Obj("Volume", null, "Settings").AddComponent<Volume>().profile;
-        volume.Add<ContactShadows>();
-        volume.Add<ScreenSpaceReflection>();
-        volume.Add<VolumetricFog>();
-        volume.Add<VisualEnvironment>();
-        var sun = Obj("Sun", null, "PrimaryLight");
-        sun.AddComponent<Light>();
-        sun.AddComponent<HDAdditionalLightData>();
+        MenuParts.GraphicsTargets();
     }
 }

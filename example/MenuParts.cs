@@ -2,6 +2,9 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.Experimental.Rendering;
+using UnityEngine.Experimental.Rendering.HDPipeline;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
 using static SceneKit;
 using Setting = GameSettings.SettingEnum;
@@ -92,6 +95,24 @@ public static class MenuParts
         Button("UiOff", gameplay, pause.UiElementsOff);
         Button("GameplayBack", gameplay, pause.SettingsMenu);
         return pause;
+    }
+
+    /// <summary>What the graphics options switch: post-processing ("MainPP"), the HDRP volume (tag Settings) and the sun.</summary>
+    public static void GraphicsTargets()
+    {
+        var post = Obj("MainPP", null, "MainPP").AddComponent<PostProcessVolume>().profile;
+        post.AddSettings<ColorGrading>();
+        post.AddSettings<AmbientOcclusion>();
+        post.AddSettings<Grain>();
+        post.AddSettings<MotionBlur>();
+        var volume = Obj("Volume", null, "Settings").AddComponent<Volume>().profile;
+        volume.Add<ContactShadows>();
+        volume.Add<ScreenSpaceReflection>();
+        volume.Add<VolumetricFog>();
+        volume.Add<VisualEnvironment>();
+        var sun = Obj("Sun", null, "PrimaryLight", new Vector3(0, 10, 0));
+        sun.AddComponent<Light>();
+        sun.AddComponent<HDAdditionalLightData>();
     }
 
     /// <summary>"LoadingScreen" with its hidden display ("Loading", holding the progress bar).</summary>
