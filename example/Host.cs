@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// <summary>The player at the keyboard: one typed line is one frame of input.</summary>
 public static class Host
 {
-    /// <summary>Keys held ("W LeftShift Mouse0"), axes ("Mouse X=0.5"), "wait N" or "click NAME".</summary>
+    /// <summary>Keys held ("W LeftShift Mouse0"), axes ("Mouse X=0.5"), "wait N", "click NAME" or "status".</summary>
     public static void Feed(string line)
     {
         line = line.Trim();
@@ -17,6 +17,7 @@ public static class Host
         var frames = 1;
         if (line.StartsWith("wait ")) frames = int.Parse(line.Substring(5));
         else if (line.StartsWith("click ")) Click(line.Substring(6).Trim());
+        else if (line == "status") Status();
         else
         {
             // Words are key names; "Name=value" sets an axis, whose name may have spaces ("Mouse X=0.5").
@@ -36,6 +37,22 @@ public static class Host
         }
         Input.SetFrame(held, axes);
         for (var i = 0; i < frames && !Application.HasQuit; i++) Engine.Frame();
+    }
+
+    /// <summary>What the screen shows of the player: where they stand, their health and the weapon in hand.</summary>
+    private static void Status()
+    {
+        var combat = UserCombat.Singleton;
+        if (!combat)
+        {
+            Console.WriteLine("(no player)");
+            return;
+        }
+        var at = combat.transform.position;
+        var weapon = combat.SelectedWeapon;
+        Console.WriteLine($"(player at {at.x:0.0} {at.y:0.0} {at.z:0.0}, health {combat.Health.Health:0}, armour {combat.Health.Armor:0}, "
+            + (weapon ? $"{weapon.name} {weapon.Ammo}/{weapon.MaxRounds}" : "no weapon")
+            + (PauseMenu.Enabled ? ", paused" : "") + (FreeCam.Enabled ? ", free camera" : "") + ")");
     }
 
     private static void Click(string name)
