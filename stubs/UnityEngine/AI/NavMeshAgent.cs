@@ -8,8 +8,6 @@ namespace UnityEngine.AI
     {
         Vector3 _dest;
         public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120f;
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
         public bool isStopped { get; set; }
         public Vector3 velocity { get; set; }
@@ -18,7 +16,6 @@ namespace UnityEngine.AI
         public bool isOnNavMesh => true;
         public bool isOnOffMeshLink => false;
         public Vector3 destination { get => hasPath ? _dest : transform.position; set => SetDestination(value); }
-        public float remainingDistance => hasPath ? Flat(_dest - transform.position).magnitude : 0f;
 
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
 

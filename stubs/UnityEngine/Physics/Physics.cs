@@ -36,7 +36,6 @@ namespace UnityEngine
         }
 
         internal static float C(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
-        internal static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 
         static bool Under(Transform t, Transform root)
         {
@@ -68,7 +67,7 @@ namespace UnityEngine
             {
                 var v = sa.WorldCenter - sb.WorldCenter;
                 float r = sa.WorldRadius + sb.WorldRadius;
-                return Dot(v, v) < r * r;
+                return Vector3.Dot(v, v) < r * r;
             }
             if (a is SphereCollider s1) return BoxSphere(b.bounds, s1);
             if (b is SphereCollider s2) return BoxSphere(a.bounds, s2);

@@ -19,7 +19,7 @@ namespace UnityEngine
         internal override bool Hit(Vector3 o, Vector3 d, out float t, out Vector3 n)
         {
             Vector3 c = WorldCenter, oc = o - c;
-            float r = WorldRadius, b = Physics.Dot(oc, d), cc = Physics.Dot(oc, oc) - r * r, disc = b * b - cc;
+            float r = WorldRadius, b = Vector3.Dot(oc, d), cc = Vector3.Dot(oc, oc) - r * r, disc = b * b - cc;
             t = 0;
             n = Vector3.zero;
             if (cc <= 0 || b > 0 || disc < 0) return false;

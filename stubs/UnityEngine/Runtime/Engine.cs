@@ -66,7 +66,6 @@ namespace UnityEngine
             return found;
         }
 
-        public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
 
         public static void Frame()
         {

@@ -93,6 +93,5 @@ namespace UnityEngine
 
         public static GameObject Find(string name) => Engine.Live<GameObject>().FirstOrDefault(g => g.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => Engine.Live<GameObject>().FirstOrDefault(g => g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Live<GameObject>().Where(g => g.tag == tag).ToArray();
     }
 }

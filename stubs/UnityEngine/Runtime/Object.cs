@@ -25,7 +25,6 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
 
         public static void Destroy(Object obj, float t = 0f) { if (obj) Engine.doomed.Add((obj, Time.time + t)); }
-        public static void DestroyImmediate(Object obj) { if (obj) Engine.Kill(obj); }
         public static T FindObjectOfType<T>() where T : Object => Engine.Live<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.Live<T>().ToArray();
 

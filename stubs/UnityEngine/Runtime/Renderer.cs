@@ -15,7 +15,6 @@ namespace UnityEngine
     public sealed class LineRenderer : Renderer
     {
         Vector3[] points = new Vector3[2];
-        public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
         public void SetPosition(int index, Vector3 position) => points[index] = position;
         public Vector3 GetPosition(int index) => points[index];
     }

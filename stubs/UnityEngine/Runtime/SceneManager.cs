@@ -8,7 +8,6 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static int sceneCount => 1;
         public static Scene GetActiveScene() => new Scene { name = Engine.sceneName };
         public static Scene GetSceneAt(int index) => GetActiveScene();
 

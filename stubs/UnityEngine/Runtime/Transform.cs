@@ -28,7 +28,6 @@ namespace UnityEngine
 
         public Transform parent { get => _parent; set => SetParent(value); }
         public Transform root => _parent ? _parent.root : this;
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
         public Transform Find(string n)

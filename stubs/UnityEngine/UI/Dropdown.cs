@@ -31,6 +31,5 @@ namespace UnityEngine.UI
             }
         }
         public void AddOptions(List<string> texts) { foreach (var t in texts) options.Add(new OptionData(t)); }
-        public void ClearOptions() { options.Clear(); _value = 0; }
     }
 }
