@@ -16,9 +16,9 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// "Campaign": the player with its weapons, the HUD, the tagged objects the scripts look up, GameSaver with its templates,
-/// the pause menu and loading screen, and a Stromling, a health pickup and a shotgun pickup in front of the player.
-/// The public builders place the other game objects (tests use them after Build); they take floor points and lift what
-/// stands higher. The ground is the plane y = 0; the player's centre starts at (0, 1, 0), facing +z.
+/// the menus, a Stromling, a health pickup and a shotgun pickup in front of the player, and the level's other parts.
+/// The public builders place the game objects (the boss scenes and tests use them too); they take floor points and lift
+/// what stands higher. The ground is the plane y = 0; the player's centre starts at (0, 1, 0), facing +z.
 /// </summary>
 public static class CampaignScene
 {
@@ -35,11 +35,26 @@ public static class CampaignScene
 
     public static void Build()
     {
+        PlayScene();
+        GuideText.Prompt("Explore the path behind you.");
+        Place("Stromling", new Vector3(0, 0, 10));
+        Place("HealthPickup", new Vector3(-1.5f, 0.5f, 3));
+        WeaponPickup(Weapon.WeaponEnum.Shotgun, new Vector3(1, 0, 3));
+        Level();
+    }
+
+    /// <summary>
+    /// What every play scene holds: the ground, the objects the scripts look up by tag, GameSaver with its templates, the
+    /// pause menu, loading screen and scene menu, the HUD, the player at (0, 1, 0) and the presence service.
+    /// </summary>
+    public static void PlayScene()
+    {
         FreeCamera(); // first, so F11 in its Update is read before UserCombat's in the same frame
         var ground = Obj("Ground", null, null, new Vector3(0, -0.5f, 0));
         ground.isStatic = true;
         ground.AddComponent<BoxCollider>().size = new Vector3(1000, 1, 1000);
-        NavMesh.Area = new Bounds(Vector3.zero, new Vector3(1000, 0, 1000)); // the ground is the baked walkable area
+        // The baked walkable area ends at x = 60: the ground east of it is where no Spiderling can follow.
+        NavMesh.Area = new Bounds(Vector3.zero, new Vector3(120, 0, 200));
         MenuParts.GraphicsTargets();
         Obj("SceneManager", null, "SceneManager");
         _waves = Obj("GameController", null, "GameController").AddComponent<WaveManager>();
@@ -55,12 +70,50 @@ public static class CampaignScene
         // Before the HUD: its Escape check must see Binoculars.InUse before the help label's Escape callback clears it.
         MenuParts.PauseMenu(Obj("PauseMenu", canvas));
         MenuParts.LoadingScreen(canvas); // outside the HUD, which the scene switch hides before its coroutine starts
+        SceneMenu(canvas);
         var hud = Hud(canvas);
         Player(new Vector3(0, 1, 0), hud);
+        var discord = Obj("Discord");
+        discord.AddComponent<DiscordController>();
+        discord.AddComponent<DiscordRichPresets>();
+    }
 
-        Place("Stromling", new Vector3(0, 0, 10));
-        Place("HealthPickup", new Vector3(-1.5f, 0.5f, 3));
-        WeaponPickup(Weapon.WeaponEnum.Shotgun, new Vector3(1, 0, 3));
+    /// <summary>
+    /// The campaign's parts (the README maps them). Behind the start, a path runs along -z with a part on each side
+    /// (x = -6 and 6) every 6 units from z = -8; the first teleporter leads east to the arena (x 35 to 55), where the waves
+    /// spawn, and one there leads back.
+    /// </summary>
+    private static void Level()
+    {
+        DialogTrigger(new Vector3(0, 0, -6), "Welcome, builder. The path behind you holds all you need.");
+        UpgradeStation(new Vector3(-6, 0, -8));
+        WeaponPickup(Weapon.WeaponEnum.MechGun, new Vector3(6, 0, -8));
+        Plaque(new Vector3(-6, 0, -14), ("The arena", "The teleporter across the path leads east to the arena, where enemies come in waves."),
+            ("Upgrades", "The station at the start of the path raises your health, your ammo or your speed."));
+        Teleporter(new Vector3(6, 0, -14), new Vector3(35, 0, 0));
+        Binoculars(new Vector3(-6, 0, -20));
+        Binoculars(new Vector3(6, 0, -20), new Vector3(6, 1.6f, -20), new Vector3(6, 3, -19), new Vector3(6, 3, -17));
+        JumpPad(new Vector3(-6, 0, -26));
+        JumpPad(new Vector3(6, 0, -26), new Vector3(6, 1, -26), new Vector3(11, 5, -26), new Vector3(16, 1, -26));
+        MovingPlatform(new Vector3(-6, 0, -32), new Vector3(-14, 0, -32));
+        PushButton(new Vector3(6, 0, -32));
+        Cable(new Vector3(-6, 0, -38));
+        BuildArea(new Vector3(6, 0, -38));
+        ObjectPickup(new Vector3(-6, 0, -44));
+        ImaginationOrb(new Vector3(6, 0, -44));
+
+        Teleporter(new Vector3(35, 0, 4), new Vector3(3, 0, -14));
+        Beacon(new Vector3(50, 0, 0));
+        ExplosiveBarrel(new Vector3(45, 0, 5));
+        ExplosiveBarrel(new Vector3(45, 0, -5));
+        var shield = Obj("ShieldWall", null, "Shield", new Vector3(40, 1, -3));
+        shield.layer = IgnoreRaycast; // it stops projectiles, not rays
+        shield.AddComponent<BoxCollider>().size = new Vector3(0.2f, 2, 4);
+        GenericCreature(new Vector3(55, 0, 0), GameObject.FindGameObjectWithTag("Player").transform);
+        Waves(new[] { new Vector3(55, 0, 8), new Vector3(55, 0, -8) },
+            Wave(2, (EnemyType.Stromling, 3)), Wave(2, (EnemyType.Mech, 1), (EnemyType.Spider, 1)));
+        CameraSwitch(GameObject.Find("HUD").transform, LevelCamera("ArenaCamera", new Vector3(30, 8, 0), 90),
+            LevelCamera("PathCamera", new Vector3(0, 8, -50), 0));
     }
 
     /// <summary>
@@ -99,6 +152,11 @@ public static class CampaignScene
         camera.AddComponent<AudioListener>();
         camera.AddComponent<CameraShake>();
         camera.AddComponent<PostProcessLayer>();
+        var focus = camera.AddComponent<DofAutoFocus>();
+        Set(focus, "_profile", PpVolume("AutoFocusDof", camera.transform, true));
+        Set(focus, "_lerpSpeedMultiplier", 0.5f);
+        Set(focus, "_maxDistance", 20f);
+        Set(focus, "_mask", ShotMask);
         var view = camera.transform;
         combat.RotationFace = Obj("RotationFace", view).transform;
         Set(combat, "_grenadeSpawn", Obj("GrenadeSpawn", view, null, new Vector3(0.2f, -0.1f, 0.8f)).transform);
@@ -164,6 +222,17 @@ public static class CampaignScene
         return gun;
     }
 
+    /// <summary>A bent leg from hip (its foot 0.8 below), solved by a CCDIK.</summary>
+    private static CCDIK Leg(Transform parent, Vector3 hip)
+    {
+        var top = Obj("Hip", parent, null, hip).transform;
+        var knee = Obj("Knee", top, null, new Vector3(0, -0.4f, 0.3f)).transform;
+        var foot = Obj("Foot", knee, null, new Vector3(0, -0.4f, -0.3f)).transform;
+        var ik = top.gameObject.AddComponent<CCDIK>();
+        ik.solver.SetChain(new[] { top, knee, foot }, top);
+        return ik;
+    }
+
     private static CCDIK Arm(Transform arms, string side, float x)
     {
         var shoulder = Obj(side + "Shoulder", arms, null, new Vector3(x, -0.2f, -0.5f)).transform;
@@ -219,7 +288,9 @@ public static class CampaignScene
         var objective = Rect("ObjectiveBar", h, 300, 20).gameObject;
         objective.AddComponent<Image>();
         Set(objective.AddComponent<ObjectiveStatus>(), "_background", background);
-        Label("UpgradeChoices", Obj("UpgradeDisplay", h, "UpgradeDisplay").transform); // the first Upgrade's Start hides it
+        // The first Upgrade's Start hides it.
+        Label("UpgradeChoices", Obj("UpgradeDisplay", h, "UpgradeDisplay").transform).text = "1 Health   2 Ammo   3 Speed";
+        Obj("Fps", h).AddComponent<ExplosionsFPS>();
         return hud;
     }
 
@@ -277,7 +348,9 @@ public static class CampaignScene
         g.TargetTag = "Enemy";
         g.ExplosiveRadius = 5;
         g.Damage = 80;
-        Obj("Explosion", grenade.transform).AddComponent<ParticleSystem>();
+        var explosion = Obj("Explosion", grenade.transform);
+        explosion.AddComponent<ParticleSystem>();
+        ExplosionEffects(explosion);
 
         var health = Template("HealthPickup");
         Trigger(health, 0.5f);
@@ -310,7 +383,7 @@ public static class CampaignScene
 
     private static void Stromling()
     {
-        var s = Enemy("Stromling", 100, new Vector3(0, 1, 0), new Vector3(0.8f, 2, 0.8f), 1.75f);
+        var s = Enemy("Stromling", 100, new Vector3(0, 1, 0), new Vector3(0.8f, 2, 0.8f), 2.2f);
         var ai = s.AddComponent<StromlingAI>();
         Audio(ai);
         ai.EnemyType = EnemyType.Stromling;
@@ -349,8 +422,17 @@ public static class CampaignScene
         ai.SpawnLocation = Obj("Muzzle", m.transform, null, new Vector3(0.5f, 1.8f, 0.9f)).transform; // outside its body
         ai.Projectile = Projectile("MechBolt", 0, null);
         ai.Flair = _flash;
-        ai.RangedDamageProfile = new DamageProfile { Damage = 10, DestroyOnHit = true, MaxRange = 30, EffectOnHit = _hitFx };
+        // Full damage within 30, less beyond; a bolt that hits another mech makes it flinch.
+        ai.RangedDamageProfile = new DamageProfile
+            { Damage = 10, DestroyOnHit = true, DamageDropOff = true, FalloffRate = 0.5f, MechImpact = true, MaxRange = 30, EffectOnHit = _hitFx };
         Obj("Mesh", m.transform).AddComponent<SkinnedMeshRenderer>();
+        var legs = m.AddComponent<MechIK>();
+        legs.Root = Obj("Pelvis", m.transform, null, Vector3.up).transform;
+        legs.GroundMask = GroundMask;
+        legs.LeftLeg = Leg(legs.Root, new Vector3(-0.5f, 0, 0));
+        legs.RightLeg = Leg(legs.Root, new Vector3(0.5f, 0, 0));
+        legs.LeftLegTarget = Obj("LeftFootTarget", m.transform).transform;
+        legs.RightLegTarget = Obj("RightFootTarget", m.transform).transform;
         Smashable(m.AddComponent<MechAnimations>(), m.transform, 4);
     }
 
@@ -373,8 +455,17 @@ public static class CampaignScene
         ai.FacePlayer = Obj("FacePlayer", s.transform, null, new Vector3(0, 0.5f, 0)).transform;
         ai.SpawnLocation = Obj("Spinneret", s.transform, null, new Vector3(0, 0.5f, 0.8f)).transform;
         ai.Projectile = Projectile("Web", 0, null);
-        ai.RangeWeaponDamageProfile = new DamageProfile { Damage = 8, DestroyOnHit = true, MaxRange = 20, EffectOnHit = _hitFx };
+        // The web sticks: it hurts every step while it passes through its target.
+        ai.RangeWeaponDamageProfile = new DamageProfile { Damage = 1, DamageOnStay = true, MaxRange = 20, EffectOnHit = _hitFx };
         Smashable(s.AddComponent<SpiderlingAnimations>(), s.transform, 4, false);
+        var legs = s.AddComponent<SpiderlingIK>();
+        legs.Root = Obj("Body", s.transform, null, new Vector3(0, 0.7f, 0)).transform;
+        legs.RootHeight = 0.7f;
+        legs.GroundMask = GroundMask;
+        legs.Spread = 0.3f;
+        legs.Weight = 1;
+        legs.Legs = ((SpiderlingIK.LegDirection[])Enum.GetValues(typeof(SpiderlingIK.LegDirection))).Select(direction => new SpiderlingIK.Leg
+            { Direction = direction, LegIK = Leg(legs.Root, Vector3.zero), Target = Obj(direction + "FootTarget", s.transform).transform }).ToArray();
     }
 
     /// <summary>An enemy root (tag Enemy, enemy layer): NavMeshAgent, body box, EntityHealth, and a child box tagged Head.</summary>
@@ -435,6 +526,17 @@ public static class CampaignScene
         return projectile;
     }
 
+    /// <summary>An explosion's effects: a light on its curve, a flash switched off after a second, its render queue raised, particle scaling.</summary>
+    private static void ExplosionEffects(GameObject explosion)
+    {
+        explosion.AddComponent<Light>();
+        explosion.AddComponent<ExplosionsLightCurves>();
+        explosion.AddComponent<Renderer>().material = new Material();
+        explosion.AddComponent<ExplosionsDeactivateRendererByTime>();
+        explosion.AddComponent<ExplosionsShaderQueue>();
+        explosion.AddComponent<ExplosionsParticleSystemScaler>();
+    }
+
     /// <summary>An effect template with a particle system on the root (flairs) or on a child (hit effects).</summary>
     private static GameObject Effect(string name, bool onRoot)
     {
@@ -466,7 +568,11 @@ public static class CampaignScene
         barrel.DetachObjects = true;
         barrel.Force = 1;
         barrel.FaceObject = Obj("Face", obj.transform, null, new Vector3(0, 0.5f, 0)).transform;
-        barrel.Objects = Enumerable.Range(0, 3).Select(i => Piece("Shard" + i, obj.transform, new Vector3(0, 0.3f * i, 0))).ToArray();
+        var blast = Obj("Blast", obj.transform, null, new Vector3(0, 0.5f, 0)); // shown when it breaks
+        ExplosionEffects(blast);
+        blast.SetActive(false);
+        barrel.Objects = Enumerable.Range(0, 3).Select(i => Piece("Shard" + i, obj.transform, new Vector3(0, 0.3f * i, 0)))
+            .Append(blast.transform).ToArray();
         barrel.ToDestroy = new[] { body.transform };
         return barrel;
     }
@@ -656,6 +762,60 @@ public static class CampaignScene
     /// <summary>An objective marker; enabled, it is the active objective.</summary>
     public static Beacon Beacon(Vector3 position) => Obj("Beacon", null, null, position).AddComponent<Beacon>();
 
+    /// <summary>A creature (50 health) that chases target, or wanders without one, and smashes into parts when killed.</summary>
+    public static GenericAI GenericCreature(Vector3 position, Transform target)
+    {
+        var creature = Obj("Creature", null, "Enemy", position);
+        creature.layer = EnemyLayer;
+        creature.AddComponent<NavMeshAgent>().stoppingDistance = 1.5f;
+        var body = creature.AddComponent<BoxCollider>();
+        body.center = new Vector3(0, 0.5f, 0);
+        Health(creature, 50);
+        creature.AddComponent<Animator>();
+        var ai = creature.AddComponent<GenericAI>();
+        ai.Target = target;
+        ai.Face = Obj("Face", creature.transform, null, Vector3.up).transform;
+        Smashable(creature.AddComponent<GenericAnimations>(), creature.transform, 3, false);
+        return ai;
+    }
+
+    /// <summary>
+    /// The scene menu: a MenuSceneLoader whose menu UI holds a button per scene ("Load Campaign", "Load Mech Boss", "Load
+    /// Spider Boss", "Load Main Menu"), "Website" and "Reset Level".
+    /// </summary>
+    private static void SceneMenu(Transform canvas)
+    {
+        var menu = Engine.NewTemplate("SceneMenu");
+        var loader = menu.AddComponent<SceneAndURLLoader>();
+        foreach (var scene in new[] { "Campaign", "Mech Boss", "Spider Boss", "Main Menu" })
+            MenuParts.Button("Load " + scene, menu, () => loader.SceneLoad(scene));
+        MenuParts.Button("Website", menu, () => loader.LoadURL("https://example.com/game"));
+        var reset = Obj("Reset Level", menu.transform);
+        reset.AddComponent<Text>().text = reset.name;
+        reset.AddComponent<LevelReset>();
+        Obj("SceneMenuLoader", canvas).AddComponent<MenuSceneLoader>().menuUI = menu;
+    }
+
+    /// <summary>The HUD's "SwitchCamera" button: each click shows the next camera and names it on its label.</summary>
+    private static void CameraSwitch(Transform hud, params GameObject[] cameras)
+    {
+        var button = Obj("SwitchCamera", hud);
+        var cameraSwitch = button.AddComponent<CameraSwitch>();
+        cameraSwitch.objects = cameras;
+        cameraSwitch.text = Obj("CameraName", button.transform).AddComponent<Text>();
+        button.AddComponent<Button>().onClick.AddListener(cameraSwitch.NextCamera);
+        for (var i = 1; i < cameras.Length; i++) cameras[i].SetActive(false);
+    }
+
+    /// <summary>A camera overlooking the level from position, turned yaw degrees about the vertical and looking down.</summary>
+    private static GameObject LevelCamera(string name, Vector3 position, float yaw)
+    {
+        var camera = Obj(name, null, null, position);
+        camera.transform.rotation = Quaternion.Euler(30, yaw, 0);
+        camera.AddComponent<Camera>();
+        return camera;
+    }
+
     /// <summary>The free camera (F11), its depth-of-field stack and the recording path line.</summary>
     public static FreeCam FreeCamera()
     {
@@ -713,6 +873,7 @@ public static class CampaignScene
         boss.FireFrom = Obj("FireFrom", obj.transform, null, new Vector3(0, 1.5f, 2)).transform;
         boss.MeleeDistance = 3;
         boss.Blast = Projectile("Blast", 15, obj);
+        Set(boss.Blast.GetComponent<DamageOnHit>(), "_stromlingImpact", true); // an add in the way is stunned
         boss.HealthOnTransitions1 = 400;
         boss.HealthOnTransitions2 = 200;
         boss.SpawnAdsLocations = new List<Vector3> { position + new Vector3(4, 0, 0), position + new Vector3(-4, 0, 0) };

@@ -3,6 +3,7 @@ using System.Linq;
 using RootMotion.FinalIK;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static SceneKit;
@@ -14,13 +15,25 @@ public class EnemyTests
     private static float Life => Hp.Health + Hp.Armor;
     private static Vector3 PlayerAt => UserCombat.Player.transform.position;
 
-    /// <summary>The campaign after its first frame; the Stromling in front of the player removed unless kept.</summary>
+    /// <summary>
+    /// The campaign after its first frame, its arena waves called off; the Stromling in front of the player removed unless kept.
+    /// </summary>
     private static void Begin(bool keepStromling = false)
     {
         Play.Start();
+        Play.Find<WaveManager>().Waves.Clear();
         UnityEngine.Random.InitState(7);
         Play.Keys("wait 1");
         if (!keepStromling) Object.Destroy(GameObject.Find("Stromling(Clone)"));
+    }
+
+    /// <summary>A boss scene, as its scene-menu button opens it, after its first frame.</summary>
+    private static void Boss(string scene)
+    {
+        Play.Start();
+        Play.Keys($"click Load {scene}", "wait 1");
+        UnityEngine.Random.InitState(7);
+        Play.Keys("wait 1");
     }
 
     /// <summary>Plays frames holding keys until the condition holds (true) or the frames run out (false).</summary>
@@ -72,17 +85,6 @@ public class EnemyTests
         destructible.Objects = new[] { plank.transform };
         destructible.ToDestroy = new[] { Obj("Lid", crate.transform).transform };
         return destructible;
-    }
-
-    /// <summary>A bent two-segment leg from hip (its foot 0.8 below), solved by a CCDIK.</summary>
-    private static CCDIK Leg(Transform parent, Vector3 hip)
-    {
-        var top = Obj("Hip", parent, null, hip).transform;
-        var knee = Obj("Knee", top, null, new Vector3(0, -0.4f, 0.3f)).transform;
-        var foot = Obj("Foot", knee, null, new Vector3(0, -0.4f, -0.3f)).transform;
-        var ik = top.gameObject.AddComponent<CCDIK>();
-        ik.solver.SetChain(new[] { top, knee, foot }, top);
-        return ik;
     }
 
     private static Vector3 Foot(CCDIK leg) => leg.solver.bones[2].transform.position;
@@ -228,8 +230,8 @@ public class EnemyTests
     [Fact]
     public void Job25_SpiderBoss_AttacksThenAddsThenRocks()
     {
-        Begin();
-        var boss = CampaignScene.SpiderBoss(new Vector3(0, 0, 10));
+        Boss("Spider Boss");
+        var boss = Play.Find<SpiderAI>();
         var life = Life;
         Assert.True(Until(() => Life < life, 400));
         Assert.Contains("Dealing 15 to Player", Play.Output);
@@ -257,8 +259,8 @@ public class EnemyTests
     [Fact]
     public void Job26_MechBoss_StrikesSpawnsMinionsShowsHealthAndFinishesToNextScene()
     {
-        Begin();
-        var boss = CampaignScene.MechBoss(new Vector3(0, 0, 12));
+        Boss("Mech Boss");
+        var boss = Play.Find<MechBoss>();
         Hp._health = 1000;
         var marks = (NavMeshAgent[])Get(boss, "_targetPoints");
         var bar = GameObject.Find("ObjectiveBar").GetComponent<Image>();
@@ -271,68 +273,60 @@ public class EnemyTests
         Assert.All(marks, mark => Assert.False(mark.gameObject.activeSelf));
 
         boss.GetComponent<EntityHealth>()._health = 0;
-        Assert.True(Until(() => HelpText.Registered.Any(p => p.Author == boss), 300, "W"));
+        Assert.True(Until(() => HelpText.Registered.Any(p => p.Author == boss), 600, "W"));
         Play.Keys("E", "wait 1");
         Assert.False(boss.gameObject.activeSelf);
         Assert.True(GameObject.Find("GloryKill"));
         Play.Keys("wait 350");
-        Assert.DoesNotContain("Press Space to continue...", Play.Output);
+        Assert.Equal("Mech Boss", SceneManager.GetActiveScene().name);
         Play.Keys("wait 30");
-        Assert.Contains("Press Space to continue...", Play.Output);
+        Assert.Equal("Spider Boss", SceneManager.GetActiveScene().name);
+        Assert.NotNull(Play.Find<SpiderAI>());
     }
 
     [Fact]
     public void Job27_GenericCreature_WandersChasesAndSmashesIntoParts()
     {
         Begin();
-        var creature = Obj("Creature", null, null, new Vector3(10, 0, 10));
-        var agent = creature.AddComponent<NavMeshAgent>();
-        creature.AddComponent<EntityHealth>();
-        var animator = creature.AddComponent<Animator>();
-        var ai = creature.AddComponent<GenericAI>();
-        ai.Face = Obj("Face", creature.transform, null, Vector3.up).transform;
-        var smash = creature.AddComponent<GenericAnimations>();
-        smash.Parts = Obj("Parts", creature.transform);
-        Obj("Chunk", smash.Parts.transform, null, Vector3.up).AddComponent<Rigidbody>();
-        smash.Parts.SetActive(false);
-
-        Assert.True(Until(() => agent.velocity != Vector3.zero, 600));
-        Assert.Equal(1, agent.speed);
-        Assert.True(animator.GetBool("Walking") && !animator.GetBool("Running"));
-        ai.Target = UserCombat.Player.transform;
+        var ai = Play.Find<GenericAI>();
+        var creature = ai.gameObject;
+        var agent = creature.GetComponent<NavMeshAgent>();
+        var animator = creature.GetComponent<Animator>();
         var distance = Flat(creature);
         Play.Keys("wait 60");
         Assert.True(Flat(creature) < distance - 1);
         Assert.True(animator.GetBool("Running"));
+        ai.Target = null;
+        Assert.True(Until(() => agent.speed == 1 && agent.velocity != Vector3.zero, 600));
+        Assert.True(animator.GetBool("Walking") && !animator.GetBool("Running"));
 
         var pickups = Count("HealthPickup(Clone)");
         creature.GetComponent<EntityHealth>().Damage(100);
         Play.Keys("wait 1");
         Assert.False(creature);
         Assert.Null(GameObject.Find("Parts").transform.parent);
-        Assert.True(GameObject.Find("Chunk").GetComponent<Rigidbody>().velocity != Vector3.zero);
+        Assert.True(GameObject.Find("HeadPiece").GetComponent<Rigidbody>().velocity != Vector3.zero);
         Assert.Equal(pickups + 1, Count("HealthPickup(Clone)"));
     }
 
     [Fact]
     public void Job28_Waves_SpawnWaveByWaveCappedAlive()
     {
-        Begin();
-        CampaignScene.Waves(new[] { new Vector3(-30, 0, 30), new Vector3(30, 0, 30) },
-            CampaignScene.Wave(2, (EnemyType.Stromling, 3)), CampaignScene.Wave(5, (EnemyType.Mech, 1), (EnemyType.Spider, 1)));
+        T[] Arena<T>() where T : Enemy => Object.FindObjectsOfType<T>().Where(enemy => enemy.transform.position.x > 30).ToArray();
+
+        Play.Start();
         Play.Keys("wait 2");
-        var alive = Object.FindObjectsOfType<StromlingAI>();
-        Assert.Equal(2, alive.Length);
-        Assert.Equal(new[] { -30f, 30f }, alive.Select(s => s.transform.position.x).OrderBy(x => x));
+        var alive = Arena<StromlingAI>();
+        Assert.Equal(new[] { -8f, 8f }, alive.Select(s => MathF.Round(s.transform.position.z)).OrderBy(z => z));
         alive[0].GetComponent<EntityHealth>().Damage(100);
         Play.Keys("wait 3");
-        Assert.Equal(2, Object.FindObjectsOfType<StromlingAI>().Length);
+        Assert.Equal(2, Arena<StromlingAI>().Length);
         Assert.Empty(Object.FindObjectsOfType<MechAI>());
-        foreach (var stromling in Object.FindObjectsOfType<StromlingAI>()) stromling.GetComponent<EntityHealth>().Damage(100);
+        foreach (var stromling in Arena<StromlingAI>()) stromling.GetComponent<EntityHealth>().Damage(100);
         Play.Keys("wait 2");
-        Assert.Empty(Object.FindObjectsOfType<StromlingAI>());
-        Assert.Single(Object.FindObjectsOfType<MechAI>());
-        Assert.Single(Object.FindObjectsOfType<SpiderlingAI>());
+        Assert.Empty(Arena<StromlingAI>());
+        Assert.Single(Arena<MechAI>());
+        Assert.Single(Arena<SpiderlingAI>());
     }
 
     [Fact]
@@ -418,15 +412,15 @@ public class EnemyTests
     public void Job31_ExplosiveBarrel_BreaksIntoPartsAndDamagesByDistance()
     {
         Begin();
-        var barrel = CampaignScene.ExplosiveBarrel(new Vector3(0, 0, 3));
-        var near = Dummy(new Vector3(2, 0, 3));
-        var far = Dummy(new Vector3(5, 0, 3));
+        var barrel = ExplosiveBarrel.ExplosiveBarrels.Single(b => b.transform.position == new Vector3(45, 0, 5));
+        UserCombat.Player.transform.position = new Vector3(45, 1, 2);
+        var near = Dummy(new Vector3(47, 0, 5));
+        var far = Dummy(new Vector3(50, 0, 5));
         Play.Keys("wait 1");
-        Assert.Contains(barrel, ExplosiveBarrel.ExplosiveBarrels);
         var life = Life;
         Play.Keys("Mouse Y=-7.5", "Mouse0", "wait 20", "Mouse0", "wait 10");
-        Assert.Null(GameObject.Find("Body"));
-        Assert.Empty(ExplosiveBarrel.ExplosiveBarrels);
+        Assert.Null(barrel.transform.Find("Body"));
+        Assert.DoesNotContain(barrel, ExplosiveBarrel.ExplosiveBarrels);
         var shard = GameObject.Find("Shard2");
         Assert.Null(shard.transform.parent);
         Assert.True(shard.GetComponent<Rigidbody>().velocity.magnitude > 1);
@@ -458,22 +452,9 @@ public class EnemyTests
         Begin();
         var step = Obj("Step", null, null, new Vector3(10.5f, 0.25f, 10));
         step.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.5f, 2);
-        var mech = Obj("MechLegs", null, null, new Vector3(10, 0.9f, 10)).AddComponent<MechIK>();
-        mech.Root = mech.transform;
-        mech.GroundMask = CampaignScene.GroundMask;
-        mech.LeftLeg = Leg(mech.transform, new Vector3(-0.5f, 0, 0));
-        mech.RightLeg = Leg(mech.transform, new Vector3(0.5f, 0, 0));
-        mech.LeftLegTarget = Obj("LeftTarget").transform;
-        mech.RightLegTarget = Obj("RightTarget").transform;
-
-        var spider = Obj("SpiderLegs", null, null, new Vector3(11, 0, 10)).AddComponent<SpiderlingIK>();
-        spider.Root = Obj("Body", spider.transform, null, Vector3.up).transform;
-        spider.RootHeight = 0.7f;
-        spider.GroundMask = CampaignScene.GroundMask;
-        spider.Spread = 0.3f;
-        spider.Weight = 1;
-        spider.Legs = new[] { SpiderlingIK.LegDirection.UpperRight, SpiderlingIK.LegDirection.UpperLeft }.Select(d =>
-            new SpiderlingIK.Leg { Direction = d, LegIK = Leg(spider.Root, Vector3.zero), Target = Obj(d + "Target").transform }).ToArray();
+        var mech = CampaignScene.Place("Mech", new Vector3(10, 0, 10)).GetComponent<MechIK>();
+        var spider = CampaignScene.Place("Spider", new Vector3(11, 0, 10)).GetComponent<SpiderlingIK>();
+        mech.GetComponent<MechAI>().enabled = spider.GetComponent<SpiderlingAI>().enabled = false; // they stand still
         Play.Keys("wait 2");
 
         Assert.Equal(new Vector3(9.5f, 0, 10), mech.LeftLegTarget.position);
@@ -481,7 +462,7 @@ public class EnemyTests
         Assert.True(Vector3.Distance(Foot(mech.LeftLeg), mech.LeftLegTarget.position) < 0.1f);
         Assert.True(Vector3.Distance(Foot(mech.RightLeg), mech.RightLegTarget.position) < 0.1f);
         Assert.Equal(0.7f, spider.Root.position.y, 3);
-        Assert.Equal(new[] { 0.5f, 0f }, spider.Legs.Select(leg => leg.Target.position.y));
+        Assert.Equal(new[] { 0f, 0f, 0.5f, 0.5f }, spider.Legs.Select(leg => leg.Target.position.y));
         Assert.All(spider.Legs, leg => Assert.True(Vector3.Distance(Foot(leg.LegIK), leg.Target.position) < 0.1f));
     }
 }

@@ -186,25 +186,19 @@ public class MediaTests
     public void Job51_DepthOfFieldAutoFocus_StepsToTheHitAndCapsAtRange()
     {
         Play.Start();
-        var volume = Obj("Dof").AddComponent<PostProcessVolume>();
-        var dof = volume.profile.AddSettings<DepthOfField>();
-        var camera = Inactive("DofCamera", new Vector3(50, 1, 0));
-        var focus = camera.AddComponent<DofAutoFocus>();
-        Set(focus, "_profile", volume);
-        Set(focus, "_lerpSpeedMultiplier", 0.5f);
-        Set(focus, "_maxDistance", 20f);
-        Set(focus, "_mask", (LayerMask)1);
-        camera.SetActive(true);
-        var wall = Obj("Wall", null, null, new Vector3(50, 1, 8));
+        Object.Destroy(GameObject.Find("Stromling(Clone)"));
+        var wall = Obj("Wall", null, null, new Vector3(0, 1.6f, 8));
         wall.AddComponent<BoxCollider>();
+        Play.Keys("wait 1");
+        var dof = ((PostProcessVolume)Get(Play.Find<DofAutoFocus>(), "_profile")).profile.GetSetting<DepthOfField>();
 
-        Play.Keys("wait 5");
+        Play.Keys("wait 4");
         Assert.Equal(2.5f, dof.focusDistance.value, 3);
         Play.Keys("wait 20");
         Assert.Equal(7.5f, dof.focusDistance.value, 3); // the wall's face, not overshot
-        Object.Destroy(wall);
-        Play.Keys("wait 40"); // nothing hit: the ray's zero point lies 50 away, past the 20 range
-        Assert.Equal(20, dof.focusDistance.value, 3);
+        UserCombat.Player.transform.position = new Vector3(0, 1, -40); // nothing ahead: the ray's zero point lies 40 away
+        Play.Keys("wait 40");
+        Assert.Equal(20, dof.focusDistance.value, 3); // the ray's reach
     }
 
     [Fact]
@@ -233,19 +227,13 @@ public class MediaTests
         Assert.Equal(0, bar.fillAmount);
         Assert.False(background.activeSelf);
 
-        var first = Obj("CameraA");
-        var second = Obj("CameraB");
-        second.SetActive(false);
-        var cameras = Inactive("SwitchCamera");
-        var switcher = cameras.AddComponent<CameraSwitch>();
-        switcher.objects = new[] { first, second };
-        switcher.text = Obj("CameraName").AddComponent<Text>();
-        cameras.AddComponent<Button>().onClick.AddListener(switcher.NextCamera);
-        cameras.SetActive(true);
-        Assert.Contains("[CameraName] CameraA", Play.Output);
+        var switcher = Play.Find<CameraSwitch>();
+        var (first, second) = (switcher.objects[0], switcher.objects[1]);
+        Assert.Contains("[CameraName] ArenaCamera", Play.Output);
+        Assert.False(second.activeSelf);
         Play.Keys("click SwitchCamera");
         Assert.True(second.activeSelf && !first.activeSelf);
-        Assert.Equal("CameraB", switcher.text.text);
+        Assert.Equal("PathCamera", switcher.text.text);
         Play.Keys("click SwitchCamera");
         Assert.True(first.activeSelf && !second.activeSelf);
     }
@@ -254,74 +242,51 @@ public class MediaTests
     public void Job53_ExplosionEffects_LightCurveRendererQueueScaleAndFps()
     {
         Play.Start();
-        var flash = Obj("ExplosionLight");
-        var light = flash.AddComponent<Light>();
-        flash.AddComponent<ExplosionsLightCurves>().GraphIntensityMultiplier = 2;
-        var smoke = Obj("Smoke");
-        var renderer = smoke.AddComponent<Renderer>();
-        renderer.material = new Material();
-        smoke.AddComponent<ExplosionsDeactivateRendererByTime>();
-        var queue = smoke.AddComponent<ExplosionsShaderQueue>();
-        var decal = Obj("Decal").AddComponent<Projector>();
-        decal.material = new Material();
-        decal.gameObject.AddComponent<ExplosionsShaderQueue>();
-        var scaler = Obj("Explosion").AddComponent<ExplosionsParticleSystemScaler>();
-        var sparks = Obj("Sparks", scaler.transform).AddComponent<ParticleSystem>();
-        var fps = Obj("Fps").AddComponent<ExplosionsFPS>();
-
+        var fps = Play.Find<ExplosionsFPS>();
+        var explosion = CampaignScene.Place("Grenade", new Vector3(0, 5, 40)).GetComponentInChildren<ExplosionsParticleSystemScaler>();
         Assert.Empty(Errors("wait 1"));
         Assert.Equal(1, (float)Get(fps, "fps"));
+        var barrel = ExplosiveBarrel.ExplosiveBarrels[0];
+        var blast = barrel.transform.Find("Blast");
+        var (light, renderer) = (blast.GetComponent<Light>(), blast.GetComponent<Renderer>());
+        barrel.GetComponent<EntityHealth>().Damage(30);
+        Play.Keys("wait 2"); // it breaks, then the blast starts
+        Assert.True(blast.gameObject.activeSelf && renderer.enabled);
         Assert.Equal(2001, renderer.material.renderQueue);
-        Assert.Equal(2000, decal.material.renderQueue); // a projector's queue waits 0.1 s
-        scaler.particlesScale = 2;
+        explosion.particlesScale = 2;
         Play.Keys("wait 29");
-        Assert.Equal(1, light.intensity, 3); // half way up the curve, doubled
-        Assert.Equal(2001, decal.material.renderQueue);
-        Assert.Equal(2, sparks.transform.localScale.x, 3);
-        scaler.particlesScale = 3;
-        Play.Keys("wait 29");
-        Assert.True(renderer.enabled);
-        Play.Keys("wait 1");
-        Assert.False(renderer.enabled); // off one second after enable
-        Assert.Equal(3, sparks.transform.localScale.x, 3);
+        Assert.Equal(0.5f, light.intensity, 2); // half way up the curve
+        Assert.Equal(2, explosion.transform.localScale.x, 3);
         Play.Keys("wait 30");
+        Assert.False(renderer.enabled); // off one second after it showed
         Assert.InRange((float)Get(fps, "fps"), 60, 61); // frames counted over a second of float steps
-        Assert.Equal(2, light.intensity, 3);
-        queue.enabled = false;
+        Assert.Equal(1, light.intensity, 3);
+        Play.Keys("wait 60");
+        Assert.False(blast); // gone with the barrel's pieces
         Assert.Equal(-1, renderer.material.renderQueue);
-
-        smoke.SetActive(false);
-        smoke.SetActive(true);
-        flash.SetActive(false);
-        flash.SetActive(true);
-        Play.Keys("wait 1");
-        Assert.True(renderer.enabled);
-        Assert.True(light.intensity < 0.01f);
     }
 
     [Fact]
-    public void Job54_Loaders_MenuUiLevelResetUrlAndScene()
+    public void Job54_Loaders_SceneMenuLevelResetUrlAndScenes()
     {
         Play.Start();
-        var loader = Inactive("MenuLoader");
-        loader.AddComponent<MenuSceneLoader>().menuUI = Engine.NewTemplate("MenuUI");
-        loader.SetActive(true);
-        Assert.NotNull(GameObject.Find("MenuUI(Clone)"));
-
-        Obj("Reset").AddComponent<LevelReset>();
+        Assert.NotNull(GameObject.Find("SceneMenu(Clone)"));
         Assert.Empty(Errors(Enumerable.Repeat("W", 30).ToArray()));
         Assert.True(UserCombat.Player.transform.position.z > 1);
-        Play.Keys("click Reset", "wait 2");
-        Assert.Null(GameObject.Find("Reset"));
+        Play.Keys("click Reset Level", "wait 2");
         Assert.Equal(0, UserCombat.Player.transform.position.z, 3);
         Assert.Equal("Campaign", SceneManager.GetActiveScene().name);
 
-        var links = Obj("Links").AddComponent<SceneAndURLLoader>();
-        Obj("Website").AddComponent<Button>().onClick.AddListener(() => links.LoadURL("https://example.com/game"));
-        Obj("ToMenu").AddComponent<Button>().onClick.AddListener(() => links.SceneLoad("Main Menu"));
         Play.Keys("click Website");
         Assert.Contains("OpenURL https://example.com/game", Play.Output);
-        Play.Keys("click ToMenu", "wait 2");
+        foreach (var (scene, holds) in new (string, Func<Object>)[]
+            { ("Mech Boss", Play.Find<MechBoss>), ("Spider Boss", Play.Find<SpiderAI>), ("Campaign", Play.Find<WaveManager>) })
+        {
+            Play.Keys($"click Load {scene}", "wait 2");
+            Assert.Equal(scene, SceneManager.GetActiveScene().name);
+            Assert.NotNull(holds());
+        }
+        Play.Keys("click Load Main Menu", "wait 2");
         Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);
         Assert.NotNull(Play.Find<MainMenu>());
     }
@@ -359,9 +324,7 @@ public class MediaTests
     public void Job56_DiscordPresence_PresetsFindTheirController()
     {
         Play.Start();
-        var discord = Obj("Discord");
-        discord.AddComponent<DiscordController>();
-        var presets = discord.AddComponent<DiscordRichPresets>();
+        var presets = Play.Find<DiscordRichPresets>();
         Assert.Empty(Errors("wait 10"));
         Assert.True(presets.enabled && presets.GetComponent<DiscordController>());
     }

@@ -286,7 +286,8 @@ public class MenuTests
         Assert.Equal(new[] { Weapon.WeaponEnum.Laser, Weapon.WeaponEnum.Shotgun }, player.Arsenal.Select(weapon => weapon.WeaponType));
         var body = player.GetComponent<EntityHealth>();
         Assert.Equal((85f, 0f), (body.Health, body.Armor));
-        Assert.Equal(health, Assert.Single(Object.FindObjectsOfType<StromlingAI>()).GetComponent<EntityHealth>().Health);
+        Assert.Equal(health, Object.FindObjectsOfType<StromlingAI>()
+            .Single(s => s.transform.position.x < 30).GetComponent<EntityHealth>().Health); // the arena's waves start over
         Assert.Single(Object.FindObjectsOfType<HealthPickup>());
     }
 

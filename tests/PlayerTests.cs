@@ -276,12 +276,12 @@ public class PlayerTests
     public void Job20_UpgradeStation_PromptThenChooseHealthAmmoOrSpeed()
     {
         Begin();
-        CampaignScene.UpgradeStation(new Vector3(0, 0, 1));
+        UserCombat.Player.transform.position = new Vector3(-6, 1, -8); // at the campaign's station
         Play.Keys("wait 2");
         Assert.Contains("[Help text] Press E to", Play.Output);
         Assert.False(GameObject.Find("UpgradeChoices"));
         Play.Keys("E", "wait 1");
-        Assert.True(GameObject.Find("UpgradeChoices"));
+        Assert.Equal("1 Health   2 Ammo   3 Speed", GameObject.Find("UpgradeChoices").GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.False(Player.enabled || Player.Controller.enabled);
         Play.Keys("Alpha1", "wait 1");
         Assert.Equal(150, Player.Health.Health);
@@ -289,12 +289,12 @@ public class PlayerTests
         Assert.True(Player.enabled && Player.Controller.enabled);
         Assert.False(GameObject.Find("UpgradeStation"));
         Assert.False(GameObject.Find("UpgradeChoices"));
-        CampaignScene.UpgradeStation(new Vector3(0, 0, 1));
+        CampaignScene.UpgradeStation(new Vector3(-6, 0, -8));
         Play.Keys("wait 2", "E", "wait 1", "Alpha2", "wait 1");
         Assert.Equal(90, Player.Rifle.MaxRounds);
         Assert.Equal(90, Player.Rifle.Ammo);
         Assert.Equal(18, Player.Shotgun.Ammo);
-        CampaignScene.UpgradeStation(new Vector3(0, 0, 1));
+        CampaignScene.UpgradeStation(new Vector3(-6, 0, -8));
         Play.Keys("wait 2", "E", "wait 1", "Alpha3", "wait 1");
         Assert.False(GameObject.Find("UpgradeStation"));
         Assert.True(Player.enabled && Player.Controller.enabled);

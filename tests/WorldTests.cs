@@ -16,6 +16,14 @@ public class WorldTests
         for (var i = 0; i < frames; i++) Play.Keys(keys);
     }
 
+    /// <summary>The campaign a frame on, the player standing on a floor point (as if walked there).</summary>
+    private static void StartAt(Vector3 floor)
+    {
+        Play.Start();
+        Play.Keys("wait 1");
+        UserCombat.Player.transform.position = floor + Vector3.up;
+    }
+
     /// <summary>Dice that always roll the Stromlings' one-in-five-million infighting chance.</summary>
     private sealed class InfightingDice : System.Random
     {
@@ -33,6 +41,20 @@ public class WorldTests
         Play.Keys("E", "wait 2");
         Assert.False(pickup);
         Assert.Equal("Press E to read the plaque.", Text("Help text"));
+    }
+
+    [Fact]
+    public void Campaign_EachPromptedPartStandsOnASpotOfItsOwn()
+    {
+        StartAt(new Vector3(0, 0, -8));
+        foreach (var (x, z, prompt) in new[] { (-6, -8, "look into the Binoculars"), (6, -8, "pick up."), (-6, -14, "read the plaque."),
+            (-6, -20, "look into the Binoculars"), (6, -20, "look into the Binoculars"), (6, -32, "press the button."),
+            (-6, -38, "press the button."), (6, -38, "enter build area.") })
+        {
+            UserCombat.Player.transform.position = new Vector3(x, 1, z);
+            Play.Keys("wait 2");
+            Assert.Equal("Press E to " + prompt, Assert.Single(HelpText.Registered).Text);
+        }
     }
 
     [Fact]
@@ -61,11 +83,11 @@ public class WorldTests
     {
         Play.Start();
         Play.Keys("wait 1");
-        GuideText.Prompt("Go");
-        Play.Keys("wait 1");
-        Assert.Equal("G", Text("GuideText"));
-        Play.Keys("wait 20");
-        Assert.Equal("Go", Text("GuideText"));
+        Assert.Equal("E", Text("GuideText"));
+        Play.Keys("wait 6");
+        Assert.Equal("Ex", Text("GuideText"));
+        Play.Keys("wait 180");
+        Assert.Equal("Explore the path behind you.", Text("GuideText"));
     }
 
     [Fact]
@@ -194,8 +216,7 @@ public class WorldTests
     [Fact]
     public void Job42_Cable_PulledFromItsStartToItsSocket()
     {
-        Play.Start();
-        CampaignScene.Cable(new Vector3(1, 0, 0));
+        StartAt(new Vector3(-7, 0, -38)); // beside the campaign's cable
         Play.Keys("wait 2");
         Assert.StartsWith("Press E to", Text("Help text"));
         Play.Keys("E", "wait 1");
@@ -231,16 +252,15 @@ public class WorldTests
     [Fact]
     public void Job44_GrabAndThrow()
     {
-        Play.Start();
-        CampaignScene.ObjectPickup(new Vector3(0, 0, 2));
+        StartAt(new Vector3(-6, 0, -46)); // 2 before the campaign's crate
         var crate = GameObject.Find("Crate").transform;
         Hold("Mouse Y=-2", 8);
         Play.Keys("E");
         Hold("Mouse Y=2", 8);
         Assert.Equal(1.6f, crate.position.y, 2);
-        Assert.Equal(1.5f, crate.position.z, 2);
+        Assert.Equal(-44.5f, crate.position.z, 2);
         Play.Keys("E", "wait 60");
-        Assert.True(crate.position.z > 6);
+        Assert.True(crate.position.z > -40);
         Assert.Equal(0.25f, crate.position.y, 2);
     }
 
@@ -278,8 +298,9 @@ public class WorldTests
     public void Job47_ObjectiveBeacon_StopsStromlingInfighting()
     {
         Play.Start();
+        Play.Find<WaveManager>().Waves.Clear(); // the only other Stromling is the one in front
         var stromling = CampaignScene.Place("Stromling", new Vector3(2, 0, 10)).GetComponent<StromlingAI>();
-        var beacon = CampaignScene.Beacon(new Vector3(0, 0, 20));
+        var beacon = Play.Find<Beacon>();
         var enraged = typeof(Enemy).GetProperty("Enraged");
         var dice = typeof(UnityEngine.Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static);
         dice.SetValue(null, new InfightingDice());
@@ -301,10 +322,11 @@ public class WorldTests
     public void Job48_Challenges_KillsCountAndTheShotgunPickupAddsShotgunMaster()
     {
         Play.Start();
+        var stromling = GameObject.Find("Stromling(Clone)");
         Hold("W", 75);
         Assert.Equal("Smasher\nSmash 20 more enemies.", Text("Challenges"));
         Play.Keys("E", "wait 1", "Alpha2", "wait 70", "Mouse0", "wait 60", "Mouse0", "wait 60", "Mouse0", "wait 60");
-        Assert.Null(Play.Find<StromlingAI>());
+        Assert.False(stromling);
         Assert.Contains("Shotgun Master\nSmash 19 more enemies with the shotgun.", Text("Challenges"));
         Assert.Contains("Smasher\nSmash 19 more enemies.", Text("Challenges"));
     }
