@@ -243,7 +243,10 @@ public static class GameGraphics
 	public static float LodBias
 	{
 		get => QualitySettings.lodBias;
-		// Not saved to GameSettings, unlike the other setters.
-		set => QualitySettings.lodBias = value;
+		set
+		{
+			GameSettings.SetSetting("LodBias", value);
+			QualitySettings.lodBias = value;
+		}
 	}
 }

@@ -136,10 +136,12 @@ public class MenuTests
         // Saved values come back with the next launch.
         Play.Keys("click Medium", "click Grain Off");
         QualitySettings.shadows = ShadowQuality.All; // the stand-in outlives Play.Start; a new process starts here
+        QualitySettings.lodBias = 2;
         Play.Start();
         Assert.False(Post.GetSetting<Grain>().enabled.value);
         Assert.True(Post.GetSetting<MotionBlur>().enabled.value);
         Assert.Equal(ShadowQuality.HardOnly, QualitySettings.shadows);
+        Assert.Equal(0.7f, QualitySettings.lodBias);
         Assert.Equal(1, QualitySettings.masterTextureLimit);
     }
 
