@@ -40,9 +40,8 @@ public static class GameGraphics
 	}
 
 	/// <summary>
-	/// Reads and Applies saved settings
+	/// Reads and Applies saved settings; UserCombat.Start runs it once the player is set
 	/// </summary>
-	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.AfterSceneLoad)]
 	public static void ReadSettings()
 	{
 		// Nothing is applied on the main menu. Several setters below look up tagged scene objects

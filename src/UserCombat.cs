@@ -141,6 +141,7 @@ public class UserCombat : EntityBase, IDamage {
         
         // The FOV setting is read as a 0..1 fraction mapped onto 40..60 degrees; 0.5 gives 50.
         GetComponentInChildren<Camera>().fieldOfView = Mathf.Lerp(40f, 60f, float.Parse(GameSettings.GetSetting("FOV")));
+        GameGraphics.ReadSettings();
     }
     
     /// <summary>

@@ -133,11 +133,14 @@ public class MenuTests
         Assert.True(Post.GetSetting<AmbientOcclusion>().enabled.value);
         Assert.Equal("0", Setting("TextureQuality"));
 
-        // Saved values come back with the next launch.
+        // Saved values come back in play after the next launch.
         Play.Keys("click Medium", "click Grain Off");
         QualitySettings.shadows = ShadowQuality.All; // the stand-in outlives Play.Start; a new process starts here
         QualitySettings.lodBias = 2;
-        Play.Start();
+        Play.Start("Main Menu");
+        Play.Keys("Space", "wait 1", "click Slot1", "wait 8");
+        Assert.Equal(PostProcessLayer.Antialiasing.FastApproximateAntialiasing,
+            UserCombat.Player.GetComponentInChildren<PostProcessLayer>().antialiasingMode);
         Assert.False(Post.GetSetting<Grain>().enabled.value);
         Assert.True(Post.GetSetting<MotionBlur>().enabled.value);
         Assert.Equal(ShadowQuality.HardOnly, QualitySettings.shadows);
