@@ -186,6 +186,7 @@ public class PauseMenu : MonoBehaviour
 		}
 
 		MasterValueSlider.value = float.Parse(GameSettings.GetSetting("MasterSound"));
+		AudioListener.volume = MasterValueSlider.value;
 		MusicValueSlider.value = float.Parse(GameSettings.GetSetting("MusicSound"));
 		AmbientValueSlider.value = float.Parse(GameSettings.GetSetting("AmbientSound"));
 		DialogValueSlider.value = float.Parse(GameSettings.GetSetting("DialogSound"));

@@ -180,10 +180,12 @@ public class MenuTests
 
         // The next launch shows the saved values and sets the saved resolution.
         Screen.SetResolution(1920, 1080, false);
+        AudioListener.volume = 1;
         Play.Start();
         Play.Keys("wait 1");
         Assert.Equal((1280, 720, true), (Screen.width, Screen.height, Screen.fullScreen));
         Assert.Equal(0.25f, Play.Find<PauseMenu>().MasterValueSlider.value);
+        Assert.Equal(0.25f, AudioListener.volume);
         Assert.Equal(50, UserCombat.Player.GetComponentInChildren<Camera>().fieldOfView);
         Assert.Equal(0, Play.Find<PauseMenu>().ResolutionDropdown.value);
         Screen.SetResolution(1920, 1080, true);
