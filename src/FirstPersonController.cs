@@ -76,6 +76,15 @@ public class FirstPersonController : MonoBehaviour
         Flying = true;
     }
 
+    /// <summary>
+    /// Multiplies walking and running speed; the upgrade station's speed choice calls it.
+    /// </summary>
+    public void RaiseSpeed(float factor)
+    {
+        _walkSpeed *= factor;
+        _runSpeed *= factor;
+    }
+
     private static float Axis(KeyCode positive, KeyCode negative)
         => (Input.GetKey(positive) ? 1 : 0) - (Input.GetKey(negative) ? 1 : 0);
 }

@@ -497,7 +497,7 @@ public class UserCombat : EntityBase, IDamage {
     }
 
     public void Upgrade(int type) {
-        // The int maps by position: 0 Health, 1 Ammo, 2 Speed. Speed currently changes nothing.
+        // The int maps by position: 0 Health, 1 Ammo, 2 Speed.
         UpgradeEnum upgradeEnum = (UpgradeEnum)type;
 
         switch (upgradeEnum) {
@@ -515,6 +515,8 @@ public class UserCombat : EntityBase, IDamage {
 
                 break;
             case UpgradeEnum.Speed:
+                // Walking and running speed go up by a quarter; 2 becomes 2.5, and 4 becomes 5.
+                Controller.RaiseSpeed(1.25f);
                 break;
         }
 

@@ -298,6 +298,10 @@ public class PlayerTests
         Play.Keys("wait 2", "E", "wait 1", "Alpha3", "wait 1");
         Assert.False(GameObject.Find("UpgradeStation"));
         Assert.True(Player.enabled && Player.Controller.enabled);
+        var z = Player.transform.position.z;
+        Hold("S", 60);
+        Hold("S LeftShift", 60);
+        Assert.InRange(z - Player.transform.position.z, 7.4f, 7.6f); // a second's walk and run: 2.5 + 5, not 2 + 4
     }
 
     [Fact]
