@@ -274,6 +274,7 @@ public class MechAI : Enemy, IDamage
         tSpawn.eulerAngles = new Vector3(euler.x, euler.y, 0);
         // spawn the projectile
         var proj = Instantiate(Projectile, SpawnLocation.position, SpawnLocation.rotation);
+        ShotsFired++;
         proj.GetComponent<Rigidbody>().AddForce(proj.transform.forward * 1500);
         // Damage scales with DamageMultiplier, e.g. a profile damage of 20 at multiplier 1.5 deals
         // 30.

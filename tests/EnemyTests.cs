@@ -141,6 +141,10 @@ public class EnemyTests
         Assert.Equal(life - 10, Life);
         Assert.InRange(Flat(mech), 4.5f, 5.1f);
         Assert.Contains("Dealing 10 to Player", Play.Output);
+        var ai = mech.GetComponent<MechAI>();
+        Assert.True(Until(() => ai.ShotsFired == 5, 600)); // each shot counted; more than four make it reposition
+        Play.Keys("wait 1");
+        Assert.Equal(0, ai.ShotsFired);
 
         Play.Keys("Mouse0", "wait 10");
         Assert.True(animator.GetBool("Hit"));
