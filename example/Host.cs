@@ -8,7 +8,10 @@ using UnityEngine.UI;
 /// <summary>The player at the keyboard: one typed line is one frame of input.</summary>
 public static class Host
 {
-    /// <summary>Keys held ("W LeftShift Mouse0"), axes ("Mouse X=0.5"), "wait N", "click NAME" or "status".</summary>
+    /// <summary>
+    /// Keys held ("W LeftShift Mouse0"), axes ("Mouse X=0.5"), "wait N", "click NAME", "set NAME VALUE" (drags a slider
+    /// or picks a dropdown's option) or "status".
+    /// </summary>
     public static void Feed(string line)
     {
         line = line.Trim();
@@ -17,10 +20,12 @@ public static class Host
         var frames = 1;
         if (line.StartsWith("wait ")) frames = int.Parse(line.Substring(5));
         else if (line.StartsWith("click ")) Click(line.Substring(6).Trim());
+        else if (line.StartsWith("set ")) Set(line.Substring(4).Trim());
         else if (line == "status") Status();
         else
         {
-            // Words are key names; "Name=value" sets an axis, whose name may have spaces ("Mouse X=0.5").
+            // Words are key names, not numbers (Enum.TryParse would read "2" as KeyCode 2); "Name=value" sets an axis,
+            // whose name may have spaces ("Mouse X=0.5").
             var name = "";
             foreach (var word in line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
             {
@@ -30,7 +35,7 @@ public static class Host
                     axes[name + word.Substring(0, eq)] = float.Parse(word.Substring(eq + 1), CultureInfo.InvariantCulture);
                     name = "";
                 }
-                else if (Enum.TryParse(word, true, out KeyCode key) && name == "") held.Add(key);
+                else if (!char.IsDigit(word[0]) && Enum.TryParse(word, true, out KeyCode key) && name == "") held.Add(key);
                 else name += word + " ";
             }
             if (name != "") Console.WriteLine($"(unknown input: {name.Trim()})");
@@ -55,19 +60,36 @@ public static class Host
             + (PauseMenu.Enabled ? ", paused" : "") + (FreeCam.Enabled ? ", free camera" : "") + ")");
     }
 
-    private static void Click(string name)
+    private static void Click(string name) => Use(name, "click", target =>
+    {
+        if (target.GetComponent<Button>() is Button button) button.onClick.Invoke();
+        else target.GetComponent<IPointerClickHandler>()?.OnPointerClick(new PointerEventData());
+    });
+
+    /// <summary>"NAME VALUE": sets the named slider's value or dropdown's option index, so its onValueChanged runs.</summary>
+    private static void Set(string nameAndValue)
+    {
+        var space = nameAndValue.LastIndexOf(' ');
+        var value = float.Parse(nameAndValue.Substring(space + 1), CultureInfo.InvariantCulture);
+        Use(nameAndValue.Substring(0, space), "set", target =>
+        {
+            if (target.GetComponent<Slider>() is Slider slider) slider.value = value;
+            else if (target.GetComponent<Dropdown>() is Dropdown dropdown) dropdown.value = (int)value;
+        });
+    }
+
+    private static void Use(string name, string verb, Action<GameObject> act)
     {
         var target = GameObject.Find(name);
         if (!target)
         {
-            Console.WriteLine($"(nothing named {name} to click)");
+            Console.WriteLine($"(nothing named {name} to {verb})");
             return;
         }
-        // As Unity's event system does, an exception in a click handler is logged and the game goes on.
+        // As Unity's event system does, an exception in a UI handler is logged and the game goes on.
         try
         {
-            if (target.GetComponent<Button>() is Button button) button.onClick.Invoke();
-            else target.GetComponent<IPointerClickHandler>()?.OnPointerClick(new PointerEventData());
+            act(target);
         }
         catch (Exception e)
         {

@@ -6,7 +6,6 @@ using UnityEngine.Experimental.Rendering;
 using UnityEngine.Experimental.Rendering.HDPipeline;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests
@@ -153,20 +152,16 @@ public class MenuTests
     {
         Fresh();
         Pause("OpenSettings", "SoundMenu");
-        Ui<Slider>("MasterVolume").value = 0.25f;
-        Ui<Slider>("DialogVolume").value = 0.5f;
+        Play.Keys("set MasterVolume 0.25", "set DialogVolume 0.5");
         Assert.Equal(0.25f, AudioListener.volume);
         Assert.Equal(0.25f, Number("MasterSound"));
         Assert.Equal(0.5f, Number("DialogSound"));
 
-        Play.Keys("click SoundBack", "click GameplayMenu");
-        Ui<Slider>("FOV").value = 0.5f;
+        Play.Keys("click SoundBack", "click GameplayMenu", "set FOV 0.5");
         Assert.Equal(50, UserCombat.Player.GetComponentInChildren<Camera>().fieldOfView);
         Assert.Equal(0.5f, Number("FOV"));
 
-        Play.Keys("click GameplayBack", "click GraphicsMenu", "click Windowed");
-        Ui<Slider>("Brightness").value = 0.75f;
-        Ui<Dropdown>("Resolution").value = 0;
+        Play.Keys("click GameplayBack", "click GraphicsMenu", "click Windowed", "set Brightness 0.75", "set Resolution 0");
         Assert.Equal(0.75f, Post.GetSetting<ColorGrading>().postExposure.value);
         Assert.Equal(0.75f, Number("Brightness"));
         Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));

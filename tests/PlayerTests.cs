@@ -295,7 +295,9 @@ public class PlayerTests
         Assert.Equal(90, Player.Rifle.Ammo);
         Assert.Equal(18, Player.Shotgun.Ammo);
         CampaignScene.UpgradeStation(new Vector3(0, 0, 1));
-        Play.Keys("wait 2", "E", "wait 1", "Alpha3", "wait 1");
+        Play.Keys("wait 2", "E", "wait 1", "3", "wait 1");
+        Assert.Contains("(unknown input: 3)", Play.Output); // a number is not a key; Alpha3 is
+        Play.Keys("Alpha3", "wait 1");
         Assert.False(GameObject.Find("UpgradeStation"));
         Assert.True(Player.enabled && Player.Controller.enabled);
         var z = Player.transform.position.z;
