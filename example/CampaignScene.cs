@@ -102,7 +102,7 @@ public static class CampaignScene
         ObjectPickup(new Vector3(-6, 0, -44));
         ImaginationOrb(new Vector3(6, 0, -44));
 
-        Teleporter(new Vector3(35, 0, 4), new Vector3(3, 0, -14));
+        Teleporter(new Vector3(31, 0, 0), new Vector3(3, 0, -14)); // behind the arrival point
         Beacon(new Vector3(50, 0, 0));
         ExplosiveBarrel(new Vector3(45, 0, 5));
         ExplosiveBarrel(new Vector3(45, 0, -5));

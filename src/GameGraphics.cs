@@ -40,7 +40,7 @@ public static class GameGraphics
 	}
 
 	/// <summary>
-	/// Reads and Applies saved settings
+	/// Reads and Applies saved settings; UserCombat.Start runs it once the player is set
 	/// </summary>
 	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.AfterSceneLoad)]
 	public static void ReadSettings()
@@ -243,7 +243,10 @@ public static class GameGraphics
 	public static float LodBias
 	{
 		get => QualitySettings.lodBias;
-		// Not saved to GameSettings, unlike the other setters.
-		set => QualitySettings.lodBias = value;
+		set
+		{
+			GameSettings.SetSetting("LodBias", value);
+			QualitySettings.lodBias = value;
+		}
 	}
 }

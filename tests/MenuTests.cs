@@ -6,7 +6,6 @@ using UnityEngine.Experimental.Rendering;
 using UnityEngine.Experimental.Rendering.HDPipeline;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests
@@ -20,6 +19,7 @@ public class MenuTests
     /// <summary>Starts a scene as a first launch would find it: no settings file, empty save slots; one frame played.</summary>
     private static void Fresh(string scene = "Campaign")
     {
+        _ = Play.Home; // first: it points HOME at a temporary folder before the game's paths are read
         File.Delete(SettingsFile);
         for (var i = 1; i <= 4; i++) File.Delete(SaveFile(i));
         Play.Start(scene);
@@ -133,13 +133,18 @@ public class MenuTests
         Assert.True(Post.GetSetting<AmbientOcclusion>().enabled.value);
         Assert.Equal("0", Setting("TextureQuality"));
 
-        // Saved values come back with the next launch.
+        // Saved values come back in play after the next launch.
         Play.Keys("click Medium", "click Grain Off");
         QualitySettings.shadows = ShadowQuality.All; // the stand-in outlives Play.Start; a new process starts here
-        Play.Start();
+        QualitySettings.lodBias = 2;
+        Play.Start("Main Menu");
+        Play.Keys("Space", "wait 1", "click Slot1", "wait 8");
+        Assert.Equal(PostProcessLayer.Antialiasing.FastApproximateAntialiasing,
+            UserCombat.Player.GetComponentInChildren<PostProcessLayer>().antialiasingMode);
         Assert.False(Post.GetSetting<Grain>().enabled.value);
         Assert.True(Post.GetSetting<MotionBlur>().enabled.value);
         Assert.Equal(ShadowQuality.HardOnly, QualitySettings.shadows);
+        Assert.Equal(0.7f, QualitySettings.lodBias);
         Assert.Equal(1, QualitySettings.masterTextureLimit);
     }
 
@@ -148,20 +153,16 @@ public class MenuTests
     {
         Fresh();
         Pause("OpenSettings", "SoundMenu");
-        Ui<Slider>("MasterVolume").value = 0.25f;
-        Ui<Slider>("DialogVolume").value = 0.5f;
+        Play.Keys("set MasterVolume 0.25", "set DialogVolume 0.5");
         Assert.Equal(0.25f, AudioListener.volume);
         Assert.Equal(0.25f, Number("MasterSound"));
         Assert.Equal(0.5f, Number("DialogSound"));
 
-        Play.Keys("click SoundBack", "click GameplayMenu");
-        Ui<Slider>("FOV").value = 0.5f;
+        Play.Keys("click SoundBack", "click GameplayMenu", "set FOV 0.5");
         Assert.Equal(50, UserCombat.Player.GetComponentInChildren<Camera>().fieldOfView);
         Assert.Equal(0.5f, Number("FOV"));
 
-        Play.Keys("click GameplayBack", "click GraphicsMenu", "click Windowed");
-        Ui<Slider>("Brightness").value = 0.75f;
-        Ui<Dropdown>("Resolution").value = 0;
+        Play.Keys("click GameplayBack", "click GraphicsMenu", "click Windowed", "set Brightness 0.75", "set Resolution 0");
         Assert.Equal(0.75f, Post.GetSetting<ColorGrading>().postExposure.value);
         Assert.Equal(0.75f, Number("Brightness"));
         Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
@@ -175,10 +176,12 @@ public class MenuTests
 
         // The next launch shows the saved values and sets the saved resolution.
         Screen.SetResolution(1920, 1080, false);
+        AudioListener.volume = 1;
         Play.Start();
         Play.Keys("wait 1");
         Assert.Equal((1280, 720, true), (Screen.width, Screen.height, Screen.fullScreen));
         Assert.Equal(0.25f, Play.Find<PauseMenu>().MasterValueSlider.value);
+        Assert.Equal(0.25f, AudioListener.volume);
         Assert.Equal(50, UserCombat.Player.GetComponentInChildren<Camera>().fieldOfView);
         Assert.Equal(0, Play.Find<PauseMenu>().ResolutionDropdown.value);
         Screen.SetResolution(1920, 1080, true);
