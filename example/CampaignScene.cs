@@ -88,7 +88,8 @@ public static class CampaignScene
         DialogTrigger(new Vector3(0, 0, -6), "Welcome, builder. The path behind you holds all you need.");
         UpgradeStation(new Vector3(-6, 0, -8));
         WeaponPickup(Weapon.WeaponEnum.MechGun, new Vector3(6, 0, -8));
-        Plaque(new Vector3(-6, 0, -14), ("The arena", "The teleporter across the path leads east to the arena, where enemies come in waves."),
+        Plaque(new Vector3(-6, 0, -14),
+            ("The arena", "The teleporter across the path leads east to the arena, where enemies come in waves."),
             ("Upgrades", "The station at the start of the path raises your health, your ammo or your speed."));
         Teleporter(new Vector3(6, 0, -14), new Vector3(35, 0, 0));
         Binoculars(new Vector3(-6, 0, -20));
@@ -424,7 +425,10 @@ public static class CampaignScene
         ai.Flair = _flash;
         // Full damage within 30, less beyond; a bolt that hits another mech makes it flinch.
         ai.RangedDamageProfile = new DamageProfile
-            { Damage = 10, DestroyOnHit = true, DamageDropOff = true, FalloffRate = 0.5f, MechImpact = true, MaxRange = 30, EffectOnHit = _hitFx };
+        {
+            Damage = 10, DestroyOnHit = true, DamageDropOff = true, FalloffRate = 0.5f, MechImpact = true, MaxRange = 30,
+            EffectOnHit = _hitFx
+        };
         Obj("Mesh", m.transform).AddComponent<SkinnedMeshRenderer>();
         var legs = m.AddComponent<MechIK>();
         legs.Root = Obj("Pelvis", m.transform, null, Vector3.up).transform;
@@ -464,8 +468,12 @@ public static class CampaignScene
         legs.GroundMask = GroundMask;
         legs.Spread = 0.3f;
         legs.Weight = 1;
-        legs.Legs = ((SpiderlingIK.LegDirection[])Enum.GetValues(typeof(SpiderlingIK.LegDirection))).Select(direction => new SpiderlingIK.Leg
-            { Direction = direction, LegIK = Leg(legs.Root, Vector3.zero), Target = Obj(direction + "FootTarget", s.transform).transform }).ToArray();
+        legs.Legs = ((SpiderlingIK.LegDirection[])Enum.GetValues(typeof(SpiderlingIK.LegDirection))).Select(direction =>
+            new SpiderlingIK.Leg
+            {
+                Direction = direction, LegIK = Leg(legs.Root, Vector3.zero),
+                Target = Obj(direction + "FootTarget", s.transform).transform
+            }).ToArray();
     }
 
     /// <summary>An enemy root (tag Enemy, enemy layer): NavMeshAgent, body box, EntityHealth, and a child box tagged Head.</summary>
@@ -526,7 +534,10 @@ public static class CampaignScene
         return projectile;
     }
 
-    /// <summary>An explosion's effects: a light on its curve, a flash switched off after a second, its render queue raised, particle scaling.</summary>
+    /// <summary>
+    /// An explosion's effects: a light on its curve, a flash switched off after a second, its render queue raised, particle
+    /// scaling.
+    /// </summary>
     private static void ExplosionEffects(GameObject explosion)
     {
         explosion.AddComponent<Light>();

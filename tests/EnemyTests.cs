@@ -16,7 +16,8 @@ public class EnemyTests
     private static Vector3 PlayerAt => UserCombat.Player.transform.position;
 
     /// <summary>
-    /// The campaign after its first frame, its arena waves called off; the Stromling in front of the player removed unless kept.
+    /// The campaign after its first frame, its arena waves called off; the Stromling in front of the player removed unless
+    /// kept.
     /// </summary>
     private static void Begin(bool keepStromling = false)
     {

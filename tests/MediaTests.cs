@@ -243,7 +243,8 @@ public class MediaTests
     {
         Play.Start();
         var fps = Play.Find<ExplosionsFPS>();
-        var explosion = CampaignScene.Place("Grenade", new Vector3(0, 5, 40)).GetComponentInChildren<ExplosionsParticleSystemScaler>();
+        var explosion = CampaignScene.Place("Grenade", new Vector3(0, 5, 40))
+            .GetComponentInChildren<ExplosionsParticleSystemScaler>();
         Assert.Empty(Errors("wait 1"));
         Assert.Equal(1, (float)Get(fps, "fps"));
         var barrel = ExplosiveBarrel.ExplosiveBarrels[0];
