@@ -423,10 +423,11 @@ public static class CampaignScene
         ai.SpawnLocation = Obj("Muzzle", m.transform, null, new Vector3(0.5f, 1.8f, 0.9f)).transform; // outside its body
         ai.Projectile = Projectile("MechBolt", 0, null);
         ai.Flair = _flash;
-        // Full damage within 30, less beyond; a bolt that hits another mech makes it flinch.
+        // Full damage within 3 units of flight, 1 beyond (it fires from 5 or closer); a bolt that hits another mech makes it
+        // flinch.
         ai.RangedDamageProfile = new DamageProfile
         {
-            Damage = 10, DestroyOnHit = true, DamageDropOff = true, FalloffRate = 0.5f, MechImpact = true, MaxRange = 30,
+            Damage = 10, DestroyOnHit = true, DamageDropOff = true, FalloffRate = 0.5f, MechImpact = true, MaxRange = 3,
             EffectOnHit = _hitFx
         };
         Obj("Mesh", m.transform).AddComponent<SkinnedMeshRenderer>();
@@ -535,13 +536,13 @@ public static class CampaignScene
     }
 
     /// <summary>
-    /// An explosion's effects: a light on its curve, a flash switched off after a second, its render queue raised, particle
-    /// scaling.
+    /// An explosion's effects: a light on its fading curve, a flash switched off after a second, its render queue raised,
+    /// particle scaling.
     /// </summary>
     private static void ExplosionEffects(GameObject explosion)
     {
         explosion.AddComponent<Light>();
-        explosion.AddComponent<ExplosionsLightCurves>();
+        explosion.AddComponent<ExplosionsLightCurves>().LightCurve = AnimationCurve.EaseInOut(0, 1, 1, 0); // fades in a second
         explosion.AddComponent<Renderer>().material = new Material();
         explosion.AddComponent<ExplosionsDeactivateRendererByTime>();
         explosion.AddComponent<ExplosionsShaderQueue>();
@@ -757,7 +758,10 @@ public static class CampaignScene
         return interaction;
     }
 
-    /// <summary>An imagination orb: its clip ends (Done) 1 s after it starts moving and 1 s after each Continue.</summary>
+    /// <summary>
+    /// An imagination orb: its clip ends (Done) 1 s after it starts moving and 1 s after each Continue, which carries it 4
+    /// units along -z.
+    /// </summary>
     public static ImaginationOrb ImaginationOrb(Vector3 position)
     {
         var obj = Obj("ImaginationOrb", null, null, position + Vector3.up);
@@ -766,6 +770,7 @@ public static class CampaignScene
         var animator = obj.AddComponent<Animator>();
         animator.AddEvent("Moving", 1, "Done");
         animator.AddEvent("Continue", 1, "Done");
+        animator.AddMotion("Continue", 1, new Vector3(0, 0, -4));
         animator.SetBool("Moving", true);
         return orb;
     }
@@ -869,7 +874,7 @@ public static class CampaignScene
         return boss;
     }
 
-    /// <summary>The spider boss (600 health; phases at 400 and 200: two Stromling ads, then two rocks to break).</summary>
+    /// <summary>The spider boss (600 health; at 400 two Stromling ads, and once they are dead two rocks to break).</summary>
     public static SpiderAI SpiderBoss(Vector3 position)
     {
         var obj = Obj("SpiderBoss", null, "Enemy", position);
@@ -883,10 +888,12 @@ public static class CampaignScene
         boss.FacePlayer = Obj("FacePlayer", obj.transform, null, Vector3.up).transform;
         boss.FireFrom = Obj("FireFrom", obj.transform, null, new Vector3(0, 1.5f, 2)).transform;
         boss.MeleeDistance = 3;
-        boss.Blast = Projectile("Blast", 15, obj);
-        Set(boss.Blast.GetComponent<DamageOnHit>(), "_stromlingImpact", true); // an add in the way is stunned
+        boss.Blast = Projectile("Blast", 2, obj);
+        var blast = boss.Blast.GetComponent<DamageOnHit>();
+        Set(blast, "_destroyOnHit", false); // it burns through, hurting every step while it passes
+        Set(blast, "_damageOnStay", true);
+        Set(blast, "_stromlingImpact", true); // an add in the way is stunned
         boss.HealthOnTransitions1 = 400;
-        boss.HealthOnTransitions2 = 200;
         boss.SpawnAdsLocations = new List<Vector3> { position + new Vector3(4, 0, 0), position + new Vector3(-4, 0, 0) };
         boss.SpawnRocksLocations = new List<Vector3> { position + new Vector3(5, 0, 3), position + new Vector3(-5, 0, 3) };
         var rock = Engine.NewTemplate("Rock");

@@ -18,7 +18,7 @@ public static class Host
         var held = new List<KeyCode>();
         var axes = new Dictionary<string, float>();
         var frames = 1;
-        if (line.StartsWith("wait ")) frames = int.Parse(line.Substring(5));
+        if (line.StartsWith("wait ") && int.TryParse(line.Substring(5), out var wait)) frames = wait;
         else if (line.StartsWith("click ")) Click(line.Substring(6).Trim());
         else if (line.StartsWith("set ")) Set(line.Substring(4).Trim());
         else if (line == "status") Status();
@@ -30,9 +30,9 @@ public static class Host
             foreach (var word in line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
             {
                 var eq = word.IndexOf('=');
-                if (eq >= 0)
+                if (eq >= 0 && float.TryParse(word.Substring(eq + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out var axis))
                 {
-                    axes[name + word.Substring(0, eq)] = float.Parse(word.Substring(eq + 1), CultureInfo.InvariantCulture);
+                    axes[name + word.Substring(0, eq)] = axis;
                     name = "";
                 }
                 else if (!char.IsDigit(word[0]) && Enum.TryParse(word, true, out KeyCode key) && name == "") held.Add(key);
@@ -70,7 +70,12 @@ public static class Host
     private static void Set(string nameAndValue)
     {
         var space = nameAndValue.LastIndexOf(' ');
-        var value = float.Parse(nameAndValue.Substring(space + 1), CultureInfo.InvariantCulture);
+        if (space < 0 || !float.TryParse(nameAndValue.Substring(space + 1), NumberStyles.Float, CultureInfo.InvariantCulture,
+            out var value))
+        {
+            Console.WriteLine($"(unknown input: set {nameAndValue})");
+            return;
+        }
         Use(nameAndValue.Substring(0, space), "set", target =>
         {
             if (target.GetComponent<Slider>() is Slider slider) slider.value = value;

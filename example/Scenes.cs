@@ -10,13 +10,20 @@ public static class Scenes
         // The boss scenes: the campaign's player, HUD and menus with their boss ahead.
         Engine.RegisterScene("Mech Boss", () =>
         {
-            CampaignScene.PlayScene();
+            BossScene();
             CampaignScene.MechBoss(new Vector3(0, 0, 20), "Spider Boss");
         });
         Engine.RegisterScene("Spider Boss", () =>
         {
-            CampaignScene.PlayScene();
+            BossScene();
             CampaignScene.SpiderBoss(new Vector3(0, 0, 15));
         });
+    }
+
+    /// <summary>A play scene without upgrade stations, so nothing else hides the upgrade display.</summary>
+    private static void BossScene()
+    {
+        CampaignScene.PlayScene();
+        GameObject.FindGameObjectWithTag("UpgradeDisplay").SetActive(false);
     }
 }

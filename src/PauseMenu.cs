@@ -271,7 +271,6 @@ public class PauseMenu : MonoBehaviour
 		{
 			ResolutionDropdown.options[i].text = ResToString(resolutions[i]);
 			if (ResolutionDropdown.options[i].text == resSplit[0] + " x " + resSplit[1]) ResolutionDropdown.value = i;
-			ResolutionDropdown.options.Add(new Dropdown.OptionData(ResolutionDropdown.options[i].text));
 		}
 
 		FovSlider.onValueChanged.AddListener(value =>

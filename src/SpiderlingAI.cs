@@ -85,9 +85,8 @@ public class SpiderlingAI : Enemy, IDamage
         // No movement decisions while stunned.
         if (!Target || _animations.Animator.GetBool(Hit)) return;
         var path = new NavMeshPath();
-        // The path is computed to the current destination, not to Target, so it reflects the last
-        // chosen goal.
-        _agent.CalculatePath(_agent.destination, path);
+        // Whether Target can be reached decides between chasing and fleeing.
+        _agent.CalculatePath(Target.transform.position, path);
         if (InRange && path.status == NavMeshPathStatus.PathComplete)
         {
             // Charge starts only in sight, outside melee range, and not during the 8 second

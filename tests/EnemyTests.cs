@@ -141,9 +141,9 @@ public class EnemyTests
         var animator = mech.GetComponent<Animator>();
         var life = Life;
         Assert.True(Until(() => Life < life, 600));
-        Assert.Equal(life - 10, Life);
+        Assert.Equal(life - 1, Life); // fired from 5 away, past the bolt's 3 units of full damage
         Assert.InRange(Flat(mech), 4.5f, 5.1f);
-        Assert.Contains("Dealing 10 to Player", Play.Output);
+        Assert.Contains("Dealing 1 to Player", Play.Output);
         var ai = mech.GetComponent<MechAI>();
         Assert.True(Until(() => ai.ShotsFired == 5, 600)); // each shot counted; more than four make it reposition
         Play.Keys("wait 1");
@@ -221,15 +221,16 @@ public class EnemyTests
     public void Spiderling_FleesWhenHurtAndThePlayerIsOutOfItsReach()
     {
         Begin();
-        var spider = CampaignScene.Place("Spider", new Vector3(0, 0, 12));
-        Assert.True(Until(() => spider.GetComponent<NavMeshAgent>().speed > 2, 300)); // charging, so enraged
+        UserCombat.Player.transform.position = new Vector3(50, 1, 0);
+        var spider = CampaignScene.Place("Spider", new Vector3(50, 0, 12));
+        Assert.True(Until(() => spider.GetComponent<NavMeshAgent>().speed > 3.5f, 300)); // charging, so enraged
         spider.GetComponent<EntityHealth>().Damage(10);
-        // The player stands where the spiderling's walkable area doesn't reach.
-        NavMesh.Area = new Bounds(spider.transform.position, new Vector3(4, 0, 4));
+        UserCombat.Player.transform.position = new Vector3(63, 1, 0); // east of the walkable area
+        Play.Keys("wait 1");
         var distance = Flat(spider);
         Play.Keys("wait 30");
         Assert.Contains("Run away! Run away!", Play.Output);
-        Assert.True(Flat(spider) > distance);
+        Assert.True(Flat(spider) > distance + 0.5f); // it keeps running, not turning back each frame
     }
 
     [Fact]
@@ -239,7 +240,9 @@ public class EnemyTests
         var boss = Play.Find<SpiderAI>();
         var life = Life;
         Assert.True(Until(() => Life < life, 400));
-        Assert.Contains("Dealing 15 to Player", Play.Output);
+        Play.Keys("wait 10");
+        Assert.InRange(life - Life, 6, 30); // the blast hurts every step while it passes through
+        Assert.Contains("Dealing 2 to Player", Play.Output);
         Assert.Empty(Object.FindObjectsOfType<StromlingAI>());
 
         Assert.True(Until(() => boss.GetComponent<EntityHealth>().Health <= 400, 300, "Mouse0"));
@@ -364,7 +367,7 @@ public class EnemyTests
         Assert.Equal(life, Life);
         Object.Destroy(shield);
         Assert.True(Until(() => Life < life, 300));
-        Assert.Equal(life - 10, Life);
+        Assert.Equal(life - 1, Life);
     }
 
     [Theory]
@@ -380,16 +383,6 @@ public class EnemyTests
         Assert.Equal(100 - damage, dummy.Health);
         Assert.True(dummy.GetComponent<Rigidbody>().velocity.z > 1);
         Assert.Equal(0, Count("MechBolt(Clone)"));
-    }
-
-    [Fact]
-    public void Projectile_DamageOnStay_HurtsEveryStep()
-    {
-        Begin();
-        var dummy = Dummy(new Vector3(5, 0, 5));
-        Bolt(new DamageProfile { Damage = 2, DamageOnStay = true, MaxRange = 10 }, dummy.transform.position, new Vector3(5, 0.5f, 9), 0);
-        Play.Keys("wait 10");
-        Assert.InRange(dummy.Health, 100 - 2 * 11, 100 - 2 * 9);
     }
 
     [Fact]

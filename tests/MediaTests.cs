@@ -256,12 +256,13 @@ public class MediaTests
         Assert.Equal(2001, renderer.material.renderQueue);
         explosion.particlesScale = 2;
         Play.Keys("wait 29");
-        Assert.Equal(0.5f, light.intensity, 2); // half way up the curve
+        Assert.Equal(0.5f, light.intensity, 2); // half way down the curve
         Assert.Equal(2, explosion.transform.localScale.x, 3);
         Play.Keys("wait 30");
         Assert.False(renderer.enabled); // off one second after it showed
         Assert.InRange((float)Get(fps, "fps"), 60, 61); // frames counted over a second of float steps
-        Assert.Equal(1, light.intensity, 3);
+        Assert.Contains("[GUI] FPS: 6", Play.Output);
+        Assert.Equal(0, light.intensity, 3); // faded out
         Play.Keys("wait 60");
         Assert.False(blast); // gone with the barrel's pieces
         Assert.Equal(-1, renderer.material.renderQueue);

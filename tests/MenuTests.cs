@@ -169,6 +169,7 @@ public class MenuTests
         Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
         Assert.Equal("1280x720", Setting("Resolution"));
         Assert.Equal("False", Setting("Fullscreen"));
+        Assert.Equal(Screen.resolutions.Length, Play.Find<PauseMenu>().ResolutionDropdown.options.Count); // one a resolution
 
         Play.Keys("click Borderless");
         Assert.Equal(FullScreenMode.ExclusiveFullScreen, Screen.fullScreenMode);

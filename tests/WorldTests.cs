@@ -216,7 +216,7 @@ public class WorldTests
     [Fact]
     public void Job42_Cable_PulledFromItsStartToItsSocket()
     {
-        StartAt(new Vector3(-7, 0, -38)); // beside the campaign's cable
+        StartAt(new Vector3(-6, 0, -38)); // at the campaign's cable
         Play.Keys("wait 2");
         Assert.StartsWith("Press E to", Text("Help text"));
         Play.Keys("E", "wait 1");
@@ -225,6 +225,8 @@ public class WorldTests
         Assert.Same(GameObject.Find("CableEnd").transform, end.solver.target);
         Assert.True(HelpText.Enabled);
         Assert.Equal("", Text("Help text"));
+        Play.Keys("wait 120");
+        Assert.InRange(end.transform.position.y, 0.9f, 1.1f); // the solved chain stays put at the socket's height
     }
 
     [Fact]
@@ -292,6 +294,8 @@ public class WorldTests
         Assert.True((bool)SceneKit.Get(orb, "_done"));
         Hold("W", 40);
         Assert.False((bool)SceneKit.Get(orb, "_done"));
+        Play.Keys("wait 30");
+        Assert.InRange(orb.transform.position.z, 0, 3.9f); // moving on along -z
     }
 
     [Fact]

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.AI.NavMeshAgent (Unity engine): walks straight toward its destination on a flat world.
+// Stand-in for UnityEngine.AI.NavMeshAgent (Unity engine): walks straight toward its destination on a flat world, or to
+// the walkable point nearest to it.
 using System;
 using System.Linq;
 
@@ -52,7 +53,7 @@ namespace UnityEngine.AI
                 a.velocity = Vector3.zero;
                 if (a.isStopped || !a.hasPath) continue;
                 var t = a.transform;
-                var to = Flat(a._dest - t.position);
+                var to = Flat(NavMesh.Nearest(a._dest) - t.position);
                 float dist = to.magnitude;
                 if (dist <= Math.Max(a.stoppingDistance, 1e-3f)) { a.hasPath = false; continue; }
                 float step = Math.Min(a.speed * dt, dist);

@@ -1,9 +1,20 @@
-// Stand-in for UnityEngine.GUI, GUIStyle and GUIStyleState (Unity engine, immediate-mode GUI): nothing is drawn.
+// Stand-in for UnityEngine.GUI, GUIStyle and GUIStyleState (Unity engine, immediate-mode GUI): nothing is drawn; a
+// label's text is printed when the text at its place changes.
+using System;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public static class GUI
     {
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        static readonly Dictionary<Rect, string> shown = new Dictionary<Rect, string>();
+
+        public static void Label(Rect position, string text, GUIStyle style)
+        {
+            if (shown.TryGetValue(position, out var last) && last == text) return;
+            shown[position] = text;
+            Console.WriteLine($"[GUI] {text}");
+        }
     }
 
     public sealed class GUIStyle

@@ -36,7 +36,7 @@ namespace UnityEngine
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
-        static Quaternion Norm(Quaternion q)
+        internal static Quaternion Norm(Quaternion q)
         {
             var m = MathF.Sqrt(Dot(q, q));
             return m < 1e-9f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);

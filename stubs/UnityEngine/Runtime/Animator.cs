@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Animator (Unity engine): bool/int/float/trigger parameters, and (host API) events sent when one turns on.
+// Stand-in for UnityEngine.Animator (Unity engine): bool/int/float/trigger parameters, and (host API) events sent and moves
+// played when one turns on.
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +10,8 @@ namespace UnityEngine
         readonly Dictionary<int, float> values = new();
         readonly List<(int id, float delay, string message)> events = new();
         internal static readonly List<(Animator animator, float due, string message)> pending = new();
+        readonly List<(int id, float time, Vector3 offset)> motions = new();
+        internal static readonly List<(Animator animator, float last, float end, Vector3 step)> moving = new();
 
         public static int StringToHash(string name)
         {
@@ -35,6 +38,9 @@ namespace UnityEngine
         // Host API: when `parameter` turns on, send `message` to this object after `delay` seconds (an animation event).
         public void AddEvent(string parameter, float delay, string message) => events.Add((StringToHash(parameter), delay, message));
 
+        // Host API: when `parameter` turns on, the object moves by `offset` over `time` seconds (a clip that moves it).
+        public void AddMotion(string parameter, float time, Vector3 offset) => motions.Add((StringToHash(parameter), time, offset));
+
         float Get(int id) => values.TryGetValue(id, out var v) ? v : 0;
 
         void Set(int id, float value)
@@ -47,10 +53,19 @@ namespace UnityEngine
         void TurnedOn(int id)
         {
             foreach (var e in events) if (e.id == id) pending.Add((this, Time.time + e.delay, e.message));
+            foreach (var m in motions) if (m.id == id) moving.Add((this, Time.time, Time.time + m.time, m.offset / m.time));
         }
 
         internal static void Fire()
         {
+            for (var i = moving.Count - 1; i >= 0; i--)
+            {
+                var (animator, last, end, step) = moving[i];
+                var now = Math.Min(Time.time, end);
+                if (animator && animator.enabled) animator.transform.position += step * (now - last);
+                if (!animator || now >= end) moving.RemoveAt(i);
+                else moving[i] = (animator, now, end, step);
+            }
             foreach (var p in pending.ToArray())
                 if (Engine.Due(p.due, Time.time))
                 {

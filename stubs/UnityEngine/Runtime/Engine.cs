@@ -144,6 +144,7 @@ namespace UnityEngine
             invokes.Clear();
             coroutines.Clear();
             Animator.pending.Clear();
+            Animator.moving.Clear();
             NavMesh.Area = null;
             pendingScene = null;
             loading = null;

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Transform (Unity engine): local pose, parenting that keeps the world pose, world/local conversions.
+// Stand-in for UnityEngine.Transform (Unity engine): local pose (rotations kept at unit length, as Unity keeps them),
+// parenting that keeps the world pose, world/local conversions.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,14 +12,14 @@ namespace UnityEngine
         internal Quaternion lr = Quaternion.identity;
 
         public Vector3 localPosition { get => lp; set => lp = value; }
-        public Quaternion localRotation { get => lr; set => lr = value; }
+        public Quaternion localRotation { get => lr; set => lr = Quaternion.Norm(value); }
         public Vector3 localScale { get => ls; set => ls = value; }
         public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Vector3 position { get => _parent ? _parent.TransformPoint(lp) : lp; set => lp = _parent ? _parent.InverseTransformPoint(value) : value; }
         public Quaternion rotation
         {
             get => _parent ? _parent.rotation * lr : lr;
-            set => lr = _parent ? Quaternion.Inverse(_parent.rotation) * value : value;
+            set => lr = Quaternion.Norm(_parent ? Quaternion.Inverse(_parent.rotation) * value : value);
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => _parent ? Vector3.Scale(_parent.lossyScale, ls) : ls;
@@ -83,7 +84,7 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public void Translate(Vector3 translation) => position += rotation * translation;
-        public void Rotate(Vector3 eulers) => lr *= Quaternion.Euler(eulers);
+        public void Rotate(Vector3 eulers) => lr = Quaternion.Norm(lr * Quaternion.Euler(eulers));
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
         public void LookAt(Transform target) => LookAt(target.position);
         public void LookAt(Vector3 worldPosition)

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.UI.Slider (Unity UI): a value that fires onValueChanged when it changes.
+// Stand-in for UnityEngine.UI.Slider (Unity UI): a value, held to Unity's default range 0 to 1, that fires onValueChanged
+// when it changes.
 using System;
 using UnityEngine.Events;
 
@@ -12,7 +13,7 @@ namespace UnityEngine.UI
         public float value
         {
             get => _value;
-            set { if (value == _value) return; _value = value; onValueChanged.Invoke(value); }
+            set { value = Mathf.Clamp01(value); if (value == _value) return; _value = value; onValueChanged.Invoke(value); }
         }
     }
 }
