@@ -699,6 +699,7 @@ public static class CampaignScene
         area.Bricks = Enumerable.Range(0, bricks).Select(i =>
         {
             var brick = Obj("Brick" + i, null, null, position + new Vector3(i - (bricks - 1) / 2f, 0.1f, 1));
+            brick.layer = IgnoreRaycast; // carried as a brick, not grabbed as a crate
             brick.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.2f, 0.2f);
             brick.AddComponent<Rigidbody>();
             var build = brick.AddComponent<BuildBrick>();

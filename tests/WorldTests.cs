@@ -240,11 +240,14 @@ public class WorldTests
         Play.Keys("E");
         Assert.True(area.Building);
         Hold("W", 60);
+        Play.Keys("Mouse X=-13 Mouse Y=-28"); // looking at the brick: it is carried, not grabbed as a crate
         Play.Keys("E");
         Assert.True(brick.IsPickedUp);
+        Assert.Null(SceneKit.Get(Play.Find<ObjectPickup>(), "_target"));
         Assert.True(UserCombat.Singleton.HideWeapon);
+        Play.Keys("Mouse X=13");
         Hold("S", 40);
-        Hold("Mouse Y=-2", 20);
+        Play.Keys("Mouse Y=-12");
         Play.Keys("E", "wait 30");
         Assert.Equal("BrickConnection", brick.transform.parent?.name);
         Assert.Equal(new Vector3(0, 0.1f, 1), brick.transform.position);
