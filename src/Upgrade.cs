@@ -46,7 +46,7 @@ public class Upgrade : MonoBehaviour {
             if (Vector3.Distance(_player.transform.root.position, transform.position) < 1.5f) 
                 HelpText.Add(new Prompt {
                     Author = this,
-                    Text = $"Press {KeyBind.Interaction} to look into the Binoculars",
+                    Text = $"Press {KeyBind.Interaction} to choose an upgrade.",
                     Callback = () => {
                         _used = true;
                         // Pauses play. Update still runs at zero time scale, so the number keys
