@@ -17,6 +17,12 @@ public class ExplosiveBarrel : Destructible
         ExplosiveBarrels.Add(this);
     }
 
+    // A barrel unloaded with its scene leaves the list too, or a Mech would keep aiming at it.
+    private void OnDestroy()
+    {
+        ExplosiveBarrels.Remove(this);
+    }
+
     protected override void OnDestructed()
     {
         ExplosiveBarrels.Remove(this);

@@ -49,7 +49,7 @@ public class IKCable : MonoBehaviour
             HelpText.Add(new Prompt
             {
                 Author = this,
-                Text = $"Press {KeyBind.Interaction} to press the button.",
+                Text = $"Press {KeyBind.Interaction} to pull the cable.",
                 Callback = () =>
                 {
                     _interaction = true;

@@ -316,8 +316,8 @@ public class UserCombat : EntityBase, IDamage {
         CharacterAnimation.Hand = SelectedWeapon.Hand;
 
         // The _selectedWithNoAmmo flag lets a weapon chosen while empty stay selected instead of
-        // being switched away from every frame.
-        if (SelectedWeapon.Ammo > 0 || !SelectedWeapon.UseAmmo || _selectedWithNoAmmo) {
+        // being switched away from every frame; a switch under way is not asked for again.
+        if (SelectedWeapon.Ammo > 0 || !SelectedWeapon.UseAmmo || _selectedWithNoAmmo || SwitchingWeapon) {
             return false;
         }
 
@@ -339,6 +339,8 @@ public class UserCombat : EntityBase, IDamage {
         }
 
         if (!changed) {
+            // Kept as if chosen while empty, so input isn't skipped every frame with nothing to switch to.
+            _selectedWithNoAmmo = true;
             for (int i = 0; i < Arsenal.Count; i++) {
                 if (!Arsenal[i].UseAmmo) {
                     SwitchWeapon(i);

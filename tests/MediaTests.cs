@@ -277,6 +277,7 @@ public class MediaTests
         Assert.True(UserCombat.Player.transform.position.z > 1);
         Play.Keys("click Reset Level", "wait 2");
         Assert.Equal(0, UserCombat.Player.transform.position.z, 3);
+        Assert.Equal(2, ExplosiveBarrel.ExplosiveBarrels.Count); // the unloaded barrels left the list the Mech aims from
         Assert.Equal("Campaign", SceneManager.GetActiveScene().name);
 
         Play.Keys("click Website");

@@ -197,8 +197,14 @@ public class PlayerTests
         Assert.Same(Player.Sniper, Player.SelectedWeapon);
         Play.Keys("Alpha1", "wait 61");
         Player.Rifle.AmmoLeft = 1;
+        var seen = Play.Output.Length;
         Play.Keys("Mouse0", "wait 65");
         Assert.Same(Player.Shotgun, Player.SelectedWeapon);
+        Play.Keys("wait 65");
+        Assert.Single(Play.Output.Substring(seen).Split('\n'), line => line.StartsWith("New:")); // once, not once a frame
+        foreach (var weapon in Player.Arsenal) weapon.Ammo = 0;
+        Play.Keys("Mouse0", "wait 5", "Alpha3", "wait 61");
+        Assert.Same(Player.Sniper, Player.SelectedWeapon); // with nothing to switch to, the empty one is kept and keys still work
     }
 
     [Fact]
@@ -369,13 +375,10 @@ public class PlayerTests
     }
 
     [Fact]
-    public void AutoSwitch_FallsBackToAWeaponWithoutAmmoElseStays()
+    public void AutoSwitch_FallsBackToAWeaponWithoutAmmo()
     {
         Begin();
         foreach (var weapon in Player.Arsenal) weapon.AmmoLeft = 0;
-        Play.Keys("wait 62");
-        Assert.Same(Player.Rifle, Player.SelectedWeapon);
-        Assert.False(UserCombat.SwitchingWeapon);
         Player.Sniper.UseAmmo = false;
         Play.Keys("wait 62");
         Assert.Same(Player.Sniper, Player.SelectedWeapon);

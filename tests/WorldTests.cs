@@ -49,7 +49,7 @@ public class WorldTests
         StartAt(new Vector3(0, 0, -8));
         foreach (var (x, z, prompt) in new[] { (-6, -8, "choose an upgrade."), (6, -8, "pick up."), (-6, -14, "read the plaque."),
             (-6, -20, "look into the Binoculars"), (6, -20, "look into the Binoculars"), (6, -32, "press the button."),
-            (-6, -38, "press the button."), (6, -38, "enter build area.") })
+            (-6, -38, "pull the cable."), (6, -38, "enter build area.") })
         {
             UserCombat.Player.transform.position = new Vector3(x, 1, z);
             Play.Keys("wait 2");

@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.AnimationCurve (Unity engine): keys with flat tangents, as EaseInOut makes them;
-// Evaluate interpolates between neighbouring keys (cubic Hermite) and holds the end values outside them.
+// Evaluate interpolates between neighbouring keys (cubic Hermite) and holds the end values outside them. Serialized, so a
+// clone keeps its curve.
 namespace UnityEngine
 {
+    [System.Serializable]
     public class AnimationCurve
     {
         readonly (float t, float v)[] keys;
