@@ -68,9 +68,9 @@ public static class CampaignScene
 
         var canvas = Obj("Canvas").transform;
         // Before the HUD: its Escape check must see Binoculars.InUse before the help label's Escape callback clears it.
-        MenuParts.PauseMenu(Obj("PauseMenu", canvas));
+        var pause = MenuParts.PauseMenu(Obj("PauseMenu", canvas));
         MenuParts.LoadingScreen(canvas); // outside the HUD, which the scene switch hides before its coroutine starts
-        SceneMenu(canvas);
+        SceneMenu(canvas, pause);
         var hud = Hud(canvas);
         Player(new Vector3(0, 1, 0), hud);
         var discord = Obj("Discord");
@@ -798,18 +798,24 @@ public static class CampaignScene
 
     /// <summary>
     /// The scene menu: a MenuSceneLoader whose menu UI holds a button per scene ("Load Campaign", "Load Mech Boss", "Load
-    /// Spider Boss", "Load Main Menu"), "Website" and "Reset Level".
+    /// Spider Boss", "Load Main Menu"), "Website" and "Reset Level". The cursor is free to click them only while paused or
+    /// in the free camera, so each load first leaves both, as LoadCheckPoint resumes first, or the next scene would open
+    /// frozen.
     /// </summary>
-    private static void SceneMenu(Transform canvas)
+    private static void SceneMenu(Transform canvas, PauseMenu pause)
     {
         var menu = Engine.NewTemplate("SceneMenu");
         var loader = menu.AddComponent<SceneAndURLLoader>();
+        void Leave()
+        {
+            if (FreeCam.Enabled) FreeCam.Enabled = false;
+            pause.Resume();
+        }
         foreach (var scene in new[] { "Campaign", "Mech Boss", "Spider Boss", "Main Menu" })
-            MenuParts.Button("Load " + scene, menu, () => loader.SceneLoad(scene));
+            MenuParts.Button("Load " + scene, menu, () => { Leave(); loader.SceneLoad(scene); });
         MenuParts.Button("Website", menu, () => loader.LoadURL("https://example.com/game"));
-        var reset = Obj("Reset Level", menu.transform);
-        reset.AddComponent<Text>().text = reset.name;
-        reset.AddComponent<LevelReset>();
+        // Its button's click runs before LevelReset's, as every click handler on the object is called.
+        MenuParts.Button("Reset Level", menu, Leave).gameObject.AddComponent<LevelReset>();
         Obj("SceneMenuLoader", canvas).AddComponent<MenuSceneLoader>().menuUI = menu;
     }
 

@@ -63,7 +63,7 @@ public static class Host
     private static void Click(string name) => Use(name, "click", target =>
     {
         if (target.GetComponent<Button>() is Button button) button.onClick.Invoke();
-        else target.GetComponent<IPointerClickHandler>()?.OnPointerClick(new PointerEventData());
+        target.GetComponent<IPointerClickHandler>()?.OnPointerClick(new PointerEventData()); // after the button's, as Unity calls each
     });
 
     /// <summary>"NAME VALUE": sets the named slider's value or dropdown's option index, so its onValueChanged runs.</summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// A readable plaque: within 1.5 units the interaction key opens its pages on the plaque panel and
-/// turns them; it closes after the last page. Escape is left to the pause menu, which only the
+/// turns them; it closes after the last page or when the player walks away. Escape is left to the pause menu, which only the
 /// binoculars hold back.
 /// </summary>
 public class Plaque : MonoBehaviour
@@ -30,6 +30,9 @@ public class Plaque : MonoBehaviour
     private void Update()
     {
         if (!UserCombat.Player) return;
+        var near = Vector3.Distance(transform.position, UserCombat.Player.transform.position) < 1.5f;
+        // Walking away closes it, so the interaction key is left to what is near.
+        if (_page >= 0 && !near) Close();
         if (_page >= 0)
         {
             // Re-registered every frame while reading, like the binoculars, so the interaction key
@@ -46,13 +49,11 @@ public class Plaque : MonoBehaviour
                         return;
                     }
 
-                    _page = -1;
-                    Used = false;
-                    HelpText.Remove(this);
+                    Close();
                 }
             });
         }
-        else if (Vector3.Distance(transform.position, UserCombat.Player.transform.position) < 1.5f)
+        else if (near)
         {
             HelpText.Add(new Prompt
             {
@@ -72,5 +73,20 @@ public class Plaque : MonoBehaviour
         {
             HelpText.Remove(this);
         }
+    }
+
+    /// <summary>
+    /// Unloaded while read, it closes the panel, which the next scene's plaques share.
+    /// </summary>
+    private void OnDestroy()
+    {
+        if (_page >= 0) Close();
+    }
+
+    private void Close()
+    {
+        _page = -1;
+        Used = false;
+        HelpText.Remove(this);
     }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Counts enemy kills made while the shotgun is the selected weapon; completes at exactly 20.
+/// Counts enemy kills made while the shotgun is the selected weapon, after the shotgun pickup; completes at exactly 20.
 /// </summary>
 public class ShotgunMaster : Challenge {
     public uint Kills;
@@ -32,7 +32,8 @@ public class ShotgunMaster : Challenge {
 
     [ChallengeTrigger("EnemyKill")]
     public void OnKillTrigger() {
-        if (UserCombat.Singleton.SelectedWeapon.WeaponType != Weapon.WeaponEnum.Shotgun) {
+        // Kills count only once the shotgun pickup has switched it on.
+        if (!IsActive || UserCombat.Singleton.SelectedWeapon.WeaponType != Weapon.WeaponEnum.Shotgun) {
             return;
         }
 

@@ -134,6 +134,9 @@ public class UserCombat : EntityBase, IDamage {
         Cross = GameObject.FindGameObjectWithTag("CrossHair").GetComponent<RectTransform>();
         Player = GameObject.FindGameObjectWithTag("Player");
         Singleton = this;
+        // A weapon switch or a grenade recharge under way when the last scene closed lost its invoke with it.
+        SwitchingWeapon = false;
+        if (SpecialCooldown < 1) InvokeRepeating("CountSpecialCooldown", 0, 0.05f);
 
         MinifigureAnimator = _minifigureAnimator;
         Spawn = Player.transform.position;
@@ -316,7 +319,8 @@ public class UserCombat : EntityBase, IDamage {
         CharacterAnimation.Hand = SelectedWeapon.Hand;
 
         // The _selectedWithNoAmmo flag lets a weapon chosen while empty stay selected instead of
-        // being switched away from every frame; a switch under way is not asked for again.
+        // being switched away from every frame, until it is refilled; a switch under way is not asked for again.
+        if (SelectedWeapon.Ammo > 0) _selectedWithNoAmmo = false;
         if (SelectedWeapon.Ammo > 0 || !SelectedWeapon.UseAmmo || _selectedWithNoAmmo || SwitchingWeapon) {
             return false;
         }

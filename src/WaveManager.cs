@@ -44,7 +44,10 @@ public class WaveManager : MonoBehaviour
         while (_toSpawn.Count > 0 && _alive.Count < Waves[_wave - 1].MaxEnemies)
         {
             var spawnPoint = SpawnPoints[_spawnPoint++ % SpawnPoints.Length];
-            _alive.Add(Instantiate(GameSaver.TemplatesName[_toSpawn.Dequeue().ToString()], spawnPoint.position, spawnPoint.rotation));
+            var enemy = Instantiate(GameSaver.TemplatesName[_toSpawn.Dequeue().ToString()], spawnPoint.position, spawnPoint.rotation);
+            // Left out of saves: the waves aren't saved, so a load starts them over.
+            enemy.GetComponent<SaveIdentity>().Forget = true;
+            _alive.Add(enemy);
         }
     }
 }

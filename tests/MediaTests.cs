@@ -275,8 +275,10 @@ public class MediaTests
         Assert.NotNull(GameObject.Find("SceneMenu(Clone)"));
         Assert.Empty(Errors(Enumerable.Repeat("W", 30).ToArray()));
         Assert.True(UserCombat.Player.transform.position.z > 1);
-        Play.Keys("click Reset Level", "wait 2");
+        Play.Keys("Escape", "click Reset Level", "wait 2");
         Assert.Equal(0, UserCombat.Player.transform.position.z, 3);
+        Assert.False(PauseMenu.Enabled); // clicked while paused, the level opens running
+        Assert.Equal(1, Time.timeScale);
         Assert.Equal(2, ExplosiveBarrel.ExplosiveBarrels.Count); // the unloaded barrels left the list the Mech aims from
         Assert.Equal("Campaign", SceneManager.GetActiveScene().name);
 
@@ -289,9 +291,11 @@ public class MediaTests
             Assert.Equal(scene, SceneManager.GetActiveScene().name);
             Assert.NotNull(holds());
         }
-        Play.Keys("click Load Main Menu", "wait 2");
+        Play.Keys("F11", "wait 1", "click Load Main Menu", "wait 2");
         Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);
-        Assert.NotNull(Play.Find<MainMenu>());
+        Assert.False(FreeCam.Enabled); // left from the free camera, the title still answers Space
+        Play.Keys("Space", "wait 2");
+        Assert.NotNull(GameObject.Find("Slot1"));
     }
 
     [Fact]

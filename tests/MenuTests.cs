@@ -291,7 +291,8 @@ public class MenuTests
         var body = player.GetComponent<EntityHealth>();
         Assert.Equal((85f, 0f), (body.Health, body.Armor));
         Assert.Equal(health, Object.FindObjectsOfType<StromlingAI>()
-            .Single(s => s.transform.position.x < 30).GetComponent<EntityHealth>().Health); // the arena's waves start over
+            .Single(s => s.transform.position.x < 30).GetComponent<EntityHealth>().Health);
+        Assert.Equal(3, Object.FindObjectsOfType<StromlingAI>().Length); // the arena's waves start over, with no saved ones beside them
         Assert.Single(Object.FindObjectsOfType<HealthPickup>());
     }
 
@@ -308,6 +309,16 @@ public class MenuTests
         Assert.True(Vector3.Distance(pose, UserCombat.Singleton.transform.position) < 0.01f);
         Assert.Equal(1, Time.timeScale);
         Assert.False(PauseMenu.Enabled);
+    }
+
+    [Fact]
+    public void Load_AWeaponSwitchAndAGrenadeRechargeUnderWayDontStickInTheLoadedScene()
+    {
+        Fresh();
+        Play.Keys("F7", "wait 1", "G", "Alpha2", "wait 10", "F8", "wait 10", "Alpha2", "wait 61");
+        Assert.Same(UserCombat.Singleton.Shotgun, UserCombat.Singleton.SelectedWeapon);
+        Play.Keys("wait 300");
+        Assert.Equal(1, UserCombat.SpecialCooldown);
     }
 
     [Fact]

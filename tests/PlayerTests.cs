@@ -205,6 +205,10 @@ public class PlayerTests
         foreach (var weapon in Player.Arsenal) weapon.Ammo = 0;
         Play.Keys("Mouse0", "wait 5", "Alpha3", "wait 61");
         Assert.Same(Player.Sniper, Player.SelectedWeapon); // with nothing to switch to, the empty one is kept and keys still work
+        Player.Sniper.Ammo = 1;
+        Player.Rifle.Ammo = 5;
+        Play.Keys("Mouse0", "wait 65");
+        Assert.Same(Player.Rifle, Player.SelectedWeapon); // refilled, it is switched away from again once empty
     }
 
     [Fact]

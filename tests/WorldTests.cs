@@ -286,6 +286,12 @@ public class WorldTests
         Play.Keys("E", "wait 1");
         Assert.Null(GameObject.Find("PlaquePanel"));
         Assert.Equal("Press E to read the plaque.", Text("Help text"));
+        Play.Keys("E", "wait 1");
+        Hold("S", 60);
+        Assert.Null(GameObject.Find("PlaquePanel")); // walking away closes it
+        Hold("W", 60);
+        Play.Keys("E", "wait 1");
+        Assert.Equal("Origins", Text("PlaqueHeader")); // from its first page
     }
 
     [Fact]
@@ -332,10 +338,14 @@ public class WorldTests
         var stromling = GameObject.Find("Stromling(Clone)");
         Hold("W", 75);
         Assert.Equal("Smasher\nSmash 20 more enemies.", Text("Challenges"));
-        Play.Keys("E", "wait 1", "Alpha2", "wait 70", "Mouse0", "wait 60", "Mouse0", "wait 60", "Mouse0", "wait 60");
+        Play.Keys("Alpha2", "wait 70", "Mouse0", "wait 60", "Mouse0", "wait 60", "Mouse0", "wait 60");
         Assert.False(stromling);
+        Play.Keys("E", "wait 1");
+        Assert.Contains("Shotgun Master\nSmash 20 more enemies with the shotgun.", Text("Challenges")); // kills before the pickup don't count
+        CampaignScene.Place("Stromling", new Vector3(0, 0, 7));
+        Play.Keys("Mouse0", "wait 60", "Mouse0", "wait 60", "Mouse0", "wait 60");
         Assert.Contains("Shotgun Master\nSmash 19 more enemies with the shotgun.", Text("Challenges"));
-        Assert.Contains("Smasher\nSmash 19 more enemies.", Text("Challenges"));
+        Assert.Contains("Smasher\nSmash 18 more enemies.", Text("Challenges"));
     }
 
     [Fact]
