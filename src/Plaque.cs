@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A readable plaque: within 1.5 units the interaction key opens its pages on the plaque panel and
-/// turns them; it closes after the last page or when the player walks away. Escape is left to the pause menu, which only the
-/// binoculars hold back.
+/// turns them; it closes after the last page or when the player walks away. Escape is left to the
+/// pause menu, which only the binoculars hold back.
 /// </summary>
 public class Plaque : MonoBehaviour
 {
