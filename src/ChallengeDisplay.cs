@@ -10,7 +10,8 @@ public class ChallengeDisplay : MonoBehaviour
 {
     private static ChallengeDisplay _singleton;
     /// <summary>
-    /// Completions wait here while an earlier one is shown, since the panel keeps one prompt per author.
+    /// Completions wait here while an earlier one is shown, since the panel keeps one prompt per author;
+    /// the one shown leaves when closed, so a load while it is shown brings it back in the loaded scene.
     /// </summary>
     private static readonly Queue<(string Title, string Text)> Completed = new Queue<(string Title, string Text)>();
 
@@ -20,6 +21,7 @@ public class ChallengeDisplay : MonoBehaviour
     {
         _singleton = this;
         _text = GetComponent<TextMeshProUGUI>();
+        if (Completed.Count > 0) ShowNext();
     }
 
     private void Update()
@@ -38,7 +40,7 @@ public class ChallengeDisplay : MonoBehaviour
 
     private static void ShowNext()
     {
-        var (title, text) = Completed.Dequeue();
+        var (title, text) = Completed.Peek();
         HugeHelpText.Add(new Prompt
         {
             Author = _singleton,
@@ -47,6 +49,7 @@ public class ChallengeDisplay : MonoBehaviour
             Callback = () =>
             {
                 HugeHelpText.Remove(_singleton);
+                Completed.Dequeue();
                 if (Completed.Count > 0) ShowNext();
             }
         });

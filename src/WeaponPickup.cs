@@ -12,8 +12,7 @@ public class WeaponPickup : MonoBehaviour
     {
         var player = UserCombat.Player;
         if (!player) return;
-        if (UserCombat.SwitchingWeapon) return;
-        if (Vector3.Distance(transform.position, player.transform.position) <= 1.5f)
+        if (!UserCombat.SwitchingWeapon && Vector3.Distance(transform.position, player.transform.position) <= 1.5f)
         {
             HelpText.Add(new Prompt
             {

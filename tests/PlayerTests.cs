@@ -156,6 +156,8 @@ public class PlayerTests
         CampaignScene.WeaponPickup(Weapon.WeaponEnum.MechGun, new Vector3(0, 0, 1));
         Play.Keys("wait 2");
         Assert.Contains("Press E to pick up.", Play.Output);
+        Play.Keys("Alpha2", "E", "wait 61");
+        Assert.DoesNotContain(Player.MechRifle, Player.Arsenal); // not offered during a switch
         Play.Keys("E", "wait 61");
         Assert.Same(Player.MechRifle, Player.SelectedWeapon);
         var stromling = Place("Stromling", 0, 2);

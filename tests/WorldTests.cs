@@ -372,5 +372,7 @@ public class WorldTests
         Play.Keys("wait 1");
         Assert.Equal("Shotgun Master", Text("HugeHelpTitle"));
         Assert.Equal(20u, smasher.Kills);
+        Play.Keys("Escape", "wait 1", "click Reset Level", "wait 5");
+        Assert.Equal("Shotgun Master", Text("HugeHelpTitle")); // shown at the load, so shown again after it
     }
 }
