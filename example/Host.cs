@@ -24,8 +24,8 @@ public static class Host
         else if (line == "status") Status();
         else
         {
-            // Words are key names, not numbers (Enum.TryParse would read "2" as KeyCode 2); "Name=value" sets an axis,
-            // whose name may have spaces ("Mouse X=0.5").
+            // Words are key names, which start with a letter (Enum.TryParse would read "2" or "+2" as KeyCode 2);
+            // "Name=value" sets an axis, whose name may have spaces ("Mouse X=0.5").
             var name = "";
             foreach (var word in line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
             {
@@ -35,7 +35,7 @@ public static class Host
                     axes[name + word.Substring(0, eq)] = axis;
                     name = "";
                 }
-                else if (!char.IsDigit(word[0]) && Enum.TryParse(word, true, out KeyCode key) && name == "") held.Add(key);
+                else if (char.IsLetter(word[0]) && Enum.TryParse(word, true, out KeyCode key) && name == "") held.Add(key);
                 else name += word + " ";
             }
             if (name != "") Console.WriteLine($"(unknown input: {name.Trim()})");

@@ -307,8 +307,8 @@ public class PlayerTests
         Assert.Equal(90, Player.Rifle.Ammo);
         Assert.Equal(18, Player.Shotgun.Ammo);
         CampaignScene.UpgradeStation(new Vector3(-6, 0, -8));
-        Play.Keys("wait 2", "E", "wait 1", "3", "wait 1");
-        Assert.Contains("(unknown input: 3)", Play.Output); // a number is not a key; Alpha3 is
+        Play.Keys("wait 2", "E", "wait 1", "+3", "wait 1");
+        Assert.Contains("(unknown input: +3)", Play.Output); // a number, signed or not, is not a key; Alpha3 is
         Play.Keys("Alpha3", "wait 1");
         Assert.False(GameObject.Find("UpgradeStation"));
         Assert.True(Player.enabled && Player.Controller.enabled);
