@@ -61,7 +61,8 @@ public static class Play
                 dictionary.Clear();
                 foreach (DictionaryEntry entry in (DictionaryEntry[])value) dictionary.Add(entry.Key, entry.Value);
             }
-            else if (current is ICollection and not Array) current.GetType().GetMethod("Clear")!.Invoke(current, null); // a queue, empty in a new process
+            else if (current is ICollection and not Array) // a queue, empty in a new process
+                current.GetType().GetMethod("Clear")!.Invoke(current, null);
             else if (!field.IsInitOnly) field.SetValue(null, value);
         }
         Engine.Reset();
