@@ -229,7 +229,8 @@ public class MediaTests
 
         var switcher = Play.Find<CameraSwitch>();
         var (first, second) = (switcher.objects[0], switcher.objects[1]);
-        Assert.Contains("[CameraName] ArenaCamera", Play.Output);
+        var named = Play.Output.IndexOf("[CameraName] ArenaCamera");
+        Assert.True(named >= 0 && named == Play.Output.LastIndexOf("[CameraName] ArenaCamera")); // read once, as it comes on screen
         Assert.False(second.activeSelf);
         Play.Keys("click SwitchCamera");
         Assert.True(second.activeSelf && !first.activeSelf);

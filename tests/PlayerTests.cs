@@ -292,8 +292,9 @@ public class PlayerTests
         Play.Keys("wait 2");
         Assert.Contains("[Help text] Press E to", Play.Output);
         Assert.False(GameObject.Find("UpgradeChoices"));
+        Assert.DoesNotContain("[UpgradeChoices]", Play.Output); // hidden from the first frame, so never read
         Play.Keys("E", "wait 1");
-        Assert.Equal("1 Health   2 Ammo   3 Speed", GameObject.Find("UpgradeChoices").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Contains("[UpgradeChoices] 1 Health   2 Ammo   3 Speed", Play.Output);
         Assert.False(Player.enabled || Player.Controller.enabled);
         Play.Keys("Alpha1", "wait 1");
         Assert.Equal(150, Player.Health.Health);

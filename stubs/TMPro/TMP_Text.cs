@@ -1,4 +1,5 @@
-// Stand-in for TMPro.TMP_Text (TextMesh Pro): prints "[object name] text" when its text changes on screen or comes on screen (the screen stand-in).
+// Stand-in for TMPro.TMP_Text (TextMesh Pro): prints "[object name] text" once when a frame is drawn (OnGUI, the frame's
+// last phase) if its text changed on screen or came on screen (the screen stand-in).
 using System;
 using UnityEngine;
 
@@ -6,15 +7,11 @@ namespace TMPro
 {
     public abstract class TMP_Text : MonoBehaviour
     {
-        private string _text = "";
+        private string _text = "", _shown = "";
         public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-        public string text
-        {
-            get => _text;
-            set { if (value == _text) return; _text = value; if (enabled && gameObject.activeInHierarchy) Show(); }
-        }
-        // Text that comes on screen is read too.
-        void OnEnable() { if (_text != "") Show(); }
-        void Show() => Console.WriteLine($"[{gameObject.name}] {_text}");
+        public string text { get => _text; set => _text = value; }
+        // Read as drawn: a text set while hidden, or while a scene builds, is read when it comes on screen.
+        void OnGUI() { if (_text != _shown) Console.WriteLine($"[{gameObject.name}] {_shown = _text}"); }
+        void OnDisable() => _shown = "";
     }
 }
