@@ -149,10 +149,13 @@ public class EnemyTests
         Play.Keys("wait 1");
         Assert.Equal(0, ai.ShotsFired);
 
+        Assert.True(Until(() => !animator.GetBool("RangeAttack"), 300));
+        Assert.True(Until(() => animator.GetBool("RangeAttack"), 300)); // a shot begun: its bolt leaves 0.5 s in
+        var shots = ai.ShotsFired;
         Play.Keys("Mouse0", "wait 10");
         Assert.True(animator.GetBool("Hit"));
-        Play.Keys("wait 30");
-        Assert.False(animator.GetBool("Hit"));
+        Assert.True(Until(() => !animator.GetBool("Hit"), 30));
+        Assert.Equal(shots, ai.ShotsFired); // the flinch left the shot before its bolt
 
         life = Life;
         Assert.True(Until(() => Life <= life - 60, 300, "W"));

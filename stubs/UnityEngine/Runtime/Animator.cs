@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Animator (Unity engine): bool/int/float/trigger parameters, and (host API) events sent and moves
-// played when one turns on.
+// played when one turns on (an event only while its parameter stays on; a trigger's always).
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         readonly Dictionary<int, float> values = new();
         readonly List<(int id, float delay, string message)> events = new();
-        internal static readonly List<(Animator animator, float due, string message)> pending = new();
+        internal static readonly List<(Animator animator, int id, float due, string message)> pending = new();
         readonly List<(int id, float time, Vector3 offset)> motions = new();
         internal static readonly List<(Animator animator, float last, float end, Vector3 step)> moving = new();
 
@@ -48,11 +48,13 @@ namespace UnityEngine
             var old = Get(id);
             values[id] = value;
             if (old == 0 && value != 0) TurnedOn(id);
+            // Turned off: its clip is left, and an event the clip had not reached yet is never sent.
+            if (old != 0 && value == 0) pending.RemoveAll(p => ReferenceEquals(p.animator, this) && p.id == id);
         }
 
         void TurnedOn(int id)
         {
-            foreach (var e in events) if (e.id == id) pending.Add((this, Time.time + e.delay, e.message));
+            foreach (var e in events) if (e.id == id) pending.Add((this, id, Time.time + e.delay, e.message));
             foreach (var m in motions) if (m.id == id) moving.Add((this, Time.time, Time.time + m.time, m.offset / m.time));
         }
 
