@@ -362,6 +362,8 @@ public static class CampaignScene
             pickup.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f); // first: the one its Rigidbody lands with
             Trigger(pickup, 0.5f);
             pickup.AddComponent<Rigidbody>();
+            // An ammo drop tops up its weapon as a weapon pickup does; the armour pickup has no class in the game.
+            if (name != "ArmorPickup") pickup.AddComponent<WeaponPickup>().Weapon = Enum.Parse<Weapon.WeaponEnum>(name.Replace("AmmoPickup", ""));
         }
         Template("Lightning").AddComponent<LightningBoltScript>();
         Stromling();

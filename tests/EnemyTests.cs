@@ -443,6 +443,13 @@ public class EnemyTests
         Assert.Equal(pickups + 1, Count("HealthPickup(Clone)"));
         Assert.Equal(1, Count("SniperAmmoPickup(Clone)"));
         if (!detach) return;
+        var drop = GameObject.Find("SniperAmmoPickup(Clone)").transform.position;
+        Assert.Equal(0.15f, drop.y, 3); // spawned at the crate's base, half in the ground: it rests on it
+        var arsenal = UserCombat.Singleton.Arsenal;
+        foreach (var weapon in arsenal) weapon.AmmoLeft = 0;
+        UserCombat.Player.transform.position = drop + Vector3.up;
+        Play.Keys("wait 2", "E", "wait 2", "E", "wait 2", "E", "wait 2");
+        Assert.All(arsenal, weapon => Assert.Equal(weapon.MaxRounds, weapon.AmmoLeft)); // each ammo drop tops up its weapon
         Assert.Null(GameObject.Find("Lid"));
         Assert.Null(GameObject.Find("Plank").transform.parent);
     }

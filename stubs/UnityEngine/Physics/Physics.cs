@@ -44,9 +44,11 @@ namespace UnityEngine
         }
 
         // Clamps a downward move dy of box b so it stops on top of a non-trigger collider below it (outside self's hierarchy).
-        internal static float Ground(Transform self, Bounds b, float dy)
+        // With lift (a rigidbody's), a box sunk no deeper than its middle into a collider without a rigidbody (the ground, say)
+        // is pushed back up onto its top.
+        internal static float Ground(Transform self, Bounds b, float dy, bool lift = false)
         {
-            if (dy >= 0) return dy;
+            if (dy >= 0 && !lift) return dy;
             Vector3 lo = b.min, hi = b.max;
             float res = dy;
             foreach (var c in Engine.Live<Collider>())
@@ -55,7 +57,8 @@ namespace UnityEngine
                 var o = c.bounds;
                 Vector3 olo = o.min, ohi = o.max;
                 if (lo.x >= ohi.x || hi.x <= olo.x || lo.z >= ohi.z || hi.z <= olo.z) continue;
-                if (ohi.y <= lo.y + Skin && ohi.y > lo.y + res) res = ohi.y - lo.y;
+                bool sunk = lift && ohi.y <= b.center.y && olo.y < lo.y && c.attachedRigidbody == null;
+                if ((ohi.y <= lo.y + Skin || sunk) && ohi.y > lo.y + res) res = ohi.y - lo.y;
             }
             return res;
         }
@@ -106,7 +109,7 @@ namespace UnityEngine
                 {
                     var b = col.bounds;
                     b.center += new Vector3(d.x, 0, d.z);
-                    float dy = Ground(rb.transform, b, d.y);
+                    float dy = Ground(rb.transform, b, d.y, true);
                     if (dy > d.y)
                     {
                         // Landed: stop falling, and ground friction slows the slide.
