@@ -733,18 +733,19 @@ public static class CampaignScene
     }
 
     /// <summary>
-    /// A cable: interact to pull it from its start to the socket 0.9 to the right. (Its parts are laid 0.001 apart, so the
-    /// chain has next to no length and its end can only reach a socket within IKCable's 1-unit snap distance.)
+    /// A cable: interact to pull it from its start, then carry its end to the socket 4 units west. (Its 100 parts are laid
+    /// i * 0.001 apart, a chain of about 5 units; the socket is 2 or more from wherever the prompt shows, out of IKCable's
+    /// 1-unit snap distance, so it connects only once carried there.)
     /// </summary>
     public static IKCable Cable(Vector3 position)
     {
         var cable = Obj("Cable", null, null, position + Vector3.up).AddComponent<IKCable>();
         Set(cable, "_start", Obj("CableStart", cable.transform).transform);
-        Set(cable, "_end", Obj("CableEnd", null, null, position + new Vector3(0.9f, 1, 0)).transform);
+        Set(cable, "_end", Obj("CableEnd", null, null, position + new Vector3(-4, 1, 0)).transform);
         var part = Engine.NewTemplate("CablePart");
         part.AddComponent<MeshCollider>();
         Set(cable, "_part", part);
-        Set(cable, "_length", 6);
+        Set(cable, "_length", 100);
         Set(cable, "_parts", new List<Transform>());
         return cable;
     }

@@ -216,17 +216,19 @@ public class WorldTests
     [Fact]
     public void Job42_Cable_PulledFromItsStartToItsSocket()
     {
-        StartAt(new Vector3(-6, 0, -38)); // at the campaign's cable
+        StartAt(new Vector3(-7.9f, 0, -38)); // beside the campaign's cable, at the prompt's edge nearest the socket
         Play.Keys("wait 2");
         Assert.StartsWith("Press E to", Text("Help text"));
-        Play.Keys("E", "wait 1");
-        var end = GameObject.Find("Part: 5").GetComponent<RootMotion.FinalIK.CCDIK>();
-        Assert.Equal(6, end.solver.bones.Length);
-        Assert.Same(GameObject.Find("CableEnd").transform, end.solver.target);
+        Play.Keys("E", "wait 60");
+        var end = GameObject.Find("Part: 99").GetComponent<RootMotion.FinalIK.CCDIK>();
+        var socket = GameObject.Find("CableEnd").transform;
+        Assert.NotSame(socket, end.solver.target); // not connected before it is carried: its end follows the hand
+        Assert.False(HelpText.Enabled);
+        Hold("A", 90);
+        Assert.Same(socket, end.solver.target);
         Assert.True(HelpText.Enabled);
-        Assert.Equal("", Text("Help text"));
-        Play.Keys("wait 120");
-        Assert.InRange(end.transform.position.y, 0.9f, 1.1f); // the solved chain stays put at the socket's height
+        Play.Keys("wait 60");
+        Assert.True(Vector3.Distance(end.transform.position, socket.position) < 0.05f); // the chain reaches the socket
     }
 
     [Fact]

@@ -16,6 +16,7 @@ namespace RootMotion.FinalIK
             if (target) IKPosition = target.position;
             if (bones.Length < 2 || IKPositionWeight <= 0f) return;
             var last = bones[bones.Length - 1].transform;
+            if (Vector3.Distance(last.position, IKPosition) < 1e-3f) return; // reached: a long chain (a cable) rests
             for (var it = 0; it < Iterations; it++)
                 for (var i = bones.Length - 2; i >= 0; i--)
                 {
