@@ -425,8 +425,8 @@ public static class CampaignScene
         ai.SpawnLocation = Obj("Muzzle", m.transform, null, new Vector3(0.5f, 1.8f, 0.9f)).transform; // outside its body
         ai.Projectile = Projectile("MechBolt", 0, null);
         ai.Flair = _flash;
-        // Full damage within 3 units of flight, 1 beyond (it fires from 5 or closer); a bolt that hits another mech makes it
-        // flinch.
+        // Full damage within 3 units of flight, 1 beyond (it fires from 5 or closer); a bolt that hits another mech passes it
+        // the damage through MechAI.Damage, too little to make it flinch (15 or more does).
         ai.RangedDamageProfile = new DamageProfile
         {
             Damage = 10, DestroyOnHit = true, DamageDropOff = true, FalloffRate = 0.5f, MechImpact = true, MaxRange = 3,
@@ -624,7 +624,7 @@ public static class CampaignScene
         return curve;
     }
 
-    /// <summary>A 2x2 platform (its top at the points) going from one to the other and back in 4 s, carrying the player on it.</summary>
+    /// <summary>A 2x2 platform (its top at the points) going from one to the other in 4 s and back in 4, carrying the player on it.</summary>
     public static MovingPlatform MovingPlatform(Vector3 from, Vector3 to)
     {
         var root = Obj("MovingPlatform");
