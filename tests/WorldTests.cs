@@ -219,7 +219,7 @@ public class WorldTests
         StartAt(new Vector3(-7.9f, 0, -38)); // beside the campaign's cable, at the prompt's edge nearest the socket
         Play.Keys("wait 2");
         Assert.StartsWith("Press E to", Text("Help text"));
-        Play.Keys("E", "wait 60");
+        Play.Keys("E", "wait 10");
         var end = GameObject.Find("Part: 99").GetComponent<RootMotion.FinalIK.CCDIK>();
         var socket = GameObject.Find("CableEnd").transform;
         Assert.NotSame(socket, end.solver.target); // not connected before it is carried: its end follows the hand
@@ -227,7 +227,7 @@ public class WorldTests
         Hold("A", 90);
         Assert.Same(socket, end.solver.target);
         Assert.True(HelpText.Enabled);
-        Play.Keys("wait 60");
+        Play.Keys("wait 10");
         Assert.True(Vector3.Distance(end.transform.position, socket.position) < 0.05f); // the chain reaches the socket
     }
 
