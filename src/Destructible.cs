@@ -98,8 +98,9 @@ public class Destructible : EntityBase
 
         foreach (var ammoPickup in Smashable.AmmoPickups)
         {
-            // FaceObject is read here even when unset, and every ammo prefab needs a Rigidbody.
-            Instantiate(ammoPickup, transform.position, transform.rotation).GetComponent<Rigidbody>().AddForce(FaceObject.forward * Force * 100f);
+            // Without a FaceObject the drops get no push, as the detached parts get none; every ammo
+            // prefab needs a Rigidbody.
+            Instantiate(ammoPickup, transform.position, transform.rotation).GetComponent<Rigidbody>().AddForce((FaceObject ? FaceObject.forward : Vector3.zero) * Force * 100f);
         }
         
         PlayFromCollection("Destroyed", AudioPriority.Normal, true);

@@ -437,6 +437,7 @@ public class EnemyTests
     {
         Begin();
         var crate = Crate(new Vector3(5, 0, 5), detach);
+        if (!detach) crate.FaceObject = null; // it detaches nothing, so it may have no FaceObject
         var pickups = Count("HealthPickup(Clone)");
         crate.GetComponent<EntityHealth>().Damage(20);
         Play.Keys("wait 10");
