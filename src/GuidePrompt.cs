@@ -8,12 +8,12 @@ public class GuidePrompt : MonoBehaviour
 
     public void Prompt(string text, bool slowPrint)
     {
+        // A prompt given mid-print stops the earlier repeating Printout before restarting at index 0.
+        CancelInvoke("Printout");
         _prompt = text;
         _index = 0;
         if (slowPrint)
         {
-            // Each call restarts at index 0 without cancelling an earlier repeat, so a prompt
-            // given mid-print adds a second repeating Printout.
             InvokeRepeating("Printout", 0f, 0.1f);
         }
         else

@@ -20,9 +20,8 @@ public static class GuideText
         // Retries the tag lookup when the prompt object was absent at load, such as after a scene
         // change.
         if (!guideText) OnLoad();
-        // Clears the label so slow printing appends to empty text; ugui is used before the
-        // guideText check.
-        ugui.text = "";
+        // Clears the label so slow printing appends to empty text; a scene without one has none.
+        if (ugui) ugui.text = "";
         if (guideText)
         {
             guideText.Prompt(text, slowPrint);

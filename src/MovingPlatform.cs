@@ -24,7 +24,8 @@ public class MovingPlatform : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (_playerOnPlatform)
+        // The player is carried only while the platform moves, not once it rests at EndPosition.
+        if (_playerOnPlatform && (_reverse || _lerpIndex < TimeToMove * 60))
         {
             var player = GameObject.FindGameObjectWithTag("Player");
             
@@ -40,7 +41,7 @@ public class MovingPlatform : MonoBehaviour
             EndPosition.position,
             (!_reverse ? _lerpIndex++ : _lerpIndex--) / (TimeToMove * 60));
         
-        // Without Reverse the platform does not turn back at the end and keeps moving past
+        // Without Reverse the platform does not turn back at the end: Lerp clamps, so it rests at
         // EndPosition.
         if ((_lerpIndex >= (TimeToMove * 60) && Reverse) || _lerpIndex <= 0f)
         {

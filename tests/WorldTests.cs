@@ -88,6 +88,14 @@ public class WorldTests
         Assert.Equal("Ex", Text("GuideText"));
         Play.Keys("wait 180");
         Assert.Equal("Explore the path behind you.", Text("GuideText"));
+        GuideText.Prompt("Go on.");
+        Play.Keys("wait 6");
+        GuideText.Prompt("Done.", false); // mid-print: it replaces the line, and the earlier print stops
+        Play.Keys("wait 30");
+        Assert.Equal("Done.", Text("GuideText"));
+
+        Play.Start("Main Menu"); // no guide line in this scene: a prompt shows nothing and throws nothing
+        GuideText.Prompt("Explore.");
     }
 
     [Fact]
@@ -177,6 +185,10 @@ public class WorldTests
         Play.Keys("wait 120");
         Assert.Equal(2, platform.Platform.position.x, 1);
         Assert.Equal(2, PlayerAt.x, 1);
+        platform.Reverse = false; // one way: it rests at its end, and so does the player on it
+        Play.Keys("wait 180");
+        Assert.Equal(4, platform.Platform.position.x, 1);
+        Assert.Equal(4, PlayerAt.x, 1);
     }
 
     [Fact]
