@@ -35,11 +35,11 @@ public class DofAutoFocus : MonoBehaviour
     void Update()
     {
         RaycastHit hit;
-        Physics.Raycast(_camera.transform.position, _camera.transform.forward, out hit, _maxDistance, _mask);
+        bool hasHit = Physics.Raycast(_camera.transform.position, _camera.transform.forward, out hit, _maxDistance, _mask);
 
         // This is the camera's own position, because RequireComponent keeps the camera on this
-        // object.
-        float distance = Vector3.Distance(hit.point, transform.position);
+        // object. With nothing in reach the focus goes to the ray's reach.
+        float distance = hasHit ? Vector3.Distance(hit.point, transform.position) : _maxDistance;
 
         if (distance > _distance)
         {

@@ -196,7 +196,7 @@ public class MediaTests
         Assert.Equal(2.5f, dof.focusDistance.value, 3);
         Play.Keys("wait 20");
         Assert.Equal(7.5f, dof.focusDistance.value, 3); // the wall's face, not overshot
-        UserCombat.Player.transform.position = new Vector3(0, 1, -40); // nothing ahead: the ray's zero point lies 40 away
+        Object.Destroy(wall); // nothing ahead
         Play.Keys("wait 40");
         Assert.Equal(20, dof.focusDistance.value, 3); // the ray's reach
     }
