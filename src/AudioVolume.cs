@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -7,7 +8,7 @@ public class AudioVolume : MonoBehaviour
 {
     private void Start()
     {
-        var volume = float.Parse(GameSettings.GetSetting(GameSettings.EffectSound));
+        var volume = float.Parse(GameSettings.GetSetting(GameSettings.EffectSound), CultureInfo.InvariantCulture);
         foreach (var source in GetComponentsInChildren<AudioSource>())
         {
             source.volume = volume;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Mirror;
 using UnityEngine;
 using UnityEngine.Experimental.Rendering;
@@ -60,9 +61,9 @@ public static class GameGraphics
 		ContactShadows = bool.Parse(GameSettings.GetSetting("ContactShadows"));
 		ScreenSpaceReflections = bool.Parse(GameSettings.GetSetting("ScreenSpaceReflections"));
 		VolumetricFog = bool.Parse(GameSettings.GetSetting("VolumetricFog"));
-		LodBias = float.Parse(GameSettings.GetSetting("LodBias"));
+		LodBias = float.Parse(GameSettings.GetSetting("LodBias"), CultureInfo.InvariantCulture);
 		LightingQuality = bool.Parse(GameSettings.GetSetting("LightingQuality"));
-		Brightness = float.Parse(GameSettings.GetSetting("Brightness"));
+		Brightness = float.Parse(GameSettings.GetSetting("Brightness"), CultureInfo.InvariantCulture);
 
 		// TryParse leaves the enum at its default value when the stored text does not parse, and
 		// that default is then applied and saved.

@@ -165,8 +165,8 @@ public static class GameSettings {
     public static void SetSetting(string settingName, object value) {
         var settings = File.ReadAllLines(Path).Select(setting => setting.Split('=')).ToDictionary(parts => parts[0], parts => parts[1]);
 
-        // ToString uses the current culture, so floats may be stored with a comma.
-        settings[settingName] = value.ToString();
+        // Written in the invariant culture, as the defaults are, so floats never get a comma.
+        settings[settingName] = Convert.ToString(value, CultureInfo.InvariantCulture);
         
         var lines = new List<string>();
         foreach (var setting in settings)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Mirror;
 using TMPro;
 using UnityEngine;
@@ -185,16 +186,16 @@ public class PauseMenu : MonoBehaviour
 			}
 		}
 
-		MasterValueSlider.value = float.Parse(GameSettings.GetSetting("MasterSound"));
+		MasterValueSlider.value = float.Parse(GameSettings.GetSetting("MasterSound"), CultureInfo.InvariantCulture);
 		AudioListener.volume = MasterValueSlider.value;
-		MusicValueSlider.value = float.Parse(GameSettings.GetSetting("MusicSound"));
-		AmbientValueSlider.value = float.Parse(GameSettings.GetSetting("AmbientSound"));
-		DialogValueSlider.value = float.Parse(GameSettings.GetSetting("DialogSound"));
-		SoundEffectValueSlider.value = float.Parse(GameSettings.GetSetting("EffectSound"));
+		MusicValueSlider.value = float.Parse(GameSettings.GetSetting("MusicSound"), CultureInfo.InvariantCulture);
+		AmbientValueSlider.value = float.Parse(GameSettings.GetSetting("AmbientSound"), CultureInfo.InvariantCulture);
+		DialogValueSlider.value = float.Parse(GameSettings.GetSetting("DialogSound"), CultureInfo.InvariantCulture);
+		SoundEffectValueSlider.value = float.Parse(GameSettings.GetSetting("EffectSound"), CultureInfo.InvariantCulture);
 
-		BrightnessSlider.value = float.Parse(GameSettings.GetSetting("Brightness"));
+		BrightnessSlider.value = float.Parse(GameSettings.GetSetting("Brightness"), CultureInfo.InvariantCulture);
 		
-		FovSlider.value = float.Parse(GameSettings.GetSetting("FOV"));
+		FovSlider.value = float.Parse(GameSettings.GetSetting("FOV"), CultureInfo.InvariantCulture);
 
 
 		// The saved value has the form "WxH", for example "1920x1080" splits into "1920" and
@@ -658,7 +659,7 @@ public class PauseMenu : MonoBehaviour
 	public void Fullscreen()
 	{
 		Debug.Log("Fullscreen");
-		Screen.fullScreenMode = FullScreenMode.FullScreenWindow;
+		Screen.fullScreenMode = FullScreenMode.ExclusiveFullScreen;
 		Screen.fullScreen = true;
 		GameSettings.SetSetting("Fullscreen", true);
 
@@ -676,7 +677,7 @@ public class PauseMenu : MonoBehaviour
 	public void Borderless()
 	{
 		Debug.Log("Borderless");
-		Screen.fullScreenMode = FullScreenMode.ExclusiveFullScreen;
+		Screen.fullScreenMode = FullScreenMode.FullScreenWindow;
 		Screen.fullScreen = true;
 		GameSettings.SetSetting("Fullscreen", true);
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -172,7 +173,7 @@ public class MenuTests
         Assert.Equal(Screen.resolutions.Length, Play.Find<PauseMenu>().ResolutionDropdown.options.Count); // one a resolution
 
         Play.Keys("click Borderless");
-        Assert.Equal(FullScreenMode.ExclusiveFullScreen, Screen.fullScreenMode);
+        Assert.Equal(FullScreenMode.FullScreenWindow, Screen.fullScreenMode);
         Assert.Equal("True", Setting("Fullscreen"));
 
         // The next launch shows the saved values and sets the saved resolution.
@@ -238,6 +239,22 @@ public class MenuTests
         Assert.Equal(0.5f, float.Parse(GameSettings.CachedSettings["Brightness"]));
         Assert.Equal("3", Setting("Extra"));
         Assert.Contains("MeleeAttackKeyBind=F", File.ReadAllLines(SettingsFile));
+
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma decimal separator
+        try
+        {
+            GameSettings.SetSetting("Brightness", 0.25f);
+            Assert.Contains("Brightness=0.25", File.ReadAllLines(SettingsFile)); // as the defaults are written
+            Play.Start();
+            Play.Keys("wait 1");
+            Assert.Equal(0.25f, Play.Find<PauseMenu>().BrightnessSlider.value);
+            Assert.Equal(1.2f, QualitySettings.lodBias);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
