@@ -9,6 +9,7 @@ public class ImaginationOrb : MonoBehaviour
 	public float WaitDistance;
 	
 	private bool _done;
+	private GameObject _player;
 	
 	// Done in an animation event
 	private void Done()
@@ -18,8 +19,9 @@ public class ImaginationOrb : MonoBehaviour
 	
 	private void Update()
 	{
-		// Looks up the player every frame and throws if no object has the "Player" tag.
-		if(Vector3.Distance(GameObject.FindGameObjectWithTag("Player").transform.position, transform.position) >
+		// Looks up the player until one has the "Player" tag, not every frame.
+		if (!_player) _player = GameObject.FindGameObjectWithTag("Player");
+		if(!_player || Vector3.Distance(_player.transform.position, transform.position) >
 		   WaitDistance)
 			return;
 		

@@ -13,6 +13,7 @@ public class ObjectPickup : MonoBehaviour
     
     private Transform _target;
     private Rigidbody _rigidbody;
+    private RigidbodyConstraints _constraints;
     private Camera _camera;
     private float _originalHold;
     
@@ -52,7 +53,7 @@ public class ObjectPickup : MonoBehaviour
             // throws it along the view direction.
             if (!Input.GetKeyDown(KeyBind.Interaction)) return;
             
-            _rigidbody.constraints = RigidbodyConstraints.None;
+            _rigidbody.constraints = _constraints;
             _rigidbody.AddForce(_camera.transform.forward * _throwSpeed);
             _rigidbody = null;
             _target = null;
@@ -76,6 +77,7 @@ public class ObjectPickup : MonoBehaviour
 
             _target = hit.transform;
             _rigidbody = rb;
+            _constraints = rb.constraints;
         }
     }
 }
