@@ -18,9 +18,8 @@ public class Enemy : EntityBase
 
     protected void SpawnLightning(float madness)
     {
-        // Adds this enemy to the static list on every call, including calls in the first 60
-        // frames.
-        Enemies.Add(this);
+        // Adds this enemy to the static list once, including calls in the first 60 frames.
+        if (!Enemies.Contains(this)) Enemies.Add(this);
         // No sound or bolt during the first 60 frames.
         if (Time.frameCount < 60)
             return;
@@ -30,4 +29,7 @@ public class Enemy : EntityBase
         // The bolt object is removed after half a second.
         Destroy(lightning, 0.5f);
     }
+
+    // A destroyed enemy leaves the list, also when its scene is unloaded.
+    private void OnDestroy() => Enemies.Remove(this);
 }

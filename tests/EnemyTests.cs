@@ -354,6 +354,8 @@ public class EnemyTests
         Assert.Equal(new[] { first, spider }, Enemy.Enemies);
         Play.Keys("wait 31");
         Assert.Equal(0, Count("Lightning(Clone)"));
+        Play.Keys("F7", "wait 1", "F8", "wait 10"); // the load's scene reload destroys the listed enemies
+        Assert.Equal(Object.FindObjectsOfType<Enemy>().Length, Enemy.Enemies.Count);
     }
 
     [Fact]
