@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using Mirror;
 using UnityEngine;
@@ -186,6 +187,8 @@ public class MechAnimations : Smashable
             // below 1 unit it is clamped to the 1-unit value.
             AddImpact(_ai.FaceTarget.forward, 40 * (6 / (dist < 1 ? 1 : dist)));
             AddImpact(_ai.FaceTarget.up, 30 * (6 / (dist < 1 ? 1 : dist)));
+            // This mech is destroyed below, so the player's own behaviour carries the push on.
+            UserCombat.Singleton.StartCoroutine(Push());
             if (!_gloryKilled)
             {
                 // Blast damage is 25/dist, e.g. 12.5 at 2 units.
@@ -218,6 +221,17 @@ public class MechAnimations : Smashable
         }
         Destroy(Parts, 45);
         Destroy(gameObject);
+    }
+
+    private IEnumerator Push()
+    {
+        // From the next frame on, decaying as in Update, which ends with the destroyed mech.
+        while (_impact.magnitude > 0.2F)
+        {
+            yield return null;
+            UserCombat.Singleton.CharacterController.Move(_impact * Time.deltaTime);
+            _impact = Vector3.Lerp(_impact, Vector3.zero, 5 * Time.deltaTime);
+        }
     }
 
     public void EndAttacking()

@@ -186,8 +186,8 @@ public class EnemyTests
         {
             Play.Keys("Mouse0", "wait 10");
             Assert.True(Hp.Armor < armor - 10);
-            Assert.True(PlayerAt.z < 0);
         }
+        Assert.True(PlayerAt.z < -2); // the blast pushes on after the mech is gone
         Assert.False(mech);
         Assert.True(GameObject.Find("HeadPiece"));
     }
