@@ -23,17 +23,17 @@ public class MechIK : MonoBehaviour
         var ik = LeftLeg;
         var hitDown = new RaycastHit();
         // Casts 2 units down from half a unit to Root's left, which is minus right.
-        Physics.Raycast(Root.position - Root.right * .5f, Vector3.down, out hitDown, 2f, GroundMask);
-        // On a miss, hitDown keeps its default, so the target moves to world origin.
-        LeftLegTarget.position = hitDown.point;
+        // On a miss (no ground within 2 units) the target stays where it was.
+        if (Physics.Raycast(Root.position - Root.right * .5f, Vector3.down, out hitDown, 2f, GroundMask))
+            LeftLegTarget.position = hitDown.point;
         ik.solver.target = LeftLegTarget;
     }
     private void FixRightLeg()
     {
         var ik = RightLeg;
         var hitDown = new RaycastHit();
-        Physics.Raycast(Root.position + Root.right * .5f, Vector3.down, out hitDown, 2f, GroundMask);
-        RightLegTarget.position = hitDown.point;
+        if (Physics.Raycast(Root.position + Root.right * .5f, Vector3.down, out hitDown, 2f, GroundMask))
+            RightLegTarget.position = hitDown.point;
         ik.solver.target = RightLegTarget;
     }
 }

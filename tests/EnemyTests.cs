@@ -471,6 +471,9 @@ public class EnemyTests
         Assert.Equal(new Vector3(10.5f, 0.5f, 10), mech.RightLegTarget.position);
         Assert.True(Vector3.Distance(Foot(mech.LeftLeg), mech.LeftLegTarget.position) < 0.1f);
         Assert.True(Vector3.Distance(Foot(mech.RightLeg), mech.RightLegTarget.position) < 0.1f);
+        mech.transform.position += Vector3.up * 3; // in the air, no ground within reach: the feet keep their pose
+        Play.Keys("wait 1");
+        Assert.Equal(new Vector3(9.5f, 3, 10), mech.LeftLegTarget.position);
         Assert.Equal(0.7f, spider.Root.position.y, 3);
         Assert.Equal(new[] { 0f, 0f, 0.5f, 0.5f }, spider.Legs.Select(leg => leg.Target.position.y));
         Assert.All(spider.Legs, leg => Assert.True(Vector3.Distance(Foot(leg.LegIK), leg.Target.position) < 0.1f));
