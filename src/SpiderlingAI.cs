@@ -52,12 +52,10 @@ public class SpiderlingAI : Enemy, IDamage
             FacePlayer.LookAt(Target.transform);
             var position = transform.position;
             var forward = FacePlayer.forward;
-            // The fourth argument is the LayerMask converted to int; in this overload that
-            // position is maxDistance, not the layer mask.
-            Physics.Raycast(position, forward, out var hit, Mask);
+            Physics.Raycast(position, forward, out var hit, float.PositiveInfinity, Mask);
             Debug.DrawRay(position, forward * 100, Color.yellow);
-            // True when the ray hits something other than Target.
-            return hit.transform != null && hit.transform.gameObject != Target;
+            // True when the ray's first hit is Target, nothing in between.
+            return hit.transform != null && hit.transform.gameObject == Target;
         }
     }
     private GameObject Target => DesiredTarget;

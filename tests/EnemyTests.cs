@@ -199,7 +199,12 @@ public class EnemyTests
         var spider = CampaignScene.Place("Spider", new Vector3(0, 0, 12));
         var animator = spider.GetComponent<Animator>();
         var enemy = spider.GetComponent<Enemy>();
+        var wall = Obj("Wall", null, null, new Vector3(0, 1.5f, 8));
+        wall.AddComponent<BoxCollider>().size = new Vector3(4, 3, 0.2f);
         var life = Life;
+        Play.Keys("wait 30");
+        Assert.Equal(2, spider.GetComponent<NavMeshAgent>().speed); // it walks up, no charge while it can't see you
+        Object.Destroy(wall);
         Assert.True(Until(() => Life < life, 300));
         Assert.Equal(life - 40, Life);
         Play.Keys("wait 20");
