@@ -181,7 +181,7 @@ public class StromlingAI : Enemy, IDamage {
 					LookAtTarget();
 					Invoke(nameof(InternalEndEnraged), 2);
 				}
-			} else if (!Enraged) {
+			} else {
 				Agent.destination = Target.transform.position; // Get closer to player if they can't hit them.
 				if (Agent.pathStatus == NavMeshPathStatus.PathComplete)
 					Agent.destination = Target.transform.position;

@@ -102,6 +102,10 @@ public class EnemyTests
         Assert.True(Until(() => far.transform.position != new Vector3(40, 0, 40), 900));
         Assert.True(Vector3.Distance(far.transform.position, new Vector3(40, 0, 40)) < 3.5f);
         Assert.Equal(1, far.GetComponent<NavMeshAgent>().speed);
+        var rival = CampaignScene.Place("Stromling", far.transform.position + new Vector3(0, 0, 8));
+        far.GetComponent<Enemy>().Enraged = true; // as a struck Stromling is, at the one that struck it
+        far.GetComponent<Enemy>().OffendingObject = rival;
+        Assert.True(Until(() => Vector3.Distance(far.transform.position, rival.transform.position) < 2, 300));
 
         var pickups = Count("HealthPickup(Clone)");
         Play.Keys("Mouse0", "wait 6");
@@ -112,7 +116,7 @@ public class EnemyTests
         Assert.Null(head.transform.parent.parent);
         Assert.True(head.GetComponent<Rigidbody>().velocity.magnitude > 0);
         Assert.Equal(pickups + 1, Count("HealthPickup(Clone)"));
-        Assert.Equal(new Enemy[] { far.GetComponent<StromlingAI>() }, Enemy.Enemies);
+        Assert.Equal(new Enemy[] { far.GetComponent<StromlingAI>(), rival.GetComponent<StromlingAI>() }, Enemy.Enemies);
     }
 
     [Fact]
