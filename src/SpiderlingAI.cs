@@ -102,8 +102,7 @@ public class SpiderlingAI : Enemy, IDamage
             }
             if (_charging)
             {
-                // Later blocks run the same frame: Enraged drops speed to 4 before the next frame,
-                // so the speed of 6 does not carry over.
+                // The Enraged block below leaves a charge its speed of 6.
                 _agent.speed = 6;
                 _agent.destination = Target.transform.position;
                 // The charge also ends on reaching melee range, with a 1 second stop before moving
@@ -115,7 +114,7 @@ public class SpiderlingAI : Enemy, IDamage
                     Invoke(nameof(EndChange), 1);
                 }
             }
-            if (Enraged)
+            if (Enraged && !_charging)
             {
                 _agent.speed = 4;
                 _agent.destination = Target.transform.position;
@@ -154,7 +153,7 @@ public class SpiderlingAI : Enemy, IDamage
                 _agent.CalculatePath(transform.position + rand, path2);
                 // Moves only if the offset point is fully reachable and the target path is not
                 // invalid.
-                if (path2.status != NavMeshPathStatus.PathPartial && path.status != NavMeshPathStatus.PathInvalid) 
+                if (path2.status == NavMeshPathStatus.PathComplete && path.status != NavMeshPathStatus.PathInvalid) 
                     _agent.destination = transform.position + rand;
             }
         }
