@@ -138,7 +138,7 @@ public class StromlingAI : Enemy, IDamage {
 		if (Target && ((InRange && path.status == NavMeshPathStatus.PathComplete) || Enraged)) {
 			// Flags a near obstacle ahead while the agent moves upward, so the animation can
 			// switch to all fours when climbing.
-			NavMesh.Raycast(transform.position, transform.forward, out NavMeshHit rayHit, Mask);
+			NavMesh.Raycast(transform.position, transform.position + transform.forward, out NavMeshHit rayHit, Mask);
 			_animations.ForceAllFour = rayHit.distance < 0.5f && rayHit.hit && Agent.velocity.y > 0;
 
 			if (!_taunt && !InMeleeRange) {

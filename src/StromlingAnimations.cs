@@ -63,7 +63,7 @@ public class StromlingAnimations : Smashable {
 
 		// The Walking sound plays once on the transition into walking, and only when nothing else
 		// is playing and the game is not paused.
-		if (_animator.GetBool(Walking) && !prev && !_ai.AudioSource.isPlaying && Math.Abs(Time.deltaTime) > 0.01f)
+		if (_animator.GetBool(Walking) && !prev && !_ai.AudioSource.isPlaying && Math.Abs(Time.deltaTime) > 0)
 			_ai.PlayFromCollection("Walking", Enemy.AudioPriority.Normal);
 		else if (_animator.GetBool(Walking) && !_stepCooldown) {
 			_ai.PlayFromCollection("Footsteps", Enemy.AudioPriority.Normal);
