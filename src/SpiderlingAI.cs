@@ -52,12 +52,10 @@ public class SpiderlingAI : Enemy, IDamage
             FacePlayer.LookAt(Target.transform);
             var position = transform.position;
             var forward = FacePlayer.forward;
-            // The fourth argument is the LayerMask converted to int; in this overload that
-            // position is maxDistance, not the layer mask.
-            Physics.Raycast(position, forward, out var hit, Mask);
+            Physics.Raycast(position, forward, out var hit, float.PositiveInfinity, Mask);
             Debug.DrawRay(position, forward * 100, Color.yellow);
-            // True when the ray hits something other than Target.
-            return hit.transform != null && hit.transform.gameObject != Target;
+            // True when the ray's first hit is Target, nothing in between.
+            return hit.transform != null && hit.transform.gameObject == Target;
         }
     }
     private GameObject Target => DesiredTarget;
@@ -104,8 +102,7 @@ public class SpiderlingAI : Enemy, IDamage
             }
             if (_charging)
             {
-                // Later blocks run the same frame: Enraged drops speed to 4 before the next frame,
-                // so the speed of 6 does not carry over.
+                // The Enraged block below leaves a charge its speed of 6.
                 _agent.speed = 6;
                 _agent.destination = Target.transform.position;
                 // The charge also ends on reaching melee range, with a 1 second stop before moving
@@ -117,7 +114,7 @@ public class SpiderlingAI : Enemy, IDamage
                     Invoke(nameof(EndChange), 1);
                 }
             }
-            if (Enraged)
+            if (Enraged && !_charging)
             {
                 _agent.speed = 4;
                 _agent.destination = Target.transform.position;
@@ -156,7 +153,7 @@ public class SpiderlingAI : Enemy, IDamage
                 _agent.CalculatePath(transform.position + rand, path2);
                 // Moves only if the offset point is fully reachable and the target path is not
                 // invalid.
-                if (path2.status != NavMeshPathStatus.PathPartial && path.status != NavMeshPathStatus.PathInvalid) 
+                if (path2.status == NavMeshPathStatus.PathComplete && path.status != NavMeshPathStatus.PathInvalid) 
                     _agent.destination = transform.position + rand;
             }
         }

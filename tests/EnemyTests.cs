@@ -102,6 +102,10 @@ public class EnemyTests
         Assert.True(Until(() => far.transform.position != new Vector3(40, 0, 40), 900));
         Assert.True(Vector3.Distance(far.transform.position, new Vector3(40, 0, 40)) < 3.5f);
         Assert.Equal(1, far.GetComponent<NavMeshAgent>().speed);
+        var rival = CampaignScene.Place("Stromling", far.transform.position + new Vector3(0, 0, 8));
+        far.GetComponent<Enemy>().Enraged = true; // as a struck Stromling is, at the one that struck it
+        far.GetComponent<Enemy>().OffendingObject = rival;
+        Assert.True(Until(() => Vector3.Distance(far.transform.position, rival.transform.position) < 2, 300));
 
         var pickups = Count("HealthPickup(Clone)");
         Play.Keys("Mouse0", "wait 6");
@@ -112,7 +116,7 @@ public class EnemyTests
         Assert.Null(head.transform.parent.parent);
         Assert.True(head.GetComponent<Rigidbody>().velocity.magnitude > 0);
         Assert.Equal(pickups + 1, Count("HealthPickup(Clone)"));
-        Assert.Equal(new Enemy[] { far.GetComponent<StromlingAI>() }, Enemy.Enemies);
+        Assert.Equal(new Enemy[] { far.GetComponent<StromlingAI>(), rival.GetComponent<StromlingAI>() }, Enemy.Enemies);
     }
 
     [Fact]
@@ -186,8 +190,8 @@ public class EnemyTests
         {
             Play.Keys("Mouse0", "wait 10");
             Assert.True(Hp.Armor < armor - 10);
-            Assert.True(PlayerAt.z < 0);
         }
+        Assert.True(PlayerAt.z < -2); // the blast pushes on after the mech is gone
         Assert.False(mech);
         Assert.True(GameObject.Find("HeadPiece"));
     }
@@ -199,7 +203,12 @@ public class EnemyTests
         var spider = CampaignScene.Place("Spider", new Vector3(0, 0, 12));
         var animator = spider.GetComponent<Animator>();
         var enemy = spider.GetComponent<Enemy>();
+        var wall = Obj("Wall", null, null, new Vector3(0, 1.5f, 8));
+        wall.AddComponent<BoxCollider>().size = new Vector3(4, 3, 0.2f);
         var life = Life;
+        Play.Keys("wait 30");
+        Assert.Equal(2, spider.GetComponent<NavMeshAgent>().speed); // it walks up, no charge while it can't see you
+        Object.Destroy(wall);
         Assert.True(Until(() => Life < life, 300));
         Assert.Equal(life - 40, Life);
         Play.Keys("wait 20");
@@ -354,6 +363,8 @@ public class EnemyTests
         Assert.Equal(new[] { first, spider }, Enemy.Enemies);
         Play.Keys("wait 31");
         Assert.Equal(0, Count("Lightning(Clone)"));
+        Play.Keys("F7", "wait 1", "F8", "wait 10"); // the load's scene reload destroys the listed enemies
+        Assert.Equal(Object.FindObjectsOfType<Enemy>().Length, Enemy.Enemies.Count);
     }
 
     [Fact]
@@ -470,6 +481,9 @@ public class EnemyTests
         Assert.Equal(new Vector3(10.5f, 0.5f, 10), mech.RightLegTarget.position);
         Assert.True(Vector3.Distance(Foot(mech.LeftLeg), mech.LeftLegTarget.position) < 0.1f);
         Assert.True(Vector3.Distance(Foot(mech.RightLeg), mech.RightLegTarget.position) < 0.1f);
+        mech.transform.position += Vector3.up * 3; // in the air, no ground within reach: the feet keep their pose
+        Play.Keys("wait 1");
+        Assert.Equal(new Vector3(9.5f, 3, 10), mech.LeftLegTarget.position);
         Assert.Equal(0.7f, spider.Root.position.y, 3);
         Assert.Equal(new[] { 0f, 0f, 0.5f, 0.5f }, spider.Legs.Select(leg => leg.Target.position.y));
         Assert.All(spider.Legs, leg => Assert.True(Vector3.Distance(Foot(leg.LegIK), leg.Target.position) < 0.1f));
