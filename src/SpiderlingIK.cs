@@ -41,9 +41,9 @@ public class SpiderlingIK : MonoBehaviour
     {
         var hitDown = new RaycastHit();
         // Starts 2 units above and casts 5, finding ground down to 3 units below the object.
-        Physics.Raycast(transform.position + Vector3.up * 2, Vector3.down, out hitDown, 5f, GroundMask);
-        // On a miss, the root goes to RootHeight above world origin.
-        Root.position = hitDown.point + Vector3.up * RootHeight;
+        // On a miss the root stays where it was.
+        if (Physics.Raycast(transform.position + Vector3.up * 2, Vector3.down, out hitDown, 5f, GroundMask))
+            Root.position = hitDown.point + Vector3.up * RootHeight;
     }
 
     private void FixLeg(Leg ik)
@@ -69,9 +69,9 @@ public class SpiderlingIK : MonoBehaviour
         var hitDown = new RaycastHit();
         // Subtracting the vector samples the opposite corner. UpperLeft casts at right-back. The
         // vector's length is √2, so the offset is about 1.41 × Spread.
-        Physics.Raycast(Root.transform.position - vector * Spread, Vector3.down, out hitDown, 5f, GroundMask);
-        // On a miss, the target goes to world origin.
-        ik.Target.position = hitDown.point;
+        // On a miss the target stays where it was.
+        if (Physics.Raycast(Root.transform.position - vector * Spread, Vector3.down, out hitDown, 5f, GroundMask))
+            ik.Target.position = hitDown.point;
         ik.LegIK.solver.target = ik.Target;
         ik.LegIK.solver.IKPositionWeight = Weight;
         ik.LegIK.solver.useRotationLimits = UseConstrains;

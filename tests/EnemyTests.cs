@@ -487,5 +487,9 @@ public class EnemyTests
         Assert.Equal(0.7f, spider.Root.position.y, 3);
         Assert.Equal(new[] { 0f, 0f, 0.5f, 0.5f }, spider.Legs.Select(leg => leg.Target.position.y));
         Assert.All(spider.Legs, leg => Assert.True(Vector3.Distance(Foot(leg.LegIK), leg.Target.position) < 0.1f));
+        spider.transform.position += Vector3.up * 6; // no ground within reach of its body's ray or its legs'
+        Play.Keys("wait 1");
+        Assert.Equal(6.7f, spider.Root.position.y, 3);
+        Assert.Equal(new[] { 6f, 6f, 6.5f, 6.5f }, spider.Legs.Select(leg => leg.Target.position.y));
     }
 }
