@@ -425,7 +425,7 @@ public static class CampaignScene
         ai.SpawnLocation = Obj("Muzzle", m.transform, null, new Vector3(0.5f, 1.8f, 0.9f)).transform; // outside its body
         ai.Projectile = Projectile("MechBolt", 0, null);
         ai.Flair = _flash;
-        // Full damage within 3 units of flight, 1 beyond (it fires from 5 or closer); a bolt that hits another mech passes it
+        // 10 falling to 5 over 3 units of flight, 1 beyond (it fires from 5 or closer); a bolt that hits another mech passes it
         // the damage through MechAI.Damage, too little to make it flinch (15 or more does).
         ai.RangedDamageProfile = new DamageProfile
         {

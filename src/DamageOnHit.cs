@@ -90,10 +90,11 @@ public class DamageOnHit : MonoBehaviour
             }
         }
 
-        // With drop-off, the ratio is MaxRange over distance travelled, and Lerp clamps it to 1
-        // inside range. Example: damage 20, rate 0.5, range 10, distance 20 gives Lerp(10, 20,
-        // 0.5) = 15.
-        _damage = _damageDropOff ? Mathf.Lerp(_damage - (_damage * _damageProfile.FalloffRate), _damage, _maxRange / Vector3.Distance(transform.position, _startingPos)) : _damage;
+        // With drop-off, the ratio is distance travelled over MaxRange, 0 at the start and 1 at
+        // MaxRange. Example: damage 20, rate 0.5, range 10, distance 5 gives Lerp(20, 10, 0.5) =
+        // 15. The undropped damage is put back after the hit, so later hits start from it again.
+        var damage = _damage;
+        _damage = _damageDropOff ? Mathf.Lerp(_damage, _damage - (_damage * _damageProfile.FalloffRate), Vector3.Distance(transform.position, _startingPos) / _maxRange) : _damage;
 
         // Beyond MaxRange or at zero and negative damage, the hit still deals a fixed 1.
         if ((Vector3.Distance(transform.position, _startingPos) > _maxRange && _damageDropOff) || _damage <= 0)
@@ -103,6 +104,7 @@ public class DamageOnHit : MonoBehaviour
 
 // Handle damage
         Damage(other.transform.root.gameObject);
+        _damage = damage;
     }
     
     

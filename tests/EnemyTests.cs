@@ -374,16 +374,16 @@ public class EnemyTests
     }
 
     [Theory]
-    [InlineData(2, 20)]
+    [InlineData(2, 14.4f)] // 20 lerped toward 10 by 1.7 units of flight of the 3
     [InlineData(6, 1)]
-    public void Projectile_DropOff_FullWithinRangeOneBeyond(float distance, float damage)
+    public void Projectile_DropOff_FallsWithinRangeOneBeyond(float distance, float damage)
     {
         Begin();
         var dummy = Dummy(new Vector3(5, 0, 5), pushable: true);
         Bolt(new DamageProfile { Damage = 20, DamageDropOff = true, FalloffRate = 0.5f, MaxRange = 3, DestroyOnHit = true },
             new Vector3(5, 0.5f, 5 - distance), dummy.transform.position);
         Play.Keys("wait 30");
-        Assert.Equal(100 - damage, dummy.Health);
+        Assert.Equal(100 - damage, dummy.Health, 1);
         Assert.True(dummy.GetComponent<Rigidbody>().velocity.z > 1);
         Assert.Equal(0, Count("MechBolt(Clone)"));
     }
