@@ -46,13 +46,13 @@ public class MechGun : Weapon
 			
 			
 
-			var position = hit.transform.position;
-			// The lerp factor is MaxRange / distance, which is always 1 or more inside MaxRange,
-			// so Lerp clamps it and gives full Damage.
+			var position = hit.point;
+			// The lerp factor is distance / MaxRange, 0 at the camera and 1 at MaxRange, so damage
+			// falls from full to FalloffRate less.
 			var damage = PrimaryDamageProfile.DamageDropOff
-				? Mathf.Lerp(PrimaryDamageProfile.Damage - PrimaryDamageProfile.Damage * PrimaryDamageProfile.FalloffRate,
-					PrimaryDamageProfile.Damage,
-					PrimaryDamageProfile.MaxRange / Vector3.Distance(position, UserCombat.Singleton.Camera.transform.position)
+				? Mathf.Lerp(PrimaryDamageProfile.Damage,
+					PrimaryDamageProfile.Damage - PrimaryDamageProfile.Damage * PrimaryDamageProfile.FalloffRate,
+					Vector3.Distance(position, UserCombat.Singleton.Camera.transform.position) / PrimaryDamageProfile.MaxRange
 				)
 				: PrimaryDamageProfile.Damage;
 

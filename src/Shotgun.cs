@@ -57,16 +57,16 @@ public class Shotgun : Weapon {
             if (entityHealth == null ||
                 entityHealth.gameObject == transform.root.gameObject)
                 continue;
-            var impactPoint = hit.transform.position;
-            // The lerp factor is MaxRange over distance, which Lerp clamps to 1; e.g. range 20 at
-            // distance 10 gives 2, so full damage.
+            var impactPoint = hit.point;
+            // The lerp factor is distance over MaxRange, 0 at the camera and 1 at MaxRange; e.g.
+            // damage 8, rate 0.5 and range 20 at distance 10 give 0.5, so 6 damage.
             var damage = PrimaryDamageProfile.DamageDropOff
                 ? Mathf.Lerp(
+                    PrimaryDamageProfile.Damage,
                     PrimaryDamageProfile.Damage -
                     PrimaryDamageProfile.Damage * PrimaryDamageProfile.FalloffRate,
-                    PrimaryDamageProfile.Damage,
-                    PrimaryDamageProfile.MaxRange / Vector3.Distance(impactPoint,
-                        UserCombat.Singleton.Camera.transform.position))
+                    Vector3.Distance(impactPoint,
+                        UserCombat.Singleton.Camera.transform.position) / PrimaryDamageProfile.MaxRange)
                 : PrimaryDamageProfile.Damage;
             var onHit = Instantiate(PrimaryDamageProfile.EffectOnHit, impactPoint, hit.transform.rotation);
             Destroy(onHit, 2.5f);

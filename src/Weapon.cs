@@ -516,13 +516,12 @@ public class Weapon : MonoBehaviour
             // The shooter's own root never takes damage.
             if (entityHealth != null && entityHealth.gameObject != transform.root.gameObject)
             {
-                // Mathf.Lerp clamps t = MaxRange / distance to [0, 1], so anything within MaxRange
-                // takes full damage. Distance is to the hit transform's position, which can lie
-                // past MaxRange. For example, Damage 20, FalloffRate 0.5, MaxRange 10 and distance
-                // 20 give t 0.5 and 15 damage.
+                // t = distance / MaxRange runs from 0 at the camera to 1 at MaxRange, so damage
+                // falls from full to FalloffRate less. For example, Damage 20, FalloffRate 0.5,
+                // MaxRange 20 and distance 10 give t 0.5 and 15 damage.
                 var damage = PrimaryDamageProfile.DamageDropOff
-                    ? Mathf.Lerp(PrimaryDamageProfile.Damage - PrimaryDamageProfile.Damage * PrimaryDamageProfile.FalloffRate, PrimaryDamageProfile.Damage,
-                        PrimaryDamageProfile.MaxRange / Vector3.Distance(hitInfo.transform.position, UserCombat.Singleton.Camera.transform.position))
+                    ? Mathf.Lerp(PrimaryDamageProfile.Damage, PrimaryDamageProfile.Damage - PrimaryDamageProfile.Damage * PrimaryDamageProfile.FalloffRate,
+                        Vector3.Distance(hitInfo.point, UserCombat.Singleton.Camera.transform.position) / PrimaryDamageProfile.MaxRange)
                     : PrimaryDamageProfile.Damage;
 
                 // A collider tagged Head doubles damage.

@@ -79,14 +79,35 @@ public class PlayerTests
         var profile = Player.Rifle.PrimaryDamageProfile;
         profile.DamageDropOff = true;
         profile.FalloffRate = 0.5f;
-        var far = Place("Mech", 0, -60.5f); // behind the player: its front 59.9 away, within range; its root past it
+        var far = Place("Mech", 0, -60.5f); // behind the player: its front just within the range
         Play.Keys("Mouse X=90", "Mouse0", "wait 20");
-        Assert.InRange(far.Health, 180.01f, 180.2f); // 20 lerped toward 10 by how far past the range its root lies
+        Assert.InRange(far.Health, 189.9f, 190f); // 20 lerped nearly to 10, 59.7 of the 60 units away
         var near = Place("Mech", 0, -6);
         Play.Keys("Mouse Y=5 Mouse0", "wait 3"); // 10 degrees up: over its body, into its head
-        Assert.Equal(160, near.Health);
-        Play.Keys("Mouse Y=-5", "wait 20", "Mouse0", "wait 3"); // its body, within range: full damage
-        Assert.Equal(140, near.Health);
+        Assert.Equal(161.9f, near.Health, 1); // doubled: 20 lerped toward 10 by 5.8 of 60 units, 19.04, twice
+        Play.Keys("Mouse Y=-5", "wait 20", "Mouse0", "wait 3"); // its body, nearer: 20 lerped toward 10 by 4.3 of 60
+        Assert.Equal(142.6f, near.Health, 1);
+    }
+
+    [Fact]
+    public void DamageRules_PelletsFallOffWithRange()
+    {
+        Begin();
+        Object.Destroy(SceneStromling.gameObject);
+        var shotgun = Player.Shotgun.PrimaryDamageProfile;
+        var mechGun = Player.MechRifle.PrimaryDamageProfile;
+        shotgun.DamageDropOff = mechGun.DamageDropOff = true;
+        shotgun.FalloffRate = mechGun.FalloffRate = 1; // nothing left at the range
+        Play.Keys("Alpha2", "wait 61");
+        var target = Place("Stromling", 0, 2);
+        Play.Keys("Mouse0", "wait 3");
+        Assert.InRange(target.Health, 40, 41); // 8 pellets of 8, each lerped toward 0 by about 1.5 of the 20 units
+        Object.Destroy(target.gameObject);
+        CampaignScene.WeaponPickup(Weapon.WeaponEnum.MechGun, new Vector3(0, 0, 1));
+        Play.Keys("wait 2", "E", "wait 61");
+        target = Place("Stromling", 0, 2);
+        Play.Keys("Mouse0", "wait 3");
+        Assert.InRange(target.Health, -15, -13); // 8 pellets of 15, each lerped toward 0 by about 1.5 of the 30 units
     }
 
     [Fact]
