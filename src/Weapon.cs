@@ -329,9 +329,9 @@ public class Weapon : MonoBehaviour
         if (GetComponentInParent<Camera>().transform.localPosition == Vector3.zero) return;
         if (CurrentSpread > 0)
         {
-            // Each call removes MaxRange / MaxSpreadAfter, e.g. 50 / 10 = 5. It can go below zero
-            // once; the next call resets it to 0.
-            CurrentSpread -= PrimaryDamageProfile.MaxRange / MaxSpreadAfter;
+            // Each call removes the step a shot adds, MaxSpread / MaxSpreadAfter, e.g. 6 / 3 = 2. It
+            // can go below zero once; the next call resets it to 0.
+            CurrentSpread -= MaxSpread / MaxSpreadAfter;
         }
         else
         {

@@ -67,7 +67,9 @@ public class PlayerTests
         Assert.NotNull(GameObject.Find("Bolt(Clone)"));
         Play.Keys("Mouse0");
         Assert.Equal(68, Width("CrossHair"));
-        Play.Keys("wait 3");
+        Play.Keys("wait 1");
+        Assert.Equal(0.5f, Player.Rifle.CurrentSpread); // eased back by the step a shot adds, 2 / 4
+        Play.Keys("wait 2");
         Assert.Equal(0, Player.Rifle.CurrentSpread);
         Assert.False(Player.Rifle.Animator.GetBool("Firing"));
     }
