@@ -453,8 +453,9 @@ public class UserCombat : EntityBase, IDamage {
             ArmIK.Remove(SelectedWeapon);
 
             // A mech gun is dropped from the arsenal once it is switched away from. Indices of
-            // later weapons shift down by one, and _newWeapon is applied after this removal.
+            // later weapons shift down by one, and a later _newWeapon shifts with them.
             if (SelectedWeapon.WeaponType == Weapon.WeaponEnum.MechGun) {
+                if (_newWeapon > SelectedWeaponIndex) _newWeapon--;
                 Arsenal.Remove(SelectedWeapon);
             }
         }

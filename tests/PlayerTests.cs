@@ -190,6 +190,13 @@ public class PlayerTests
         Play.Keys("wait 60");
         Assert.Same(Player.Sniper, Player.SelectedWeapon);
         Assert.DoesNotContain(Player.MechRifle, Player.Arsenal);
+        Play.Keys("Alpha1", "wait 61");
+        Player.Arsenal.Remove(Player.Shotgun); // so a shotgun picked up with the mech gun in hand comes after it
+        CampaignScene.WeaponPickup(Weapon.WeaponEnum.MechGun, new Vector3(0, 0, 1));
+        Play.Keys("wait 2", "E", "wait 61");
+        CampaignScene.WeaponPickup(Weapon.WeaponEnum.Shotgun, new Vector3(0, 0, 1));
+        Play.Keys("wait 2", "E", "wait 61");
+        Assert.Same(Player.Shotgun, Player.SelectedWeapon);
     }
 
     [Fact]
