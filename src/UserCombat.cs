@@ -165,7 +165,7 @@ public class UserCombat : EntityBase, IDamage {
 
         // This check comes after the auto-switch in CheckWeaponStatus, so that still runs before
         // remote copies are filtered out.
-        if (MultiplayerManager.Networking && !Networking.isLocalPlayer) {
+        if (MultiplayerManager.Networking && !GetComponent<UserNetworking>().isLocalPlayer) {
             return;
         }
 
@@ -287,7 +287,7 @@ public class UserCombat : EntityBase, IDamage {
     }
 
     private void FixedUpdate() {
-        if (MultiplayerManager.Networking && !Networking.isLocalPlayer) {
+        if (MultiplayerManager.Networking && !GetComponent<UserNetworking>().isLocalPlayer) {
             return;
         }
 
@@ -379,7 +379,7 @@ public class UserCombat : EntityBase, IDamage {
     /// Calls the AttemptFire related to the users currently selected weapon.
     /// </summary>
     public void InternalFire() {
-        if (MultiplayerManager.Networking && !Networking.isLocalPlayer) {
+        if (MultiplayerManager.Networking && !GetComponent<UserNetworking>().isLocalPlayer) {
             return;
         }
 

@@ -221,7 +221,7 @@ public class Weapon : MonoBehaviour
     {
         // Only the local player's copy reads input and drives IK in networked play.
         if (MultiplayerManager.Networking)
-            if (!UserCombat.Networking.isLocalPlayer)
+            if (!GetComponentInParent<UserNetworking>().isLocalPlayer)
                 return;
 
         if (!UserCombat.Singleton.CharacterAnimation.Animator) return;
