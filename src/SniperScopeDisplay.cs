@@ -81,13 +81,31 @@ public class SniperScopeDisplay : MonoBehaviour
 
         // decide values
         bool selected;
-        // With no weapon the head is hidden and the rest of the frame is skipped.
+        // With no weapon the scope is hidden, the crosshair shown and the rest of the frame skipped.
         if (UserCombat.Singleton.SelectedWeapon)
         {
             selected = UserCombat.Singleton.SelectedWeapon.WeaponType == Weapon.WeaponEnum.Sniper;
         }
         else
         {
+            foreach (var bar in Bars)
+            {
+                bar.gameObject.SetActive(false);
+            }
+
+            foreach (var circle in Circles)
+            {
+                circle.gameObject.SetActive(false);
+            }
+
+            foreach (var target in _enemyTargets)
+            {
+                target.TargetCross.SetActive(false);
+            }
+
+            Dot.gameObject.SetActive(false);
+            GameSaver.Scope.gameObject.SetActive(false);
+            UserCombat.Singleton.Cross.gameObject.SetActive(true);
             DisplayHead.SetActive(false);
             return;
         }

@@ -17,9 +17,10 @@ public class SpecialAttackDisplay : MonoBehaviour
 
     private void Update()
     {
+        // Without a player the bar shrinks to nothing; its object stays active, so Update still runs.
         if (!UserCombat.Player)
         {
-            _displayBar.gameObject.SetActive(false);
+            _displayBar.sizeDelta = Vector2.zero;
             return;
         }
         // Until the player's health component is set the bar keeps its current size.

@@ -13,8 +13,9 @@ public class WeaponIconDisplay : MonoBehaviour
     {
         if (!UserCombat.Singleton) return;
 
-        // Unity's object-to-bool conversion shows the icon only while a weapon is selected.
-        _image.gameObject.SetActive(SelectedWeapon);
+        // Unity's object-to-bool conversion shows the icon only while a weapon is selected; the
+        // image is hidden rather than this object, so Update still runs.
+        _image.enabled = SelectedWeapon;
         if (!SelectedWeapon)
         {
             _image.sprite = null;
