@@ -34,7 +34,7 @@ public class WeaponPickup : MonoBehaviour
 
                         // The top-up amount is the saved weapon's MaxRounds.
                         weapon.AmmoLeft += GameSaver.Weapons[Weapon].MaxRounds;
-                        if (weapon.AmmoLeft > weapon.Rounds)
+                        if (weapon.AmmoLeft > weapon.MaxRounds)
                         {
                             weapon.AmmoLeft = weapon.MaxRounds;
                         }
