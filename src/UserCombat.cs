@@ -97,7 +97,7 @@ public class UserCombat : EntityBase, IDamage {
     public Weapon SelectedWeapon {
         get {
             // Both bounds matter: the index is -1 when the arsenal was empty at start, and it can
-            // point past the end after a mech gun is removed from the list.
+            // point past the end when weapons are taken from the list.
             if (SelectedWeaponIndex <= Arsenal.Count - 1 && SelectedWeaponIndex != -1) {
                 return Arsenal[SelectedWeaponIndex];
             }
