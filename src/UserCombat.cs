@@ -97,7 +97,7 @@ public class UserCombat : EntityBase, IDamage {
     public Weapon SelectedWeapon {
         get {
             // Both bounds matter: the index is -1 when the arsenal was empty at start, and it can
-            // point past the end after a mech gun is removed from the list.
+            // point past the end when weapons are taken from the list.
             if (SelectedWeaponIndex <= Arsenal.Count - 1 && SelectedWeaponIndex != -1) {
                 return Arsenal[SelectedWeaponIndex];
             }
@@ -165,7 +165,7 @@ public class UserCombat : EntityBase, IDamage {
 
         // This check comes after the auto-switch in CheckWeaponStatus, so that still runs before
         // remote copies are filtered out.
-        if (MultiplayerManager.Networking && !Networking.isLocalPlayer) {
+        if (MultiplayerManager.Networking && !GetComponent<UserNetworking>().isLocalPlayer) {
             return;
         }
 
@@ -287,7 +287,7 @@ public class UserCombat : EntityBase, IDamage {
     }
 
     private void FixedUpdate() {
-        if (MultiplayerManager.Networking && !Networking.isLocalPlayer) {
+        if (MultiplayerManager.Networking && !GetComponent<UserNetworking>().isLocalPlayer) {
             return;
         }
 
@@ -379,7 +379,7 @@ public class UserCombat : EntityBase, IDamage {
     /// Calls the AttemptFire related to the users currently selected weapon.
     /// </summary>
     public void InternalFire() {
-        if (MultiplayerManager.Networking && !Networking.isLocalPlayer) {
+        if (MultiplayerManager.Networking && !GetComponent<UserNetworking>().isLocalPlayer) {
             return;
         }
 
@@ -453,8 +453,9 @@ public class UserCombat : EntityBase, IDamage {
             ArmIK.Remove(SelectedWeapon);
 
             // A mech gun is dropped from the arsenal once it is switched away from. Indices of
-            // later weapons shift down by one, and _newWeapon is applied after this removal.
+            // later weapons shift down by one, and a later _newWeapon shifts with them.
             if (SelectedWeapon.WeaponType == Weapon.WeaponEnum.MechGun) {
+                if (_newWeapon > SelectedWeaponIndex) _newWeapon--;
                 Arsenal.Remove(SelectedWeapon);
             }
         }

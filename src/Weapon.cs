@@ -221,7 +221,7 @@ public class Weapon : MonoBehaviour
     {
         // Only the local player's copy reads input and drives IK in networked play.
         if (MultiplayerManager.Networking)
-            if (!UserCombat.Networking.isLocalPlayer)
+            if (!GetComponentInParent<UserNetworking>().isLocalPlayer)
                 return;
 
         if (!UserCombat.Singleton.CharacterAnimation.Animator) return;
@@ -329,9 +329,9 @@ public class Weapon : MonoBehaviour
         if (GetComponentInParent<Camera>().transform.localPosition == Vector3.zero) return;
         if (CurrentSpread > 0)
         {
-            // Each call removes MaxRange / MaxSpreadAfter, e.g. 50 / 10 = 5. It can go below zero
-            // once; the next call resets it to 0.
-            CurrentSpread -= PrimaryDamageProfile.MaxRange / MaxSpreadAfter;
+            // Each call removes the step a shot adds, MaxSpread / MaxSpreadAfter, e.g. 6 / 3 = 2. It
+            // can go below zero once; the next call resets it to 0.
+            CurrentSpread -= MaxSpread / MaxSpreadAfter;
         }
         else
         {
@@ -516,13 +516,12 @@ public class Weapon : MonoBehaviour
             // The shooter's own root never takes damage.
             if (entityHealth != null && entityHealth.gameObject != transform.root.gameObject)
             {
-                // Mathf.Lerp clamps t = MaxRange / distance to [0, 1], so anything within MaxRange
-                // takes full damage. Distance is to the hit transform's position, which can lie
-                // past MaxRange. For example, Damage 20, FalloffRate 0.5, MaxRange 10 and distance
-                // 20 give t 0.5 and 15 damage.
+                // t = distance / MaxRange runs from 0 at the camera to 1 at MaxRange, so damage
+                // falls from full to FalloffRate less. For example, Damage 20, FalloffRate 0.5,
+                // MaxRange 20 and distance 10 give t 0.5 and 15 damage.
                 var damage = PrimaryDamageProfile.DamageDropOff
-                    ? Mathf.Lerp(PrimaryDamageProfile.Damage - PrimaryDamageProfile.Damage * PrimaryDamageProfile.FalloffRate, PrimaryDamageProfile.Damage,
-                        PrimaryDamageProfile.MaxRange / Vector3.Distance(hitInfo.transform.position, UserCombat.Singleton.Camera.transform.position))
+                    ? Mathf.Lerp(PrimaryDamageProfile.Damage, PrimaryDamageProfile.Damage - PrimaryDamageProfile.Damage * PrimaryDamageProfile.FalloffRate,
+                        Vector3.Distance(hitInfo.point, UserCombat.Singleton.Camera.transform.position) / PrimaryDamageProfile.MaxRange)
                     : PrimaryDamageProfile.Damage;
 
                 // A collider tagged Head doubles damage.
