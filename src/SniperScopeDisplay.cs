@@ -188,8 +188,7 @@ public class SniperScopeDisplay : MonoBehaviour
             _enemyTargets.Remove(stale);
         }
 
-        // An enemy without a target entry gets its cross this frame, placed from the next one; the
-        // static list still holds destroyed enemies of an earlier scene, which are skipped.
+        // An enemy without a target entry gets its cross this frame, placed from the next one.
         foreach (var enemy in Enemy.Enemies.Where(e => e))
         {
             var matchingTarget = _enemyTargets.Where(t => t.Enemy == enemy).ToArray();

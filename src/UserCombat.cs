@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Mirror;
 using UnityEngine;
 
@@ -143,7 +144,7 @@ public class UserCombat : EntityBase, IDamage {
         GameObject.FindGameObjectWithTag("SceneManager").SetActive(true);
         
         // The FOV setting is read as a 0..1 fraction mapped onto 40..60 degrees; 0.5 gives 50.
-        GetComponentInChildren<Camera>().fieldOfView = Mathf.Lerp(40f, 60f, float.Parse(GameSettings.GetSetting("FOV")));
+        GetComponentInChildren<Camera>().fieldOfView = Mathf.Lerp(40f, 60f, float.Parse(GameSettings.GetSetting("FOV"), CultureInfo.InvariantCulture));
         GameGraphics.ReadSettings();
     }
     

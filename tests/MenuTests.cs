@@ -245,10 +245,12 @@ public class MenuTests
         try
         {
             GameSettings.SetSetting("Brightness", 0.25f);
+            GameSettings.SetSetting("FOV", 0.5f);
             Assert.Contains("Brightness=0.25", File.ReadAllLines(SettingsFile)); // as the defaults are written
             Play.Start();
             Play.Keys("wait 1");
             Assert.Equal(0.25f, Play.Find<PauseMenu>().BrightnessSlider.value);
+            Assert.Equal(50, UserCombat.Singleton.Camera.fieldOfView);
             Assert.Equal(1.2f, QualitySettings.lodBias);
         }
         finally
