@@ -79,12 +79,12 @@ public class UserCombat : EntityBase, IDamage {
                 return _selectedWeaponIndex;
             }
 
-            return Networking.SelectedWeaponIndex;
+            return GetComponent<UserNetworking>().SelectedWeaponIndex;
         }
 
         set {
             if (MultiplayerManager.Networking) {
-                Networking.NetworkSelectedWeaponIndex = value;
+                GetComponent<UserNetworking>().NetworkSelectedWeaponIndex = value;
             }
 
             _selectedWeaponIndex = value;
@@ -395,7 +395,7 @@ public class UserCombat : EntityBase, IDamage {
     }
 
     private void InternalSecondaryFire() {
-        if (MultiplayerManager.Networking && !Networking.isLocalPlayer) {
+        if (MultiplayerManager.Networking && !GetComponent<UserNetworking>().isLocalPlayer) {
             return;
         }
 
