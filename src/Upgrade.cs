@@ -66,11 +66,11 @@ public class Upgrade : MonoBehaviour {
                 HelpText.Remove(this);
         } else {
             if (Input.GetKeyDown(KeyCode.Alpha1))
-                _player.GetComponent<UserCombat>().Upgrade(UserCombat.Upgrades.Axe);
+                _player.GetComponent<UserCombat>().Upgrade(UserCombat.Upgrades.Health);
             if (Input.GetKeyDown(KeyCode.Alpha2))
-                _player.GetComponent<UserCombat>().Upgrade(UserCombat.Upgrades.Boulder);
+                _player.GetComponent<UserCombat>().Upgrade(UserCombat.Upgrades.Ammo);
             if (Input.GetKeyDown(KeyCode.Alpha3))
-                _player.GetComponent<UserCombat>().Upgrade(UserCombat.Upgrades.Haunt);
+                _player.GetComponent<UserCombat>().Upgrade(UserCombat.Upgrades.Speed);
             if (Input.GetKeyDown(KeyCode.Escape)) {
                 _used = false;
                 FindObjectOfType<PauseMenu>().NoLockMouse = false;

@@ -43,9 +43,9 @@ public class UserCombat : EntityBase, IDamage {
     /// The upgrade station's choices, by the int Upgrade takes: 0 Health, 1 Ammo, 2 Speed.
     /// </summary>
     public static class Upgrades {
-        public const int Axe = 0;
-        public const int Boulder = 1;
-        public const int Haunt = 2;
+        public const int Health = 0;
+        public const int Ammo = 1;
+        public const int Speed = 2;
     }
     private CameraShake _cameraShake;
 
