@@ -19,10 +19,7 @@ public class FirstPersonController : MonoBehaviour
     /// </summary>
     [HideInInspector] public bool IsWalking;
     [HideInInspector] public bool IsRunning;
-    /// <summary>
-    /// Crouching.
-    /// </summary>
-    [HideInInspector] public bool IsC;
+    [HideInInspector] public bool IsCrouching;
     /// <summary>
     /// Set by Jump until the player lands; while set, standing on the ground does not cancel the
     /// upward speed. Projectile hits clear it.
@@ -49,8 +46,8 @@ public class FirstPersonController : MonoBehaviour
         _camera.localEulerAngles = new Vector3(Mathf.Clamp(pitch, -90, 90), 0, 0);
 
         var input = new Vector3(Axis(KeyCode.D, KeyCode.A), 0, Axis(KeyCode.W, KeyCode.S));
-        IsC = Input.GetKey(KeyCode.LeftControl);
-        IsRunning = input != Vector3.zero && !IsC && Input.GetKey(KeyCode.LeftShift);
+        IsCrouching = Input.GetKey(KeyCode.LeftControl);
+        IsRunning = input != Vector3.zero && !IsCrouching && Input.GetKey(KeyCode.LeftShift);
         IsWalking = input != Vector3.zero && !IsRunning;
 
         if (_controller.isGrounded && !Flying)
@@ -60,7 +57,7 @@ public class FirstPersonController : MonoBehaviour
         }
 
         _verticalSpeed -= _gravity * Time.deltaTime;
-        var speed = IsC ? _crouchSpeed : IsRunning ? _runSpeed : _walkSpeed;
+        var speed = IsCrouching ? _crouchSpeed : IsRunning ? _runSpeed : _walkSpeed;
         var velocity = transform.TransformDirection(input.normalized) * speed + Vector3.up * _verticalSpeed;
         _controller.Move(velocity * Time.deltaTime);
 

@@ -213,8 +213,8 @@ public class UserCombat : EntityBase, IDamage {
             SwitchWeapon(2);
         }
 
-        Collider.height = Controller.IsC ? 0.5f : 1f;
-        Collider.center = new Vector3(0, Controller.IsC ? -0.25f : 0, 0);
+        Collider.height = Controller.IsCrouching ? 0.5f : 1f;
+        Collider.center = new Vector3(0, Controller.IsCrouching ? -0.25f : 0, 0);
         
         if (Input.GetKeyDown(KeyBind.Melee)) {
             SelectedWeapon.WeaponPunch();

@@ -43,7 +43,7 @@ public class PlayerTests
         Assert.Equal(-6, body.position.z, 1);
         Hold("S LeftControl", 60);
         Assert.Equal(-7, body.position.z, 1);
-        Assert.True(Player.Controller.IsC);
+        Assert.True(Player.Controller.IsCrouching);
         Play.Keys("Space", "wait 10");
         Assert.True(body.position.y > 1.3f);
         Play.Keys("wait 60");
