@@ -176,9 +176,9 @@ public class DamageOnHit : MonoBehaviour
             
             if (_mechImpact)
             {
-                var prefabMonogo = other.GetComponent<IDamage>();
+                var damageable = other.GetComponent<IDamage>();
 
-                prefabMonogo?.Damage(_damage);
+                damageable?.Damage(_damage);
             }
 
             // Destroy on hit applies only to targets with EntityHealth or static geometry; other

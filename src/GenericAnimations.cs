@@ -35,12 +35,12 @@ public class GenericAnimations : Smashable
         Parts.SetActive(true);
         // Detached so the parts outlive the root destroyed below.
         Parts.transform.parent = null;
-        foreach (var rbs in Parts.GetComponentsInChildren<Transform>())
+        foreach (var part in Parts.GetComponentsInChildren<Transform>())
         {
             // Every transform under Parts, including Parts itself, is destroyed after 10 to 19
             // seconds.
-            Destroy(rbs.gameObject, UnityEngine.Random.Range(10, 20));
-            var rb = rbs.GetComponent<Rigidbody>();
+            Destroy(part.gameObject, UnityEngine.Random.Range(10, 20));
+            var rb = part.GetComponent<Rigidbody>();
             if (rb != null)
             {
                 // Face is re-aimed at each body. The push is away from Face, backward from this

@@ -126,14 +126,14 @@ public class MechAI : Enemy, IDamage
                 var dirAway = position - Target.transform.position;
                 // Heads away from the target by three times the current separation, e.g. 4 units
                 // apart gives a point 12 units further out.
-                var chaePos = position + (dirAway) * 3;
+                var chasePos = position + (dirAway) * 3;
                 var path = new NavMeshPath();
-                Agent.CalculatePath(chaePos, path);
+                Agent.CalculatePath(chasePos, path);
                 // Only commits to a retreat the NavMesh can reach; otherwise the mech keeps its
                 // current behaviour this frame.
                 if (path.status != NavMeshPathStatus.PathInvalid)
                 {
-                    Agent.destination = chaePos;
+                    Agent.destination = chasePos;
                     _chase = true;
                     _animations.EndAttacking();
                     Agent.isStopped = false;

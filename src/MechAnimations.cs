@@ -9,7 +9,7 @@ public class MechAnimations : Smashable
     private static readonly int Attacking = Animator.StringToHash("Attacking");
     private static readonly int KnockAttack = Animator.StringToHash("KnockAttack");
     private static readonly int Attack = Animator.StringToHash("RangeAttack");
-    private static readonly int MeleeAttack1 = Animator.StringToHash("MeleeAttack");
+    private static readonly int MeleeAttack = Animator.StringToHash("MeleeAttack");
     private static readonly int Death1 = Animator.StringToHash("Death");
     private static readonly int Hit = Animator.StringToHash("Hit");
     private static readonly int Entry = Animator.StringToHash("Entry");
@@ -143,7 +143,7 @@ public class MechAnimations : Smashable
         if (_animator.GetBool(Hit)) return;
         _animator.SetBool(Attacking, true);
         _animator.SetBool(Attack, true);
-        _animator.SetBool(MeleeAttack1, false);
+        _animator.SetBool(MeleeAttack, false);
         _animator.SetBool(KnockAttack, false);
         Invoke(nameof(EndAttacking), 1.3f);
     }
@@ -153,7 +153,7 @@ public class MechAnimations : Smashable
         _animator.SetBool(Attacking, true);
         _animator.SetBool(KnockAttack, true);
         _animator.SetBool(Attack, false);
-        _animator.SetBool(MeleeAttack1, false);
+        _animator.SetBool(MeleeAttack, false);
         Invoke(nameof(EndAttacking), 1f);
     }
 
@@ -161,7 +161,7 @@ public class MechAnimations : Smashable
     {
         _animator.SetBool(Attacking, false);
         _animator.SetBool(Attack, false);
-        _animator.SetBool(MeleeAttack1, false);
+        _animator.SetBool(MeleeAttack, false);
         _animator.SetBool(KnockAttack, false);
         // Reuses the Hit flag so the leap plays the stagger pose for 0.7 s.
         _animator.SetBool(Hit, true);
@@ -240,7 +240,7 @@ public class MechAnimations : Smashable
         _animator.SetBool(Attacking, false);
         _animator.SetBool(KnockAttack, false);
         _animator.SetBool(Attack, false);
-        _animator.SetBool(MeleeAttack1, false);
+        _animator.SetBool(MeleeAttack, false);
     }
     
     public void AddImpact(Vector3 dir, float force)

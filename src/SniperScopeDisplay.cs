@@ -51,7 +51,7 @@ public class SniperScopeDisplay : MonoBehaviour
     
     
     private float _default;
-    private DepthOfField _dop;
+    private DepthOfField _dof;
     
     [Serializable] private struct EnemyImage
     {
@@ -251,9 +251,9 @@ public class SniperScopeDisplay : MonoBehaviour
         }
 
         // The depth of field setting is fetched once and reused.
-        if (!_dop)
+        if (!_dof)
         {
-            _dop = GameSaver.Binoculars.profile.GetSetting<DepthOfField>();
+            _dof = GameSaver.Binoculars.profile.GetSetting<DepthOfField>();
         }
 
         Physics.Raycast(UserCombat.Singleton.Camera.transform.position, UserCombat.Singleton.Camera.transform.forward,
@@ -261,7 +261,7 @@ public class SniperScopeDisplay : MonoBehaviour
         // On a miss the hit point is zero, so distance becomes the camera's distance from the
         // world origin.
         var distance = Vector3.Distance(hit.point, UserCombat.Singleton.Camera.transform.position);
-        _dop.focusDistance.value = distance;
+        _dof.focusDistance.value = distance;
         DistanceDisplay.text = $"{distance} M";
         // Fill is capped at 1 when the point lies beyond the weapon's max range.
         DistanceBarDisplay.fillAmount = Mathf.Min(1,

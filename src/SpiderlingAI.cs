@@ -220,11 +220,11 @@ public class SpiderlingAI : Enemy, IDamage
         var target = SpawnLocation.transform.eulerAngles;
         target = new Vector3(target.x, target.y, 0);
         SpawnLocation.transform.eulerAngles = target;
-        var oj = Instantiate(Projectile, SpawnLocation.position, SpawnLocation.rotation);
-        oj.GetComponent<Rigidbody>().AddForce(oj.transform.forward * 600);
+        var projectile = Instantiate(Projectile, SpawnLocation.position, SpawnLocation.rotation);
+        projectile.GetComponent<Rigidbody>().AddForce(projectile.transform.forward * 600);
         // Damage scaled by DamageMultiplier, matching melee.
-        oj.AddComponent<DamageOnHit>().Init(gameObject, RangeWeaponDamageProfile, RangeWeaponDamageProfile.Damage * DamageMultiplier);
-        Destroy(oj, 3);
+        projectile.AddComponent<DamageOnHit>().Init(gameObject, RangeWeaponDamageProfile, RangeWeaponDamageProfile.Damage * DamageMultiplier);
+        Destroy(projectile, 3);
     }
 
     private void KnockBack()

@@ -113,8 +113,8 @@ public class StromlingAI : Enemy, IDamage {
 		// Very rare random infighting: the last other Stromling found becomes the target, and the
 		// enrage expires after 10 seconds.
 		if (!Enraged && Random.Range(0, 5000000) == 1 && !Objective.ActiveObjective) {
-			var strallings = FindObjectsOfType<StromlingAI>();
-			foreach (var stromlingAI in strallings) {
+			var stromlings = FindObjectsOfType<StromlingAI>();
+			foreach (var stromlingAI in stromlings) {
 				if (stromlingAI != this)
 					OffendingObject = stromlingAI.gameObject;
 			}

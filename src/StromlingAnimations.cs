@@ -161,17 +161,17 @@ public class StromlingAnimations : Smashable {
 		// Wee. Noclip the rigidbody parts.
 		Parts.SetActive(true);
 		Parts.transform.parent = null;
-		var rbs = Parts.GetComponentsInChildren<Transform>();
-		foreach (var rb in rbs) {
-			var rigidbody = rb.GetComponent<Rigidbody>();
+		var parts = Parts.GetComponentsInChildren<Transform>();
+		foreach (var part in parts) {
+			var rigidbody = part.GetComponent<Rigidbody>();
 			// Every part is destroyed 10 to 19 seconds later, whether or not it has a rigidbody.
-			Destroy(rb.gameObject, Random.Range(10, 20));
+			Destroy(part.gameObject, Random.Range(10, 20));
 
 			if (!rigidbody)
 				continue;
 
-			if (rb.CompareTag("Head") && HeadShot) {
-				rb.GetComponent<Rigidbody>().AddForce(DestructiveFocusDirection * 500);
+			if (part.CompareTag("Head") && HeadShot) {
+				part.GetComponent<Rigidbody>().AddForce(DestructiveFocusDirection * 500);
 			} else {
 				_ai.FacePlayer.LookAt(rigidbody.transform);
 				// On a head shot the multiplier zeroes the body forces, so only the head is
