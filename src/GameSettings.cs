@@ -149,7 +149,7 @@ public static class GameSettings {
             $"{MeleeAttackKeyBind}={KeyCode.F}",
             $"{InteractionKeyBind}={KeyCode.E}",
             $"{LodBias}={1.2f.ToString(CultureInfo.InvariantCulture)}",
-            $"{LightingQuality}={0 < 0}",
+            $"{LightingQuality}={false}",
             $"{Brightness}={1f.ToString(CultureInfo.InvariantCulture)}",
             $"{FoV}={1f.ToString(CultureInfo.InvariantCulture)}"
         });

@@ -154,10 +154,9 @@ public class PauseMenu : MonoBehaviour
 				{
 					Debug.Log($"{setting.Setting} Invoked with {button.ValueName}");
 					option();
-					var pressedButton = button.Button;
 					// Marks the chosen option black and every other Button under the same parent
 					// gray, so siblings act as a single-choice group.
-					pressedButton.colors = new ColorBlock()
+					button.Button.colors = new ColorBlock()
 					{
 						colorMultiplier = button.Button.colors.colorMultiplier,
 						disabledColor = button.Button.colors.disabledColor,
@@ -171,8 +170,7 @@ public class PauseMenu : MonoBehaviour
 					foreach (var others in button.Button.transform.parent.GetComponentsInChildren<Button>())
 					{
 						if (others == button.Button) continue;
-						var otherButton = others;
-						otherButton.colors = new ColorBlock()
+						others.colors = new ColorBlock()
 						{
 							colorMultiplier = others.colors.colorMultiplier,
 							disabledColor = others.colors.disabledColor,

@@ -265,7 +265,7 @@ public class SniperScopeDisplay : MonoBehaviour
         DistanceDisplay.text = $"{distance} M";
         // Fill is capped at 1 when the point lies beyond the weapon's max range.
         DistanceBarDisplay.fillAmount = Mathf.Min(1,
-            (float)distance / UserCombat.Singleton.SelectedWeapon.PrimaryDamageProfile.MaxRange);
+            distance / UserCombat.Singleton.SelectedWeapon.PrimaryDamageProfile.MaxRange);
         // Sin goes negative half the time, and Lerp clamps that to StartColor.
         FeatureTextDisplay.color = Color.Lerp(StartColor, EndColor, Mathf.Sin(Time.time));
 

@@ -237,10 +237,9 @@ public class SpiderlingAI : Enemy, IDamage
         FacePlayer.LookAt(_knockbackTarget.transform);
         if (_knockbackTarget == UserCombat.Singleton.Health)
         {
-            var charControl = UserCombat.Singleton.CharacterController;
             // Push 0.25 units scaled by the multiplier; from 1 down by 0.05 per step, it stops
             // once below 0.15.
-            charControl.Move(FacePlayer.forward * 0.25f * _knockBackMultiplier);
+            UserCombat.Singleton.CharacterController.Move(FacePlayer.forward * 0.25f * _knockBackMultiplier);
         }
         else _knockbackTarget.GetComponent<NavMeshAgent>().Move(FacePlayer.forward * 0.25f * _knockBackMultiplier);
         if (_knockBackMultiplier < .15f) {EndKnockout();} 
