@@ -91,7 +91,7 @@ public class EnemyTests
     private static Vector3 Foot(CCDIK leg) => leg.solver.bones[2].transform.position;
 
     [Fact]
-    public void Job22_Stromling_WandersChasesMeleesIsStunnedAndDiesIntoPartsWithDrops()
+    public void Stromling_WandersChasesMeleesIsStunnedAndDiesIntoPartsWithDrops()
     {
         Begin(keepStromling: true);
         var stromling = GameObject.Find("Stromling(Clone)");
@@ -138,7 +138,7 @@ public class EnemyTests
     }
 
     [Fact]
-    public void Job23_Mech_KeepsDistanceFiresKnocksBackAndFlinches()
+    public void Mech_KeepsDistanceFiresKnocksBackAndFlinches()
     {
         Begin();
         var mech = CampaignScene.Place("Mech", new Vector3(0, 0, 12));
@@ -197,7 +197,7 @@ public class EnemyTests
     }
 
     [Fact]
-    public void Job24_Spiderling_ChargesMeleesIsStunnedByBigHitsAndDiesWithDrops()
+    public void Spiderling_ChargesMeleesIsStunnedByBigHitsAndDiesWithDrops()
     {
         Begin();
         var spider = CampaignScene.Place("Spider", new Vector3(0, 0, 12));
@@ -246,7 +246,7 @@ public class EnemyTests
     }
 
     [Fact]
-    public void Job25_SpiderBoss_AttacksThenAddsThenRocks()
+    public void SpiderBoss_AttacksThenAddsThenRocks()
     {
         Boss("Spider Boss");
         var boss = Play.Find<SpiderAI>();
@@ -277,7 +277,7 @@ public class EnemyTests
     }
 
     [Fact]
-    public void Job26_MechBoss_StrikesSpawnsMinionsShowsHealthAndFinishesToNextScene()
+    public void MechBoss_StrikesSpawnsMinionsShowsHealthAndFinishesToNextScene()
     {
         Boss("Mech Boss");
         var boss = Play.Find<MechBoss>();
@@ -305,7 +305,7 @@ public class EnemyTests
     }
 
     [Fact]
-    public void Job27_GenericCreature_WandersChasesAndSmashesIntoParts()
+    public void GenericCreature_WandersChasesAndSmashesIntoParts()
     {
         Begin();
         var ai = Play.Find<GenericAI>();
@@ -330,7 +330,7 @@ public class EnemyTests
     }
 
     [Fact]
-    public void Job28_Waves_SpawnWaveByWaveCappedAlive()
+    public void Waves_SpawnWaveByWaveCappedAlive()
     {
         T[] Arena<T>() where T : Enemy => Object.FindObjectsOfType<T>().Where(enemy => enemy.transform.position.x > 30).ToArray();
 
@@ -350,7 +350,7 @@ public class EnemyTests
     }
 
     [Fact]
-    public void Job29_EnemyArrival_LightningAfterTheFirstSecondAndTheEnemyList()
+    public void EnemyArrival_LightningAfterTheFirstSecondAndTheEnemyList()
     {
         Begin(keepStromling: true);
         var first = GameObject.Find("Stromling(Clone)").GetComponent<Enemy>();
@@ -368,7 +368,7 @@ public class EnemyTests
     }
 
     [Fact]
-    public void Job30_Projectiles_ShieldStopsMechBoltsThatOtherwiseHurt()
+    public void Projectiles_ShieldStopsMechBoltsThatOtherwiseHurt()
     {
         Begin();
         var shield = Obj("Shield", null, "Shield", new Vector3(0, 1, 2));
@@ -421,7 +421,7 @@ public class EnemyTests
     }
 
     [Fact]
-    public void Job31_ExplosiveBarrel_BreaksIntoPartsAndDamagesByDistance()
+    public void ExplosiveBarrel_BreaksIntoPartsAndDamagesByDistance()
     {
         Begin();
         var barrel = ExplosiveBarrel.ExplosiveBarrels.Single(b => b.transform.position == new Vector3(45, 0, 5));
@@ -467,7 +467,7 @@ public class EnemyTests
     }
 
     [Fact]
-    public void Job32_LegIK_MechAndSpiderlingLegsFollowTheGround()
+    public void LegIK_MechAndSpiderlingLegsFollowTheGround()
     {
         Begin();
         var step = Obj("Step", null, null, new Vector3(10.5f, 0.25f, 10));

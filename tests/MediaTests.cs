@@ -62,7 +62,7 @@ public class MediaTests
     }
 
     [Fact]
-    public void Job49_FreeCamera_FliesFocusesStepsFramesAndMarksThePath()
+    public void FreeCamera_FliesFocusesStepsFramesAndMarksThePath()
     {
         Play.Start();
         Assert.Empty(Errors("wait 2", "F11"));
@@ -125,7 +125,7 @@ public class MediaTests
     }
 
     [Fact]
-    public void Job50_Screenshot_F2InPlayBinocularsAndFreeCameraWritesPngs()
+    public void Screenshot_F2InPlayBinocularsAndFreeCameraWritesPngs()
     {
         ClearShots();
         Play.Start();
@@ -148,7 +148,7 @@ public class MediaTests
     }
 
     [Fact]
-    public void Job50_VideoRecording_CtrlF2InFreeCameraFollowsThePathAndEncodesH264()
+    public void VideoRecording_CtrlF2InFreeCameraFollowsThePathAndEncodesH264()
     {
         ClearShots();
         Play.Start();
@@ -183,7 +183,7 @@ public class MediaTests
     }
 
     [Fact]
-    public void Job51_DepthOfFieldAutoFocus_StepsToTheHitAndCapsAtRange()
+    public void DepthOfFieldAutoFocus_StepsToTheHitAndCapsAtRange()
     {
         Play.Start();
         Object.Destroy(GameObject.Find("Stromling(Clone)"));
@@ -202,7 +202,7 @@ public class MediaTests
     }
 
     [Fact]
-    public void Job52_Hud_WeaponIconObjectiveBarAndCameraSwitch()
+    public void Hud_WeaponIconObjectiveBarAndCameraSwitch()
     {
         Play.Start();
         var icon = GameObject.Find("WeaponIcon").GetComponent<Image>();
@@ -240,7 +240,7 @@ public class MediaTests
     }
 
     [Fact]
-    public void Job53_ExplosionEffects_LightCurveRendererQueueScaleAndFps()
+    public void ExplosionEffects_LightCurveRendererQueueScaleAndFps()
     {
         Play.Start();
         var fps = Play.Find<ExplosionsFPS>();
@@ -270,7 +270,7 @@ public class MediaTests
     }
 
     [Fact]
-    public void Job54_Loaders_SceneMenuLevelResetUrlAndScenes()
+    public void Loaders_SceneMenuLevelResetUrlAndScenes()
     {
         Play.Start();
         Assert.NotNull(GameObject.Find("SceneMenu(Clone)"));
@@ -300,7 +300,7 @@ public class MediaTests
     }
 
     [Fact]
-    public void Job55_Networking_StaysOffAndTheHostFiresAsOffline()
+    public void Networking_StaysOffAndTheHostFiresAsOffline()
     {
         float Shot()
         {
@@ -329,7 +329,7 @@ public class MediaTests
     }
 
     [Fact]
-    public void Job56_DiscordPresence_PresetsFindTheirController()
+    public void DiscordPresence_PresetsFindTheirController()
     {
         Play.Start();
         var presets = Play.Find<DiscordRichPresets>();

@@ -48,7 +48,7 @@ public class MenuTests
     private static string[] Hold(string keys, int frames) => Enumerable.Repeat(keys, frames).ToArray();
 
     [Fact]
-    public void Job1_Start_SpaceShowsTheSaveSlots()
+    public void Start_SpaceShowsTheSaveSlots()
     {
         Fresh("Main Menu");
         Assert.Contains("[Help text] Press Space to continue...", Play.Output);
@@ -58,7 +58,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job2_PickSaveSlot_LoadingBarFillsAndCampaignOpens()
+    public void PickSaveSlot_LoadingBarFillsAndCampaignOpens()
     {
         Fresh("Main Menu");
         var bar = Play.Find<LoadingScreen>().ProgressBar;
@@ -78,7 +78,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job3_Pause_EscapeStopsTimeStepsBackAndResumes()
+    public void Pause_EscapeStopsTimeStepsBackAndResumes()
     {
         Fresh();
         var player = UserCombat.Singleton;
@@ -106,7 +106,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job4_GraphicsSettings_OptionsAndPresetsApplyAndAreSaved()
+    public void GraphicsSettings_OptionsAndPresetsApplyAndAreSaved()
     {
         Fresh();
         var layer = UserCombat.Player.GetComponentInChildren<PostProcessLayer>();
@@ -150,7 +150,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job5_SlidersResolutionAndWindowMode_ApplyAndAreSaved()
+    public void SlidersResolutionAndWindowMode_ApplyAndAreSaved()
     {
         Fresh();
         Pause("OpenSettings", "SoundMenu");
@@ -190,7 +190,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job6_KeyRebinding_BoundSavedResetAndLoadedAtStart()
+    public void KeyRebinding_BoundSavedResetAndLoadedAtStart()
     {
         Fresh();
         Pause("OpenSettings", "ControlMenu", "BindMelee");
@@ -224,7 +224,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job7_SettingsFile_CreatedWithDefaultsReadAndWrittenByName()
+    public void SettingsFile_CreatedWithDefaultsReadAndWrittenByName()
     {
         Fresh();
         var lines = File.ReadAllLines(SettingsFile);
@@ -280,7 +280,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job8_SaveAndLoad_F8RestoresObjectsPoseArsenalAndHealth()
+    public void SaveAndLoad_F8RestoresObjectsPoseArsenalAndHealth()
     {
         Fresh();
         var player = UserCombat.Singleton;
@@ -316,7 +316,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Job8_LoadCheckPoint_FromPauseMenuRestoresAndResumes()
+    public void LoadCheckPoint_FromPauseMenuRestoresAndResumes()
     {
         Fresh();
         Play.Keys(Hold("W", 20));

@@ -32,7 +32,7 @@ public class PlayerTests
     private static float Width(string name) => GameObject.Find(name).GetComponent<RectTransform>().sizeDelta.x;
 
     [Fact]
-    public void Job9_Move_WalkRunCrouchJumpAndLook()
+    public void Move_WalkRunCrouchJumpAndLook()
     {
         Begin();
         var body = UserCombat.Player.transform;
@@ -54,7 +54,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job10_PrimaryFire_HitsWithSpreadAmmoAndEffects()
+    public void PrimaryFire_HitsWithSpreadAmmoAndEffects()
     {
         Begin();
         var stromling = SceneStromling;
@@ -113,7 +113,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job11_SecondaryFire_ChargesWhileHeldAndFiresOnRelease()
+    public void SecondaryFire_ChargesWhileHeldAndFiresOnRelease()
     {
         Begin();
         var sniper = Player.Sniper;
@@ -132,7 +132,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job12_SniperScope_OverlayReadOutAndTargetCrosses()
+    public void SniperScope_OverlayReadOutAndTargetCrosses()
     {
         Begin();
         Play.Keys("Alpha3", "wait 61");
@@ -155,7 +155,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job13_Shotgun_EightPelletsForOneRoundSpreadByMovement()
+    public void Shotgun_EightPelletsForOneRoundSpreadByMovement()
     {
         Begin();
         Play.Keys("Alpha2", "wait 61");
@@ -173,7 +173,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job14_MechGun_EightPelletsThenBackAndDropped()
+    public void MechGun_EightPelletsThenBackAndDropped()
     {
         Begin();
         CampaignScene.WeaponPickup(Weapon.WeaponEnum.MechGun, new Vector3(0, 0, 1));
@@ -200,7 +200,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job15_WeaponPunch_HitsInReachAndStunsAStromling()
+    public void WeaponPunch_HitsInReachAndStunsAStromling()
     {
         Begin();
         var stromling = Place("Stromling", 0, 1.2f);
@@ -214,7 +214,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job16_SwitchWeapons_ByKeyAndAwayFromAnEmptyOne()
+    public void SwitchWeapons_ByKeyAndAwayFromAnEmptyOne()
     {
         Begin();
         Play.Keys("Alpha2", "wait 30");
@@ -244,7 +244,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job17_Grenade_ThrownWhenTheBarIsFullExplodesWithFalloff()
+    public void Grenade_ThrownWhenTheBarIsFullExplodesWithFalloff()
     {
         Begin();
         var near = Place("Stromling", 1.5f, 5.5f); // the grenade lands about (0.2, 0, 5)
@@ -265,7 +265,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job18_TakingDamage_ArmourThenHealthShakeOverlayBarAndDeath()
+    public void TakingDamage_ArmourThenHealthShakeOverlayBarAndDeath()
     {
         Begin();
         var health = Player.Health;
@@ -293,7 +293,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job19_Pickups_HealAndAddOrTopUpWeapons()
+    public void Pickups_HealAndAddOrTopUpWeapons()
     {
         Begin();
         Player.Health._health = 50;
@@ -315,7 +315,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job20_UpgradeStation_PromptThenChooseHealthAmmoOrSpeed()
+    public void UpgradeStation_PromptThenChooseHealthAmmoOrSpeed()
     {
         Begin();
         UserCombat.Player.transform.position = new Vector3(-6, 1, -8); // at the campaign's station
@@ -364,7 +364,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job21_ShieldBlocking_CutsMeleeToAQuarter()
+    public void ShieldBlocking_CutsMeleeToAQuarter()
     {
         Begin();
         var health = Player.Health;

@@ -31,7 +31,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job33_HelpPrompts_NearestShownAndInteractionKeyRunsIt()
+    public void HelpPrompts_NearestShownAndInteractionKeyRunsIt()
     {
         Play.Start();
         CampaignScene.Plaque(new Vector3(0.9f, 0, 0), ("Page", "Text"));
@@ -58,7 +58,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job34_HugeHelpPanel_FreezesTheGameUntilClosed()
+    public void HugeHelpPanel_FreezesTheGameUntilClosed()
     {
         Play.Start();
         Play.Keys("wait 1");
@@ -79,7 +79,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job35_GuideLine_PrintedLetterByLetter()
+    public void GuideLine_PrintedLetterByLetter()
     {
         Play.Start();
         Play.Keys("wait 1");
@@ -99,7 +99,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job36_DialogTrigger_ShowsItsDialogOnce()
+    public void DialogTrigger_ShowsItsDialogOnce()
     {
         Play.Start();
         CampaignScene.DialogTrigger(new Vector3(0, 0, 2), "Welcome, builder.", 0.5f);
@@ -116,7 +116,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job37_Binoculars_ZoomWithFocusScrollAndLimitedLook()
+    public void Binoculars_ZoomWithFocusScrollAndLimitedLook()
     {
         Play.Start();
         var binoculars = CampaignScene.Binoculars(new Vector3(0, 0, 1));
@@ -138,7 +138,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job37_Binoculars_CurveGlideEndsTheView()
+    public void Binoculars_CurveGlideEndsTheView()
     {
         Play.Start();
         var binoculars = CampaignScene.Binoculars(new Vector3(0, 0, 1), new Vector3(0, 2, 1), new Vector3(0, 2, 1.5f));
@@ -152,7 +152,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job38_JumpPad_RepeatedPushLaunchesThePlayer()
+    public void JumpPad_RepeatedPushLaunchesThePlayer()
     {
         Play.Start();
         CampaignScene.JumpPad(new Vector3(0, 0, 1.5f));
@@ -166,7 +166,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job38_JumpPad_RideAlongCurve()
+    public void JumpPad_RideAlongCurve()
     {
         Play.Start();
         CampaignScene.JumpPad(new Vector3(0, 0, 1.5f), new Vector3(0, 1, 1.5f), new Vector3(0, 5, 6), new Vector3(0, 1, 10));
@@ -178,7 +178,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job39_MovingPlatform_CarriesThePlayer()
+    public void MovingPlatform_CarriesThePlayer()
     {
         Play.Start();
         var platform = CampaignScene.MovingPlatform(new Vector3(0, 0, 0), new Vector3(4, 0, 0));
@@ -192,7 +192,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job40_Teleporter_SendsThePlayerAndWaitsBeforeTheNext()
+    public void Teleporter_SendsThePlayerAndWaitsBeforeTheNext()
     {
         Play.Start();
         CampaignScene.Teleporter(new Vector3(0, 0, 1.5f), new Vector3(10, 0, 10));
@@ -205,7 +205,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job41_ButtonPress_ArmReachesWhileTheButtonMoves()
+    public void ButtonPress_ArmReachesWhileTheButtonMoves()
     {
         Play.Start();
         var panel = CampaignScene.PushButton(new Vector3(0, 0, 0.9f)).transform;
@@ -226,7 +226,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job42_Cable_PulledFromItsStartToItsSocket()
+    public void Cable_PulledFromItsStartToItsSocket()
     {
         StartAt(new Vector3(-7.9f, 0, -38)); // beside the campaign's cable, at the prompt's edge nearest the socket
         Play.Keys("wait 2");
@@ -244,7 +244,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job43_BrickBuilding_CarryABrickOntoAConnection()
+    public void BrickBuilding_CarryABrickOntoAConnection()
     {
         Play.Start();
         var area = CampaignScene.BuildArea(new Vector3(0, 0, 2));
@@ -269,7 +269,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job44_GrabAndThrow()
+    public void GrabAndThrow()
     {
         StartAt(new Vector3(-6, 0, -46)); // 2 before the campaign's crate
         var crate = GameObject.Find("Crate").transform;
@@ -284,7 +284,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job45_Plaque_PagesOnThePanelAndEscapeOnlyPauses()
+    public void Plaque_PagesOnThePanelAndEscapeOnlyPauses()
     {
         Play.Start();
         CampaignScene.Plaque(new Vector3(0, 0, 1), ("Origins", "Built long ago."), ("Makers", "By the first builders."));
@@ -309,7 +309,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job46_ImaginationOrb_WaitsForThePlayerThenMovesOn()
+    public void ImaginationOrb_WaitsForThePlayerThenMovesOn()
     {
         Play.Start();
         var orb = CampaignScene.ImaginationOrb(new Vector3(0, 0, 4));
@@ -322,7 +322,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job47_ObjectiveBeacon_StopsStromlingInfighting()
+    public void ObjectiveBeacon_StopsStromlingInfighting()
     {
         Play.Start();
         Play.Find<WaveManager>().Waves.Clear(); // the only other Stromling is the one in front
@@ -346,7 +346,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job48_Challenges_KillsCountAndTheShotgunPickupAddsShotgunMaster()
+    public void Challenges_KillsCountAndTheShotgunPickupAddsShotgunMaster()
     {
         Play.Start();
         var stromling = GameObject.Find("Stromling(Clone)");
@@ -363,7 +363,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job48_Challenges_CompleteAtExactlyTwentyKillsShowsThePanelOnce()
+    public void Challenges_CompleteAtExactlyTwentyKillsShowsThePanelOnce()
     {
         Play.Start();
         Play.Keys("wait 1");
