@@ -567,8 +567,7 @@ public class Weapon : MonoBehaviour
     public int SecondaryChangeUpMax = 10;
     /// <summary>
     /// Each call that does not release adds one charge step and uses one round. It releases on a
-    /// charge of exactly 10, one round left, or the secondary key not held. The threshold is the
-    /// literal 10; SecondaryChangeUpMax only scales damage.
+    /// charge of exactly SecondaryChangeUpMax, one round left, or the secondary key not held.
     /// </summary>
     public virtual void FireSecondary()
     {
@@ -579,7 +578,7 @@ public class Weapon : MonoBehaviour
             _audio.clip = secondaryAudioClip;
             _audio.Play();
         }
-        if (SecondaryChangeUp == 10 || Ammo == 1 || !Input.GetKey(KeyBind.SecondaryFire))
+        if (SecondaryChangeUp == SecondaryChangeUpMax || Ammo == 1 || !Input.GetKey(KeyBind.SecondaryFire))
         {
             _audio.Stop();
             EmissiveSlider();
